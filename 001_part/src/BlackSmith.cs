@@ -1,0 +1,5 @@
+using UnityEngine;
+using JsonFx.Json;
+
+public class BlackSmith : MonoBehaviour {
+}

@@ -1,0 +1,10 @@
+using TorroRo;
+using UnityEngine;
+
+public class Mplayer : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using TorroRo;
+
+public class TestSkillFireObject : MonoBehaviour
+{
+	void fireObjectEnd()
+    {
+        Debug.Log("addObjectEnd");
+    }
+}
