@@ -20,6 +20,8 @@ public class Notice : MonoBehaviour {
 	void InvokeTextRepeat()
 	{
 		Transform title = transform.FindChild("ChatA/Clipping/view/UserName"); 
+		if (NoticeManager.listMqttMsg != null && NoticeManager.listMqttMsg.Count > 0)
+			title.GetComponent<UILabel>().text = NoticeManager.listMqttMsg[nCountedIndex++ % NoticeManager.listMqttMsg.Count];
 	}
 
 

@@ -34,6 +34,7 @@ public class NoticeManager : MonoBehaviour {
 
 	void Start () {
 		SI_Mgr.SystemLog("Start NoticeManager");
+		InvokeRepeating("MQTTRecv", 0f, 1f);
 	}
 
 	void setNoticeMessage()
@@ -80,7 +81,7 @@ public class NoticeManager : MonoBehaviour {
 
 		if (null == mqtt_client && null != UserData.UserSaveData)
 		{
-			mqtt_client = new MqttClient("203.0.113.10" );
+			mqtt_client = new MqttClient(Settings.Instance.MqttHost, Settings.Instance.MqttPort, false, null );
 			mqtt_client.Connect(UserData.UserSaveData.Id);
 			
 			byte[] qosLevel = {MqttMsgBase.QOS_LEVEL_AT_LEAST_ONCE}; 

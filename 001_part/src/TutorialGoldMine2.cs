@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Gold;
+using static Gold;
 using System.Collections.Generic;
 using StateMachine;
 using TorroRo;

@@ -1,0 +1,176 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+// 게임의 시작: 유니티의 씬 파일과 플레이어가 하던 일을 한다.
+// 씬마다 빌더를 등록하고, 서버를 띄우고, LoginScene을 읽은 뒤 표준 입력의 명령으로 프레임을 돌린다.
+public static partial class Program
+{
+    public static void Main(string[] args)
+    {
+        Start();
+        Console.WriteLine("commands: frames N | send PATH METHOD [ARG] | type PATH TEXT | show [PATH] | prefs | quit");
+        string line;
+        while (!Application.isQuitting && (line = Console.ReadLine()) != null)
+        {
+            if (!Command(line))
+            {
+                break;
+            }
+        }
+    }
+
+    public static void Start()
+    {
+        RegisterScenes();
+        Application.LoadLevel("LoginScene");
+        Engine.Frame();
+    }
+
+    // 명령 한 줄을 실행한다; quit이면 false.
+    public static bool Command(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+        {
+            return true;
+        }
+        string rest = words.Length > 1 ? words[1] : "";
+        switch (words[0])
+        {
+            case "frames":
+                int count;
+                if (!int.TryParse(rest, out count))
+                {
+                    count = 1;
+                }
+                Engine.RunFrames(count);
+                Console.WriteLine("[frames] " + count + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s, scene " + Application.loadedLevelName);
+                break;
+            case "send":
+                Send(rest);
+                break;
+            case "type":
+                TypeText(rest);
+                break;
+            case "show":
+                Console.Write(Show(rest));
+                break;
+            case "prefs":
+                foreach (var pair in PlayerPrefs.All)
+                {
+                    Console.WriteLine(pair.Key + " = " + pair.Value);
+                }
+                break;
+            case "quit":
+                return false;
+            default:
+                Console.WriteLine("unknown command: " + words[0]);
+                break;
+        }
+        return true;
+    }
+
+    // PATH에 공백이 있을 수 있으므로, 있는 오브젝트가 나올 때까지 앞에서부터 단어를 늘려 본다.
+    static GameObject Target(string text, out string rest)
+    {
+        string[] words = text.Split(' ');
+        for (int n = words.Length; n > 0; n--)
+        {
+            GameObject go = Engine.Lookup(string.Join(" ", words.Take(n)));
+            if (go != null)
+            {
+                rest = string.Join(" ", words.Skip(n));
+                return go;
+            }
+        }
+        rest = "";
+        Console.WriteLine("no object at " + text);
+        return null;
+    }
+
+    static void Send(string text)
+    {
+        string rest;
+        GameObject go = Target(text, out rest);
+        if (go == null)
+        {
+            return;
+        }
+        string[] args = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        if (args.Length == 0)
+        {
+            Console.WriteLine("send: no method");
+            return;
+        }
+        Console.WriteLine("[send] " + go.name + "." + args[0] + (args.Length > 1 ? "(" + args[1] + ")" : "()"));
+        go.SendMessage(args[0], args.Length > 1 ? args[1] : null, SendMessageOptions.RequireReceiver);
+    }
+
+    static void TypeText(string text)
+    {
+        string rest;
+        GameObject go = Target(text, out rest);
+        if (go == null)
+        {
+            return;
+        }
+        UIInput input = go.GetComponent<UIInput>() ?? go.AddComponent<UIInput>();
+        input.value = rest;
+        Console.WriteLine("[type] " + go.name + " = " + rest);
+    }
+
+    // 화면: 활성 오브젝트를 계층으로, 라벨 글자·스프라이트 이름·입력값과 함께 보여 준다.
+    public static string Show(string path)
+    {
+        StringBuilder sb = new StringBuilder();
+        if (path.Length > 0)
+        {
+            GameObject go = Engine.Lookup(path);
+            if (go == null)
+            {
+                return "no object at " + path + "\n";
+            }
+            Show(go.transform, 0, sb);
+        }
+        else
+        {
+            foreach (GameObject root in Engine.RootObjects)
+            {
+                Show(root.transform, 0, sb);
+            }
+        }
+        return sb.ToString();
+    }
+
+    static void Show(Transform t, int depth, StringBuilder sb)
+    {
+        if (!t.gameObject.activeInHierarchy)
+        {
+            return;
+        }
+        sb.Append(' ', depth * 2).Append(t.name);
+        UILabel label = t.gameObject.GetComponents<UILabel>().FirstOrDefault();
+        if (label != null)
+        {
+            sb.Append("  \"").Append((label.text ?? "").Replace("\n", "\\n")).Append('"');
+        }
+        UISprite sprite = t.gameObject.GetComponents<UISprite>().FirstOrDefault();
+        if (sprite != null)
+        {
+            sb.Append("  [").Append(sprite.spriteName).Append(']');
+        }
+        UIInput input = t.gameObject.GetComponents<UIInput>().FirstOrDefault();
+        if (input != null)
+        {
+            sb.Append("  <").Append(input.value).Append('>');
+        }
+        sb.Append('\n');
+        foreach (Transform child in t)
+        {
+            Show(child, depth + 1, sb);
+        }
+    }
+}

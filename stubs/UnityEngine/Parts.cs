@@ -1,0 +1,321 @@
+// Stand-ins for Unity's built-in components and assets (Animation, Animator, NavMeshAgent, audio, Renderer, Material,
+// Collider, Camera, textures): no art or physics here, they keep their state and let the code go on.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+    public enum QueueMode { CompleteOthers, PlayNow }
+
+    public enum PlayMode { StopSameLayer, StopAll }
+
+    public class AnimationClip : Object
+    {
+        public float length = 1f;
+        public WrapMode wrapMode;
+    }
+
+    public class AnimationState
+    {
+        public string name;
+        public float speed = 1f;
+        public float length = 1f;
+        public WrapMode wrapMode;
+        public AnimationClip clip;
+        internal float startTime;
+        internal bool playing;
+
+        public float time
+        {
+            get { return (Time.time - startTime) * speed; }
+            set { startTime = Time.time - (speed == 0f ? 0f : value / speed); }
+        }
+
+        public float normalizedTime { get { return time / length; } set { time = value * length; } }
+
+        internal bool Running(WrapMode mode)
+        {
+            if (!playing) return false;
+            WrapMode m = wrapMode != WrapMode.Default ? wrapMode : mode;
+            if (m == WrapMode.Loop || m == WrapMode.PingPong || m == WrapMode.ClampForever || speed == 0f) return true;
+            return speed > 0f ? time < length : time > -length;
+        }
+    }
+
+    // 애니메이션: 클립이 없으므로 길이(기본 1초)가 지나면 재생이 끝난 것으로 본다.
+    public class Animation : Behaviour, IEnumerable
+    {
+        readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+        readonly Queue<string> queued = new Queue<string>();
+        public WrapMode wrapMode;
+        public AnimationClip clip;
+
+        public AnimationState this[string name]
+        {
+            get
+            {
+                AnimationState s;
+                if (!states.TryGetValue(name, out s))
+                {
+                    s = new AnimationState { name = name, clip = new AnimationClip { name = name } };
+                    states[name] = s;
+                }
+                return s;
+            }
+        }
+
+        public bool isPlaying { get { Advance(); return states.Values.Any(s => s.Running(wrapMode)); } }
+
+        public bool IsPlaying(string name) { Advance(); return states.ContainsKey(name) && states[name].Running(wrapMode); }
+
+        public bool Play() { return Play(clip != null ? clip.name : states.Keys.FirstOrDefault() ?? ""); }
+
+        public bool Play(string name)
+        {
+            foreach (AnimationState other in states.Values) other.playing = false;
+            queued.Clear();
+            AnimationState s = this[name];
+            s.playing = true;
+            s.time = s.speed < 0f ? s.length : 0f;
+            return true;
+        }
+
+        public bool Play(string name, PlayMode mode) { return Play(name); }
+
+        public void CrossFade(string name) { Play(name); }
+
+        public AnimationState PlayQueued(string name)
+        {
+            if (!isPlaying) Play(name);
+            else queued.Enqueue(name);
+            return this[name];
+        }
+
+        public AnimationState PlayQueued(string name, QueueMode mode) { return mode == QueueMode.PlayNow ? (Play(name) ? this[name] : null) : PlayQueued(name); }
+
+        void Advance()
+        {
+            while (queued.Count > 0 && !states.Values.Any(s => s.Running(wrapMode)))
+            {
+                AnimationState s = this[queued.Dequeue()];
+                s.playing = true;
+                s.time = 0f;
+            }
+        }
+
+        public void Stop() { foreach (AnimationState s in states.Values) s.playing = false; queued.Clear(); }
+
+        public void Stop(string name) { if (states.ContainsKey(name)) states[name].playing = false; }
+
+        public AnimationClip GetClip(string name) { return this[name].clip; }
+
+        public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
+    }
+
+    public class Animator : Behaviour
+    {
+        public float speed = 1f;
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+
+        public void SetTrigger(string name) { parameters[name] = true; }
+        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public void SetInteger(string name, int value) { parameters[name] = value; }
+        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public void Play(string stateName) { parameters["state"] = stateName; }
+    }
+
+    // 길찾기 에이전트: 내비메시가 없으므로 목적지를 향해 speed로 곧장 움직인다.
+    public class NavMeshAgent : Behaviour
+    {
+        public float speed = 3.5f;
+        public float stoppingDistance;
+        public float angularSpeed = 120f;
+        public bool updateRotation = true;
+        Vector3 destinationValue;
+        bool hasDestination;
+        float lastMove;
+
+        public Vector3 destination { get { return destinationValue; } set { SetDestination(value); } }
+
+        public bool SetDestination(Vector3 target)
+        {
+            Move();
+            destinationValue = target;
+            hasDestination = true;
+            lastMove = Time.time;
+            return true;
+        }
+
+        void Move()
+        {
+            if (!hasDestination || !enabled) { lastMove = Time.time; return; }
+            float step = speed * (Time.time - lastMove);
+            lastMove = Time.time;
+            Vector3 target = destinationValue;
+            target.y = transform.position.y;
+            transform.position = Vector3.MoveTowards(transform.position, target, step);
+            if (updateRotation && (target - transform.position).sqrMagnitude > 0f) transform.LookAt(target);
+        }
+
+        public float remainingDistance { get { Move(); return hasDestination ? Vector3.Distance(transform.position, destinationValue) : 0f; } }
+        public bool hasPath { get { return hasDestination && remainingDistance > stoppingDistance; } }
+        public void Stop() { Move(); hasDestination = false; }
+        public void Resume() { lastMove = Time.time; }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length = 1f;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public float pitch = 1f;
+        public bool loop;
+        public bool mute;
+        public bool playOnAwake = true;
+        float startedAt = -1f;
+
+        public bool isPlaying { get { return startedAt >= 0f && clip != null && (loop || Time.time - startedAt < clip.length); } }
+        public void Play() { startedAt = Time.time; }
+        public void Stop() { startedAt = -1f; }
+        public void Pause() { startedAt = -1f; }
+        public void PlayOneShot(AudioClip c) { }
+        public void PlayOneShot(AudioClip c, float volumeScale) { }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume = 1f;
+        public static bool pause;
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
+    public class Texture : Object
+    {
+        public int width = 1;
+        public int height = 1;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D() { }
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        public void Apply() { }
+        public byte[] EncodeToPNG() { return new byte[0]; }
+    }
+
+    public class Material : Object
+    {
+        public Shader shader;
+        public Color color = Color.white;
+        public Texture mainTexture;
+        public int renderQueue = 2000;
+        readonly Dictionary<string, object> props = new Dictionary<string, object>();
+
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source)
+        {
+            shader = source.shader;
+            color = source.color;
+            mainTexture = source.mainTexture;
+            name = source.name;
+        }
+        public Material() { }
+
+        public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; props[prop] = c; }
+        public Color GetColor(string prop) { return prop == "_Color" ? color : props.ContainsKey(prop) ? (Color)props[prop] : Color.black; }
+        public void SetFloat(string prop, float v) { props[prop] = v; }
+        public float GetFloat(string prop) { return props.ContainsKey(prop) ? (float)props[prop] : 0f; }
+        public void SetTexture(string prop, Texture t) { if (prop == "_MainTex") mainTexture = t; props[prop] = t; }
+    }
+
+    public class Renderer : Behaviour
+    {
+        Material[] mats = { new Material() };
+
+        public Material material { get { return mats[0]; } set { mats = new[] { value }; } }
+        public Material sharedMaterial { get { return mats[0]; } set { mats = new[] { value }; } }
+        public Material[] materials { get { return mats; } set { mats = value; } }
+        public Material[] sharedMaterials { get { return mats; } set { mats = value; } }
+    }
+
+    public class SkinnedMeshRenderer : Renderer { }
+
+    public class MeshRenderer : Renderer { }
+
+    public class Collider : Behaviour
+    {
+        public bool isTrigger;
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 size = Vector3.one;
+        public Vector3 center;
+    }
+
+    public class Camera : Behaviour
+    {
+        static Camera mainValue;
+        public float orthographicSize = 1f;
+        public float fieldOfView = 60f;
+        public bool orthographic;
+        public float depth;
+        public int cullingMask = -1;
+
+        public static Camera main
+        {
+            get
+            {
+                if (mainValue == null)
+                {
+                    GameObject go = GameObject.FindWithTag("MainCamera");
+                    mainValue = go != null ? go.GetComponent<Camera>() : FindObjectOfType<Camera>();
+                }
+                return mainValue;
+            }
+        }
+
+        public static Camera current { get { return main; } }
+
+        // 화면 좌표는 (0,0)~(Screen.width,Screen.height), 뷰포트는 0~1: 카메라 위치를 가운데로 한 평면으로 본다.
+        public Vector3 ViewportToWorldPoint(Vector3 v)
+        {
+            float h = orthographicSize * 2f;
+            float w = h * Screen.width / Screen.height;
+            return transform.position + transform.rotation * new Vector3((v.x - 0.5f) * w, (v.y - 0.5f) * h, v.z);
+        }
+
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            float h = orthographicSize * 2f;
+            float w = h * Screen.width / Screen.height;
+            Vector3 l = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            return new Vector3(l.x / w + 0.5f, l.y / h + 0.5f, l.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z)); }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 v = WorldToViewportPoint(p);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+        }
+    }
+
+    public class AssetBundle : Object
+    {
+        public void Unload(bool unloadAllLoadedObjects) { }
+    }
+}
