@@ -24,6 +24,8 @@ public static partial class Program
 
     public static void Start()
     {
+        GameServer.Server.Start(Settings.Instance.Host);
+        MqttBroker.Start(Settings.Instance.MqttPort);
         RegisterScenes();
         Application.LoadLevel("LoginScene");
         Engine.Frame();

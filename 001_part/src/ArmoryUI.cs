@@ -2,7 +2,7 @@ using UnityEngine;
 
 public enum ArmoryUI_ActiveBlackSmith { blackSmith_A_Normal, blackSmith_B_Mix, blackSmith_C_Legend, none, }
 
-public enum invenSortItemType { Mod, Grade, Class, Part, TrandType, MainStatus, PartType, None }
+public enum invenSortItemType { Mod, Grade, Class, Part, TrandType, MainStatus, PartType, None, Element, Job, Type, Evo, Att, Def, Mag, Mdef }
 
 public class ArmoryUI : MonoBehaviour {
 

@@ -9,7 +9,7 @@ public class BattleResultChar : MonoBehaviour {
 		transform.localPosition = Vector3.one * 0.7f;
 		appearAni(false);
 
-		if(BattleResult.My.Type == BattleResult.Type.win)
+		if(BattleResult.My.Type == ResultType.Victory)
 		{
 			if(GetComponent<KingdomCharacters>() != null)
 			{

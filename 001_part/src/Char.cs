@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Text;
 
 [System.Serializable]
-public class Char {
+public partial class Char {
 	private int charIndex;
 	private int level;
 	private int exp;

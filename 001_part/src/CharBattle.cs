@@ -2096,7 +2096,7 @@ public class CharBattle : SevenBehaviourScript
                 
                     go.SendMessage("autoDespawn", 2f);
 
-                    (((aiState.GetPrameter("Target") as ObjectParameter).Value as GameObject).SendMessage("sendHeal", endAtt, SendMessageOptions.DontRequireReceiver));
+                    ((aiState.GetPrameter("Target") as ObjectParameter).Value as GameObject).SendMessage("sendHeal", endAtt, SendMessageOptions.DontRequireReceiver);
                     
                     return;
                 }
@@ -2214,7 +2214,7 @@ public class CharBattle : SevenBehaviourScript
                 
                     go.SendMessage("autoDespawn", 2f);
                 
-                    (((aiState.GetPrameter("Target") as ObjectParameter).Value as GameObject).SendMessage("sendHeal", endAtt, SendMessageOptions.DontRequireReceiver));
+                    ((aiState.GetPrameter("Target") as ObjectParameter).Value as GameObject).SendMessage("sendHeal", endAtt, SendMessageOptions.DontRequireReceiver);
                     
                     return;
                 }

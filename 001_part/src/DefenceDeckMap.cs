@@ -1,6 +1,5 @@
 using UnityEngine;
 using TorroRo;
-using AssemblyCSharp;
 using System.Collections.Generic;
 /// <summary>
 /// 타워 배치(Defence Deck)의 맵 제어 스크립트

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using TorroRo;
 
-internal class Dir_NavMove : MonoBehaviour {
+internal partial class Dir_NavMove : MonoBehaviour {
 	public bool _bCharacter = false;
 	public string _strKey = string.Empty;
 	private float _fDelayTime = 0;

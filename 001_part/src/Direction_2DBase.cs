@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-public class Direction_2DBase : Direction_Base {
+public partial class Direction_2DBase : Direction_Base {
 
 	protected T_CHAR_INFO[] _tCharInfo;					
 	protected T_CHAR_INFO[] _tMonInfo;					

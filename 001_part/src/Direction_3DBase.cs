@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class Direction_3DBase : Direction_Base {
+public partial class Direction_3DBase : Direction_Base {
 
 	protected Dictionary<string, string> _dicMonIdx = new Dictionary<string, string>();
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class KingdomCharacters : MonoBehaviour {
 	public enum Element { Fire, Water, Wind, Eath }
-	public enum Type {Character, Monster, Boss }
+	public enum Type {Character, Monster, Boss, Nomal = Character }
 
 	public Type charType;
 	[NonSerialized]

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using TorroRo;
 using System.Collections.Generic;
-using SBS.Worker.TileMapComponents;
 
 public class MainScene : MonoBehaviour {
 	public static MainScene my;

@@ -412,7 +412,7 @@ public class MainUI : UIBase
 				break;
 			case ("3") :
 				strItemIndex = lastRecevedEventGachaDic["itemIndex"].ToString();
-				PublicPopup.monResultItem(new TorroRo.Monster(int.Parse(strItemIndex), 0, 0));
+				PublicPopup.monResultItem(new Monster(int.Parse(strItemIndex), 0, 0));
 				break;
 			case ("4") :
 				BrisaDex.My.OpenEventGachaPopup("DiaCard", LanguageMgr._Instance.getInCodeLanguageString("다이아 x")+ lastRecevedEventGachaDic["itemCount"].ToString());

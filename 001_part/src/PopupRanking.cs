@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using System.Text;
 
 using JsonFx.Json;
-using LoadingProcess;
 using TorroRo;
-using RESTCLIENT;
 
 public class PopupRanking : MonoBehaviour
 {

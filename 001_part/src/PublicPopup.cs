@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using TorroRo;
 
-public class PublicPopup : UIBase
+public partial class PublicPopup : UIBase
 {
     static PublicPopup my;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI;
 
 [RequireComponent(typeof(UILabel))]
 public class ResLabel : MonoBehaviour

@@ -13,6 +13,7 @@ public enum CharSoundType
     skilluse = 104,
     attack = 0,
     shout,
+    choice, equipment, follower, formation, skilllearn, statlearn,
     empty = -1
 }
 

@@ -27,7 +27,7 @@ public class StageSelectMapUI : UIBase
         switch (go.name)
         {
             case "Button_Town":  // 도시
-                int index = AutoXmlParser.Instance.getAttributeFind("territory","idataindex",UserData.userInfo.myTerritoryIndex,"iterritoryindex");
+                string index = AutoXmlParser.Instance.getAttributeFind("territory","idataindex",UserData.userInfo.myTerritoryIndex,"iterritoryindex");
                 SI_Mgr.LoadLevel(index);
                 break;
             case "resorceCharge": // Resource

@@ -22,7 +22,8 @@ namespace TorroRo
 			/// <summary>
 			/// The boss.
 			/// </summary>
-			Boss
+			Boss,
+			NormalMob = Monster, NomalMob = Monster, BossMob = Boss, weapon
 		}
 
 		/// <summary>

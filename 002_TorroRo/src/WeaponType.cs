@@ -46,6 +46,7 @@ namespace TorroRo
 		/// <summary>
 		/// The monster.
 		/// </summary>
-		Monster_99
+		Monster_99,
+		Hand, None
 	}
 }

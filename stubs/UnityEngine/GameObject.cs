@@ -41,6 +41,8 @@ namespace UnityEngine
 
         public Transform transform { get { return trans; } }
 
+        public GameObject gameObject { get { return this; } }
+
         public bool activeSelf { get { return activeSelfValue; } }
 
         public bool activeInHierarchy
@@ -91,6 +93,8 @@ namespace UnityEngine
             Engine.ComponentAdded(c);
             return c;
         }
+
+        public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
 
         internal Component GetComponentRaw(Type type)
         {

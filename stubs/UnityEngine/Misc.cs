@@ -199,6 +199,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetKeyDown(string name) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
     }
 
@@ -229,15 +230,25 @@ namespace UnityEngine
 
         public static void LoadLevel(string name) { Engine.RequestLevel(name); }
         public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestLevel(name); }
+        public static void LoadLevelAdditive(string name) { Engine.RequestLevel(name).additive = true; }
 
         public static void OpenURL(string url) { Console.WriteLine("[OpenURL] " + url); }
-        public static void CaptureScreenshot(string filename) { Console.WriteLine("[CaptureScreenshot] " + filename); }
+        public static void CaptureScreenshot(string filename) { CaptureScreenshot(filename, 1); }
+        public static void CaptureScreenshot(string filename, int superSize) { Console.WriteLine("[CaptureScreenshot] " + filename); }
 
         public static void Quit()
         {
             isQuitting = true;
             Console.WriteLine("[Application] Quit");
         }
+    }
+
+    public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
+
+    // 화면에 그리는 즉석 GUI: 이 기기에는 화면이 없어 버튼이 눌리지 않는다.
+    public static class GUI
+    {
+        public static bool Button(Rect position, string text) { return false; }
     }
 
     public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
@@ -247,7 +258,7 @@ namespace UnityEngine
         public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
         public static void StartActivityIndicator() { }
         public static void StopActivityIndicator() { }
-        public static bool PlayFullScreenMovie(string path) { Console.WriteLine("[Movie] " + path); return true; }
+        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { Console.WriteLine("[Movie] " + path); return true; }
     }
 
     public static class LayerMask

@@ -69,6 +69,10 @@ namespace UnityEngine
             Engine.QueueDestroy(obj, Time.time + t);
         }
 
+        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+
+        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
+
         public static void DestroyImmediate(Object obj)
         {
             if (obj == null) return;

@@ -112,6 +112,8 @@ namespace UnityEngine
 
         public AnimationClip GetClip(string name) { return this[name].clip; }
 
+        public void AddClip(AnimationClip clip, string newName) { this[newName].clip = clip; this[newName].length = clip != null ? clip.length : 1f; }
+
         public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
     }
 
@@ -132,6 +134,7 @@ namespace UnityEngine
     {
         public float speed = 3.5f;
         public float stoppingDistance;
+        public float radius = 0.5f;
         public float angularSpeed = 120f;
         public bool updateRotation = true;
         Vector3 destinationValue;
@@ -242,7 +245,7 @@ namespace UnityEngine
 
     public class Renderer : Behaviour
     {
-        Material[] mats = { new Material() };
+        Material[] mats = { new Material(Shader.Find("Diffuse")) };
 
         public Material material { get { return mats[0]; } set { mats = new[] { value }; } }
         public Material sharedMaterial { get { return mats[0]; } set { mats = new[] { value }; } }
@@ -263,7 +266,25 @@ namespace UnityEngine
     {
         public Vector3 size = Vector3.one;
         public Vector3 center;
+
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3 half = Vector3.Scale(size, transform.lossyScale) * 0.5f;
+                Vector3 c = transform.TransformPoint(center);
+                return new Bounds { min = c - half, max = c + half };
+            }
+        }
     }
+
+    public struct Bounds
+    {
+        public Vector3 min;
+        public Vector3 max;
+    }
+
+    public class ParticleRenderer : Renderer { }
 
     public class Camera : Behaviour
     {
@@ -271,6 +292,7 @@ namespace UnityEngine
         public float orthographicSize = 1f;
         public float fieldOfView = 60f;
         public bool orthographic;
+        public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
         public float depth;
         public int cullingMask = -1;
 

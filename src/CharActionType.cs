@@ -1,0 +1,2 @@
+// 캐릭터 행동 종류
+public enum CharActionType { Attack, MagicAttack, heal, CastleWeaponAttack }

@@ -1,0 +1,2 @@
+// 충전 팝업의 탭
+public enum ChargePopupTab { diamond }

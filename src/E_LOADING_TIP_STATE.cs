@@ -1,0 +1,2 @@
+// 로딩 팁 종류: 값은 loading 시트 iposition(1~5)이 나누는 목록의 인덱스, 0은 아무 때나
+public enum E_LOADING_TIP_STATE { LTS_RANDOM, LTS_STAGE2TERR, LTS_WORLD2TERR, LTS_PLUDER2TERR, LTS_WORLD2STAGE, LTS_STAGE2WORLD, LTS_END }

@@ -1,0 +1,2 @@
+// 랭킹 팝업의 페이지 (값은 페이지 배열의 인덱스, RS_END는 개수)
+public enum E_RANKING_STATE { RS_PROFILE, RS_LEAGUE, RS_USER_RANKING, RS_PLUNDER_RANKING, RS_TERRITORY, RS_END }

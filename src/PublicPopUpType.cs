@@ -1,0 +1,2 @@
+// 공용 팝업 종류
+public enum PublicPopUpType { non, item, monster, etc, text }

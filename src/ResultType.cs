@@ -1,0 +1,2 @@
+// 전투 결과 종류
+public enum ResultType { Victory, Defeat, PillageVictory, PillageDefeat }

@@ -1,0 +1,2 @@
+// 스킬 종류: 액티브, 패시브
+public enum SkillType { Active, Passive }

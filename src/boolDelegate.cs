@@ -1,0 +1,2 @@
+// 성공 여부를 넘기는 콜백
+public delegate void boolDelegate(bool b);
