@@ -111,17 +111,22 @@ public static partial class Program
         go.SendMessage(args[0], args.Length > 1 ? args[1] : null, SendMessageOptions.RequireReceiver);
     }
 
+    // TEXT는 마지막 단어; 입력칸이 아직 없으면 씬 내용 자리로 만든다(Find와 같은 규칙).
     static void TypeText(string text)
     {
-        string rest;
-        GameObject go = Target(text, out rest);
-        if (go == null)
+        int space = text.LastIndexOf(' ');
+        string path = space < 0 ? text : text.Substring(0, space);
+        string[] parts = path.Split(new[] { '/' }, 2);
+        GameObject root = Engine.Lookup(parts[0]);
+        if (space < 0 || root == null)
         {
+            Console.WriteLine("no object at " + path);
             return;
         }
+        GameObject go = parts.Length > 1 ? root.transform.Find(parts[1]).gameObject : root;
         UIInput input = go.GetComponent<UIInput>() ?? go.AddComponent<UIInput>();
-        input.value = rest;
-        Console.WriteLine("[type] " + go.name + " = " + rest);
+        input.value = text.Substring(space + 1);
+        Console.WriteLine("[type] " + path + " = " + input.value);
     }
 
     // 화면: 활성 오브젝트를 계층으로, 라벨 글자·스프라이트 이름·입력값과 함께 보여 준다.
