@@ -16,7 +16,7 @@ public class Settings
         }
     }
 
-    public string Host = "http://127.0.0.1:18480/";
+    public string Host = System.Environment.GetEnvironmentVariable("GAME_HOST") ?? "http://127.0.0.1:18480/";
     public string MqttHost = "127.0.0.1";
-    public int MqttPort = 18483;
+    public int MqttPort = int.Parse(System.Environment.GetEnvironmentVariable("GAME_MQTT_PORT") ?? "18483");
 }
