@@ -14,9 +14,10 @@ public class Android_Native_Mgr
 
     public string Package = string.Empty;
 
-    // 푸시 등록: 기기가 등록을 마치고 게임에 알리면, 로그인 중이었을 때 게임을 이어 간다
+    // 푸시 등록: 기기가 등록을 마치고 게임에 알리면 공지(MQTT)를 받기 시작하고, 로그인 중이었을 때 게임을 이어 간다
     public static void RegstrationId(bool bLogin)
     {
+        NoticeManager.init();
         if (bLogin)
         {
             UserData.LoginSuccess();

@@ -57,6 +57,17 @@ public class BattleUI : MonoBehaviour
     public void timerStop() { BattleTimer.timerStop(); }
     public float getTime() { return BattleTimer.curTime; }
 
+    // 전투 시간이 다 차면 라운드를 끝낸다: BattleStage.stageEnd가 남은 유닛으로 승패와 다음 라운드를 가른다
+    void Update()
+    {
+        BattleStage stage = BattleStage.battleStage;
+        if (stage != null && stage.isBattleStart && BattleTimer.curTime >= BattleTimer.maxTime)
+        {
+            stage.isBattleStart = false;
+            stage.stageEnd();
+        }
+    }
+
     // 마지막 라운드 승리: 약탈이면 약탈 결과, 아니면 스테이지(미션) 결과를 보내고 승리 화면을 연다
     public void end()
     {
@@ -71,10 +82,9 @@ public class BattleUI : MonoBehaviour
             return;
         }
 
-        bool bStage = StageSelect.selectStoryTap || Raid_Mgr._Instance.Raid;
         Dictionary<string, string> form = new Dictionary<string, string>(StageSelect.TempMapForm);
-        form["clearTime"] = ((int)getTime()).ToString();
-        LWClientApi.api((bStage ? "user/kingdom/stage/end/" : "user/kingdom/mission/end/") + uuid, REST.HTTPMethod.POST, form,
+        form["time"] = ((int)getTime()).ToString();
+        LWClientApi.api("user/kingdom/stage/clear/" + uuid, REST.HTTPMethod.POST, form,
             (code, json) => BattleResult.My.openVictory(json));
     }
 }

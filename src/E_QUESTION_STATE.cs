@@ -1,2 +1,2 @@
-// 질문 씬의 진행 상태
-public enum E_QUESTION_STATE { QS_EFFECT, QS_TALK, QS_QUETION }
+// 질문 씬의 진행 상태 (처음은 대화)
+public enum E_QUESTION_STATE { QS_TALK, QS_QUETION, QS_EFFECT }

@@ -26,18 +26,18 @@ public static partial class Program
         SceneRegistry.Register("Tutorial_001", BuildTutorial001);
         SceneRegistry.Register("TutorialBattleScene", () => new GameObject("BattleTutorial").AddComponent<BattleTutorialControll>());
         SceneRegistry.Register("TutorialTerritory1", () => new GameObject("TutorialTerritory1").AddComponent<TutorialTerritory1>());
-        SceneRegistry.Register("TutorialTerritory2", () => new GameObject("Castle UI Root").AddComponent<TutorialTerritory2>());
+        SceneRegistry.Register("TutorialTerritory2", BuildTutorialTerritory2);
         SceneRegistry.Register("TutorialGoldMine1", () => new GameObject("TutorialGoldMine1").AddComponent<TutorialGoldMine1>());
-        SceneRegistry.Register("TutorialGoldMine2", () => Mine(new GameObject("TutorialGoldMine2").AddComponent<TutorialGoldMine2>()));
+        SceneRegistry.Register("TutorialGoldMine2", BuildTutorialGoldMine2);
         SceneRegistry.Register("TutorialDefence", () => new GameObject("TutorialDefence").AddComponent<TutorialDefence>());
         SceneRegistry.Register("Castle", BuildCastle);
-        SceneRegistry.Register("Gold", () => Mine(new GameObject("GoldMine").AddComponent<Gold>()));
+        SceneRegistry.Register("Gold", BuildGold);
         SceneRegistry.Register("Forge", BuildForge);
-        SceneRegistry.Register("Hero_Altar", () => new GameObject("HeroAltar").AddComponent<HeroAltar>());
+        SceneRegistry.Register("Hero_Altar", BuildAltar);
         SceneRegistry.Register("SK_Plunder_AA", BuildPlunder);
         SceneRegistry.Register("SK_Bar", () => new GameObject("SK_Bar").AddComponent<SK_Bar>());
         SceneRegistry.Register("Posmap", BuildPosmap);
-        SceneRegistry.Register("World Map_Re", () => new GameObject("WorldMap Root").AddComponent<StageMap>());
+        SceneRegistry.Register("World Map_Re", BuildWorldMap);
         SceneRegistry.Register("RaidMap", () => new GameObject("RaidMap").AddComponent<RaidMapScene>());
         SceneRegistry.Register("Raid Room", BuildRaidRoom);
         SceneRegistry.Register("runViewScene", () => new GameObject("RunView").AddComponent<RunView>());
@@ -77,7 +77,13 @@ public static partial class Program
     static void Story<T>() where T : Component
     {
         string name = typeof(T).Name;
-        SceneRegistry.Register(name, () => new GameObject(name).AddComponent<T>());
+        SceneRegistry.Register(name, () =>
+        {
+            Transform root = new GameObject(name).transform;
+            Node(root, "UI Root/TouchCollider").AddComponent<UIButtonMessage>().functionName = "OnTouch";
+            Node(root, "UI Root/Skip").AddComponent<UIButtonMessage>().functionName = "OnSkip";
+            root.gameObject.AddComponent<T>();
+        });
     }
 
     static GameObject Node(Transform parent, string path)
@@ -127,9 +133,18 @@ public static partial class Program
 
         Transform ui = Node(scene, "UI Root").transform;
         Off(ui, "Logo").AddComponent<Logo>();
-        Node(ui, "Option").AddComponent<Option>();
-        Off(ui, "Option/Popup_OptionMain");
-        Off(ui, "Option/Popup_Option");
+        GameObject option = Node(ui, "Option");
+        option.AddComponent<Option>();
+        Transform optionMain = Off(ui, "Option/Popup_OptionMain").transform;
+        Transform optionBattle = Off(ui, "Option/Popup_Option").transform;
+        foreach (string button in new[] { "Tlanslation_Kor_", "Tlanslation_Eng_", "Tlanslation_Jpn_", "Button1", "Button2", "Button3", "PushButton", "EffectButton", "BgmButton", "Close" })
+        {
+            Button(optionMain, "Button/" + button, option, "mainOptionButtonEvent");
+        }
+        foreach (string button in new[] { "Button1", "Button2", "Button3", "Button4", "SpeedButtonx1", "SpeedButtonx2", "SpeedButtonx3", "EffectButton", "BgmButton" })
+        {
+            Button(optionBattle, "Button/" + button, option, "battleOptionButtonEvent");
+        }
         BuildMainUI(Off(ui, "MainUI"));
 
         GameObject popup = Off(ui, "PopUpUI");
@@ -142,6 +157,10 @@ public static partial class Program
         {
             Button(popup.transform, "TextPopup21000/TextPopupButton" + i, popup, "popupButtonEvent");
         }
+        foreach (string star in new[] { "Star_A", "Star_B", "Star_C", "Star_D", "Star_E" })
+        {
+            Node(popup.transform, "Fallower_Popup_Cha/Main/Star/" + star);
+        }
 
         Transform dex = Node(ui, "BrisaDex").transform;
         dex.gameObject.AddComponent<BrisaDex>();
@@ -149,41 +168,102 @@ public static partial class Program
         {
             Off(dex, window);
         }
-        Off(dex, "ArmoryUI").AddComponent<ArmoryUI>();
+        GameObject armory = Off(dex, "ArmoryUI");
+        armory.AddComponent<ArmoryUI>();
+        foreach (string path in new[] { "Blacksmith_A/ButtonA/NormalWeaponA", "Blacksmith_A/ButtonB/NormalArmorB", "Blacksmith_A/ButtonC/NormalWeaponC",
+            "Blacksmith_A/ButtonD/NormalArmorD", "Blacksmith_C/ButtonA/LegendWeaponA", "Blacksmith_C/ButtonB/LegendArmorB",
+            "Blacksmith_C/ButtonC/LegendWeaponC", "Blacksmith_C/ButtonD/LegendArmorD", "BackButton", "Blacksmith_B/A_Menu/MixBS_Weapon", "Blacksmith_B/A_Menu/MixBS_Shield" })
+        {
+            Button(armory.transform, path, armory, "ArmoryButton");
+        }
+        Button(popup.transform, "Item_Popup/ResultButton/Back", armory, "ResultBackTouch");
+        Button(popup.transform, "Item_Popup/ResultButton/Reset", armory, "ResultRetryTouch");
         Off(dex, "ArmoryUI/Blacksmith_B/B_Popup").AddComponent<B_Popup>();
-        Off(dex, "AltarUI").AddComponent<AltarUI>();
-        Off(dex, "AltarUI/Summoner_A/AltarMixPopup").AddComponent<AltarMixPopup>();
+        BuildAltarUI(Off(dex, "AltarUI").AddComponent<AltarUI>().gameObject, popup.transform);
         Off(dex, "DefenseDeckUI").AddComponent<DefenceDeckUI>();
         Off(dex, "DefenseDeckUI/Tower_Popup").AddComponent<Tower_Popup>();
         Off(dex, "GoldMineUI").AddComponent<GoldMineUI>();
-        Off(dex, "GoldMineUI/GoldMinePopup").AddComponent<GoldMinePopup>();
-        Off(dex, "TutorialGoldMineUI").AddComponent<TutorialGoldMineUI>();
-        Off(dex, "TutorialGoldMineUI/TutorialGoldMinePopup").AddComponent<TutorialGoldMinePopup>();
+        GameObject minePopup = Off(dex, "GoldMineUI/GoldMinePopup");
+        Button(dex, "GoldMineUI/BackButton", Node(dex, "GoldMineUI"), "ButtonTouch");
+        Off(dex, "GoldMineUI/Toast");
+        Button(minePopup.transform, "BackButton", minePopup, "ButtonTouch");
+        for (int i = 1; i <= 5; i++)
+        {
+            Button(minePopup.transform, "Scroll View/Scroll ItemParent/itemRow1/itemSlot" + i, minePopup, "ItemSlotTouch");
+            Node(minePopup.transform, "Scroll View/Scroll ItemParent/itemRow1/itemSlot" + i).AddComponent<GoldMinePopupItemSlot>();
+            Button(minePopup.transform, "PopupBottom/BottomItemSlot" + i, minePopup, "BottomItemSlotTouch");
+            Node(minePopup.transform, "PopupBottom/BottomItemSlot" + i).AddComponent<GoldMinePopupItemSlot>();
+        }
+        minePopup.AddComponent<GoldMinePopup>();
+        GameObject tutoMine = Off(dex, "TutorialGoldMineUI");
+        tutoMine.AddComponent<TutorialGoldMineUI>();
+        Button(tutoMine.transform, "BackButton", tutoMine, "ButtonTouch");
+        GameObject tutoMinePopup = Off(dex, "TutorialGoldMineUI/TutorialGoldMinePopup");
+        tutoMinePopup.AddComponent<TutorialGoldMinePopup>();
+        Button(tutoMinePopup.transform, "Filter", tutoMinePopup, "ButtonTouch");
+        Node(tutoMinePopup.transform, "Scroll View/Scroll ItemParent/itemRow1");
         Off(dex, "SlavelyUI").AddComponent<SlavelyUI>();
 
         Off(ui, "CharRoomUI").AddComponent<CharRoomUI>();
-        Off(ui, "CharRoomUI/Lodge").AddComponent<Lodge>();
+        BuildLodge(Off(ui, "CharRoomUI/Lodge"));
         Off(ui, "BattleUI").AddComponent<BattleUI>();
         Off(ui, "BattleUI/BattleResult5100").AddComponent<BattleResult>();
         Off(ui, "BattleUI/endFilter").AddComponent<EndFilter>();
         Off(ui, "StageSelectMapUI").AddComponent<StageSelectMapUI>();
-        Off(ui, "StageSelectMapUI/StageSelect").AddComponent<StageSelect>();
+        GameObject stageSelect = Off(ui, "StageSelectMapUI/StageSelect");
+        stageSelect.AddComponent<StageSelect>();
+        Node(stageSelect.transform, "SelectTap/Story").AddComponent<UISprite>().spriteName = "Button_StoryOff";
+        Node(stageSelect.transform, "SelectTap/Mission").AddComponent<UISprite>().spriteName = "Button_MissionOff";
+        Button(stageSelect.transform, "ButtonStart", stageSelect, "stagePopupOpen");
+        Button(stageSelect.transform, "Stage_Scroll/Button_Story", stageSelect, "touchStage");
         Off(ui, "StageSelectMapUI/StageSelect/StageSelectPopup").AddComponent<StageSelectPopup>();
 
         Transform si = Node(ui, "SI_UI").transform;
-        foreach (string window in new[] { "MailBox", "PlunderLog", "Achievement", "Popup_Clan" })
+        foreach (string window in new[] { "PlunderLog", "Popup_Clan" })
         {
             Off(si, window);
         }
+        GameObject mail = Off(si, "MailBox");
+        mail.AddComponent<MailBox>();
+        Button(si, "MailBox/Close", mail, "CloseTouch");
+        Off(si, "MailBox/Popup/MailBoxParts").AddComponent<MailBoxParts>();
+        GameObject achievement = Off(si, "Achievement");
+        achievement.AddComponent<Achievement>();
+        Button(si, "Achievement/Close", achievement, "CloseTouch");
+        GameObject medals = Off(si, "Achievement/Scroll View/AchievementParts");
+        medals.AddComponent<AchievementParts>();
+        foreach (string button in new[] { "Reward", "Reward_Icon", "1", "2", "3", "4", "5" })
+        {
+            Button(medals.transform, button, medals, "OnTouch");
+        }
         Off(si, "DirectionLoading").AddComponent<DirectionLoading>();
         Off(si, "LoadingTip").AddComponent<LoadingTip>();
-        Off(si, "Popup_Profile").AddComponent<PopupRanking>();
+        GameObject profile = Off(si, "Popup_Profile");
+        profile.AddComponent<PopupRanking>();
+        foreach (string button in new[] { "OK", "Left_Menu/Button1", "Left_Menu/Button2", "Left_Menu/Button3", "Left_Menu/Button4", "Left_Menu/Button5" })
+        {
+            Button(profile.transform, button, profile, "TouchBtn");
+        }
         Off(si, "Popup_Profile/Page3").AddComponent<UserRanking>();
+        Off(si, "Popup_Profile/Page3/RankTap").AddComponent<RankingParts>();
         Off(si, "Popup_Profile/Page4").AddComponent<PlunderRanking>();
+        Off(si, "Popup_Profile/Page4/PlunderRankTap").AddComponent<PlunderRankingParts>();
         Off(si, "Popup_Profile/Result_Popup").AddComponent<PopupRankingResult>();
         Off(si, "Popup_PlunderRanking").AddComponent<PlunderRanking>();
-        Off(si, "PopupLimited").AddComponent<PopupLimited>();
-        Off(si, "Popup_Attend").AddComponent<PopupAttend>();
+        GameObject limited = Off(si, "PopupLimited");
+        limited.AddComponent<PopupLimited>();
+        Button(si, "PopupLimited/Button_Buy", limited, "onTouch");
+        GameObject attend = Off(si, "Popup_Attend");
+        attend.AddComponent<PopupAttend>();
+        foreach (string tab in new[] { "KingOff", "Lord_Off", "Knight_Off", "Famer_Off" })
+        {
+            Button(si, "Popup_Attend/" + tab, attend, "OnTapTouch");
+        }
+        foreach (string grade in new[] { "1_King", "2_Lord", "3_Knight", "4_Farmer" })
+        {
+            Off(si, "Popup_Attend/" + grade);
+        }
+        Button(si, "Popup_Attend/Close", attend, "CloseTouch");
         Off(si, "Tuto_Store").AddComponent<Tuto_Store>();
         Off(si, "Tuto_Plunder").AddComponent<Tuto_Plunder>();
     }
@@ -204,6 +284,8 @@ public static partial class Program
         }
         Node(sprite, "Chat").AddComponent<Notice>();
         Off(sprite, "Chat/ChatB");
+        Node(sprite, "LimitedEdition/Limited_1").AddComponent<LimitedParts>();
+        Node(sprite, "LimitedEdition/Limited_2").AddComponent<LimitedParts>();
         Node(sprite, "LimitedEdition").AddComponent<LimitedEdition>();
         Node(sprite, "User_Info/Anchor_TopLeft/UserInfo_L/LeadHero").AddComponent<MainUserLeadHeroIcon>();
         foreach (ResourcesName res in new[] { ResourcesName.gold, ResourcesName.famePoind, ResourcesName.diamond, ResourcesName.plunderTicket })
@@ -246,9 +328,32 @@ public static partial class Program
 
     static void BuildCastle()
     {
-        GameObject root = new GameObject("Castle UI Root");
-        root.AddComponent<Castle>();
-        Off(root.transform, "CastleUpdatePopup");
+        Transform root = new GameObject("Castle UI Root").transform;
+        GameObject castle = Node(root, "Castle");
+        Off(root, "CastleUpdatePopup");
+        Off(root, "WaitFilter");
+        castle.AddComponent<Castle>();
+        foreach (string path in new[] { "Castle/Tap_A/Tap_A_Button_ON", "Castle/Tap_B/Tap_B_Button_ON", "Castle/Tap_C/Tap_C_Button_ON",
+            "Castle/Tap_D/Tap_D_Button_ON", "Castle/Info/Button_Up_ON", "Castle/Bar_Back/Button_Repair", "Castle/Button_Back",
+            "Castle/Button_DEF", "Title/UpgradeInfo" })
+        {
+            Button(root, path, castle, "ButtonTouch");
+        }
+        Button(root, "Castle/Castle_InfoFrame/QuickBuildDia", castle, "QuickBuildTouch");
+        Button(root, "Castle/Castle_InfoFrame/Button_Complite", castle, "UpgradeCompliteTouch");
+    }
+
+    // 광산: 첫 라인의 수레(수확)·집(광부 팝업)·확장 버튼, 라인 추가 아이콘. 라인 2부터는 Gold가 첫 라인을 복제한다.
+    static void BuildGold()
+    {
+        GameObject mine = new GameObject("GoldMine");
+        Transform line = Node(mine.transform, "Production Mine_AA_1").transform;
+        Button(line, "Cart", mine, "touchItem");
+        Button(line, "House", mine, "touchItem");
+        Button(line, "Cart/Extention", mine, "ExtendButtonTouch");
+        Button(line, "House/Popup", mine, "PopupButtonTouch");
+        Button(mine.transform, "Addition", mine, "touchLineExtentionIcon");
+        Mine(mine.AddComponent<Gold>());
     }
 
     static void Mine(Component mine)
@@ -259,8 +364,73 @@ public static partial class Program
     static void BuildForge()
     {
         GameObject root = new GameObject("Forge");
+        root.AddComponent<Animation>();
         root.AddComponent<Forge>();
         root.AddComponent<Smithy>();
+        for (int i = 1; i <= 3; i++)
+        {
+            Button(root.transform, "Char/Forge0" + i, root, "OnForge" + i + "Touch");
+        }
+    }
+
+    // 영웅 제단: 세 소환사(합성·명예·다이아)를 누르면 HeroAltar.SummonerTouch.
+    static void BuildAltar()
+    {
+        GameObject root = new GameObject("HeroAltar");
+        root.AddComponent<Animation>();
+        root.AddComponent<HeroAltar>();
+        for (int i = 1; i <= 3; i++)
+        {
+            Button(root.transform, "Summoner0" + i, root, "SummonerTouch");
+        }
+    }
+
+    // 제단 UI: 소환 버튼, 결과 버튼(추종자 창의 다시 뽑기·돌아가기), 합성 창의 슬롯 한 줄(행은 스크립트가 복제한다).
+    static void BuildAltarUI(GameObject altar, Transform popup)
+    {
+        foreach (string path in new[] { "BackButton", "Button_SummonerA", "Button_SummonerB", "Button_SummonerC", "Summoner_B/ButtonA/HonorSummonA",
+            "Summoner_B/ButtonB/HonorSummonB", "Summoner_C/ButtonA/DiaSummonA", "Summoner_C/ButtonB/DiaSummonB" })
+        {
+            Button(altar.transform, path, altar, "ButtonTouch");
+        }
+        foreach (string result in new[] { "ResultButton", "Fallower_Popup_Cha/ResultButton" })
+        {
+            Transform parent = result == "ResultButton" ? altar.transform : popup;
+            Button(parent, result + "/Back", altar, "ResultBackTouch");
+            Button(parent, result + "/Reset", altar, "ResultRetryTouch");
+        }
+        Off(altar.transform, "Summoner_B");
+        Off(altar.transform, "Summoner_C");
+        GameObject mix = Node(Off(altar.transform, "Summoner_A").transform, "AltarMixPopup");
+        mix.AddComponent<AltarMixPopup>();
+        Button(mix.transform, "TargetItemA", mix, "AltarMixTargetTouch");
+        Button(mix.transform, "TargetItemB", mix, "AltarMixTargetTouch");
+        Button(mix.transform, "ButtonMix", mix, "AltarPopupMixEvoButtonTouch");
+        for (int i = 1; i <= 5; i++)
+        {
+            Button(mix.transform, "Scroll View/Scroll ItemParent/itemRow1/itemSlot" + i, mix, "MixPopupItemTouch");
+        }
+    }
+
+    // 숙소: 메뉴 탭, 스탯 네 줄(+, -, 저장, 취소), 대표 영웅 버튼.
+    static void BuildLodge(GameObject lodge)
+    {
+        lodge.AddComponent<Lodge>();
+        foreach (string tab in new[] { "A", "B", "C", "D" })
+        {
+            Button(lodge.transform, "Lodge_Menu/MenuButton/ON_Button_" + tab, lodge, "LodgeButton");
+            Node(lodge.transform, "Lodge_Menu/MenuButton/ON_Button_" + tab).AddComponent<UISprite>().spriteName = "LodgeMenu_A";
+        }
+        Button(lodge.transform, "Lodge_Menu/UserInfo/LeadButton", lodge, "charLeadSet");
+        Transform status = Node(lodge.transform, "Lodge_Menu/2_Status/Serve_Status").transform;
+        foreach (string stat in new[] { "STR", "CON", "CHA", "INT" })
+        {
+            Button(status, "StatSet/Stat_" + stat + "/" + (stat == "INT" ? "int+" : "+"), lodge, "statUpdate");
+            Button(status, "StatSet/Stat_" + stat + "/-", lodge, "statUpdate");
+        }
+        Button(status, "InvenMark/saveButton", lodge, "saveStat");
+        Button(status, "InvenMark/ResetButton", lodge, "statRest");
+        Node(status, "InvenMark/saveButton").AddComponent<UISprite>().spriteName = "SaveButton_D";
     }
 
     static void BuildPlunder()
@@ -282,12 +452,32 @@ public static partial class Program
         Off(root, "UI Root/RaidRoom_UI/Invite_Popup").AddComponent<PopupRaidInvite>();
     }
 
+    // 월드 맵: 왕국 WM_001의 영토 버튼 일곱 개 (StageMap이 이름, 진행, 잠금을 붙인다).
+    static void BuildWorldMap()
+    {
+        GameObject root = new GameObject("WorldMap Root");
+        root.AddComponent<StageMap>();
+        for (int i = 1; i <= 7; i++)
+        {
+            Node(root.transform, "SK_WM_ALL/WM_001/ButtonParent/" + i);
+        }
+    }
+
     // 전투 맵(라운드): BattleStage가 "BattleMapRoot"에, 약탈·보스 맵은 표시가 켜진다.
+    // BattlePos/{StartPos,MovePos}/{My,Enumy}/N: 출발점이 곧 도착점이라 아군이 서자마자 전투가 시작된다.
     static void BuildBattleMap(bool plunder, bool boss)
     {
         BattleStage stage = new GameObject("BattleMapRoot").AddComponent<BattleStage>();
         stage.isPlunderMap = plunder;
         stage.isBossMap = boss;
+        for (int i = 1; i <= 9; i++)
+        {
+            foreach (string pos in new[] { "StartPos", "MovePos" })
+            {
+                Node(stage.transform, "BattlePos/" + pos + "/My/" + i).transform.position = new Vector3(-5f, 0f, i);
+                Node(stage.transform, "BattlePos/" + pos + "/Enumy/" + i).transform.position = new Vector3(5f, 0f, i);
+            }
+        }
     }
 
     static void BuildQuestionScene()
@@ -303,11 +493,32 @@ public static partial class Program
         }
     }
 
+    // 성 튜토리얼: 성 화면(Castle)과 같은 자리; 뒤로 버튼이 튜토리얼을 마친다.
+    static void BuildTutorialTerritory2()
+    {
+        Transform root = new GameObject("Castle UI Root").transform;
+        GameObject castle = Node(root, "Castle");
+        Off(root, "CastleUpdatePopup");
+        castle.AddComponent<TutorialTerritory2>();
+        Button(root, "Castle/Button_Back", castle, "TutorialTouch");
+    }
+
+    // 광산 튜토리얼: 첫 라인의 집(Popup)을 누르면 배치 창, 옆 벽의 라인 확장 자리에서 안내가 시작된다.
+    static void BuildTutorialGoldMine2()
+    {
+        Transform root = new GameObject("TutorialGoldMine2").transform;
+        Node(root, "Camera").AddComponent<GoldMineCameraControl>();
+        Node(root, "Production Mine_Side_All/Side/LineExtention");
+        Button(root, "Production Mine_AA_1/House/Popup", root.gameObject, "TutorialTouch");
+        root.gameObject.AddComponent<TutorialGoldMine2>();
+    }
+
     // 첫 연출: Pos/MyPos 아래 네 영웅(프리팹 이름)을 세운다.
     static void BuildTutorial001()
     {
         Transform root = new GameObject("Tutorial_001").transform;
         root.gameObject.AddComponent<Tutorial_001>();
+        Button(root, "UI Root/Skip", root.gameObject, "OnSkip");
         foreach (string hero in new[] { "13011004", "13021004", "13082006", "13062001" })
         {
             Node(root, "Pos/MyPos/" + hero);

@@ -49,6 +49,7 @@ public class RESTClient
         Result result = new Result();
         if (UserData.UserSaveData != null)
             request.Headers.TryAddWithoutValidation("Authorization", UserData.UserSaveData.Uuid);
+        Engine.Expect();
         try
         {
             HttpResponseMessage response = await client.SendAsync(request);
@@ -60,7 +61,10 @@ public class RESTClient
             result.StatusCode = 400;
             result.Text = e.Message;
         }
-        if (callback != null)
-            Engine.Post(() => callback(result));
+        Engine.PostExpected(() =>
+        {
+            if (callback != null)
+                callback(result);
+        });
     }
 }

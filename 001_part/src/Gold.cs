@@ -153,6 +153,7 @@ public class Gold : MonoBehaviour
 	
 	void OnEnable ()
 	{
+		goldMine = this;
 		RequestMineInfo();
 		
 		nMaxStorageLevel = AutoXmlParser.Instance.getSheetAttributeList( "minebuild", "ilevel" ).Count;

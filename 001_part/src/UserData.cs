@@ -641,6 +641,19 @@ public class UserData : MonoBehaviour {
     }
     public void restClientApiMineLoad(CustomDelegate successDel, CustomDelegate failDel)
     {
+        string _result = CLogicClients.Instance.simulate("user/mine/00000000-0000-0000-0000-000000000000", HTTPMethod.GET, new Dictionary<string, string>());
+        Dictionary<string, object>[] result = JsonParser.jsonArrayReader(_result);
+        userInfo.mineList = new List<Mine>();
+        for (int i = 0; i < result.Length; i++)
+        {
+            Mine m = new Mine();
+            m.Sequence = (int)result[i]["sequence"];
+            m.StorageLevel = (int)result[i]["storageLevel"];
+            m.GatherTime = long.Parse(result[i]["gatherTime"].ToString());
+            m.EquipFollowerList = (string[])result[i]["equipFollowerList"];
+            m.EquipFollowerIndexs = (int[])result[i]["equipFollowerIndexs"];
+            userInfo.mineList.Add(m);
+        }
         successDel.Invoke();
     }
 

@@ -66,6 +66,7 @@ namespace GameServer
             { "user/rampart/levelUp/", r => Build(r.u, "rampartLevel", "rampartbuild", 99012500, "irampartlvlimit") },
             { "user/mine/levelup/", r => Build(r.u, "mineLevel", "minebuild", 99012000, "iminelvlimit") },
             // 광산
+            { "user/mine/", r => r.u.mines.Select((m, i) => new { sequence = i, storageLevel = m.storageLevel, gatherTime = m.gatherTime, equipFollowerList = m.followers, equipFollowerIndexs = m.followers.Select(k => r.u.pieces.ContainsKey(k) ? r.u.pieces[k].index : -1).ToArray() }).ToList() },
             { "user/mine/follower/default/", r => Done(() => { if (r.u.mines.Count == 0) r.u.mines.Add(new Mine { gatherTime = Now() }); }) },
             { "user/mine/follower/equip/", r => MineWear(r, r.arg) },
             { "user/mine/follower/equipOff/", r => MineWear(r, string.Empty) },
@@ -83,6 +84,7 @@ namespace GameServer
             { "user/plunder/result/", r => PlunderResult(r) },
             { "user/plunder/defence/reward/", r => DefenceReward(r) },
             // 우편, 업적, 상점
+            { "user/mail/", r => r.u.mails.Select(m => new { m_key = m.key, subject = m.subject, receiveType = m.type, receiveIndex = m.index, receiveCount = m.count, regDate = m.regDate }).ToList() },
             { "user/mail/receive/", r => Receive(r) },
             { "user/achievement/reward/", r => Achievement(r) },
             { "user/shop/limitedItem/", r => Limited(r) },
@@ -124,7 +126,7 @@ namespace GameServer
                 { "battlePosition", u.battlePosition }, { "battlePositionLevel", u.battlePositionLevel }, { "defencePosision", u.deck },
                 { "fameRatings", u.fameRatings }, { "plunderCount", u.plunderCount }, { "tutorialInfos", u.tutorials },
                 { "achievementRewardsHistory", u.achievements }, { "limitedItemHistory", u.limited }, { "presentGachaHistory", u.presents },
-                { "obtainMedal", new int[0] }, { "itemInvBuyCount", u.itemInvBuyCount }, { "followerInvBuyCount", u.followerInvBuyCount }
+                { "obtainMedal", u.stageClears.Keys.Select(s => Num(Cell("kingdomstagesetup", "istageindex", s, "imedalindex"), -1)).Where(m => m > 0).Distinct().ToArray() }, { "itemInvBuyCount", u.itemInvBuyCount }, { "followerInvBuyCount", u.followerInvBuyCount }
             };
             foreach (KeyValuePair<string, int> kv in u.res.Concat(u.lv))
                 d[kv.Key] = kv.Value;
@@ -341,11 +343,18 @@ namespace GameServer
                 return No(1000, "부적절한 인수입니다.");
             int grade = Math.Max(a.grade, b.grade);
             int index = Pick(Kind(a.index), grade + 1, grade + 1);
-            if (index == 0 || !Pay(r.u, res, 100 * grade))
+            if (index == 0 || !Pay(r.u, res, MixCost(a, b)))
                 return No(1103, "합성에 필요한 재화가 충분하지 않거나 합성 한계등급을 초과하는 요청입니다.");
             Drop(r.u, a.key);
             Drop(r.u, b.key);
             return Give(r.u, index).Json();
+        }
+
+        // 합성·강화 비용: 화면이 보여 주는 것과 같은 *strengthen 시트의 두 등급 합 행
+        static int MixCost(Piece a, Piece b)
+        {
+            string kind = Kind(a.index), col = kind == "follower" ? "imixcost" : kind == "armor" ? "iarmororcost" : "iarmscost";
+            return Num(Cell(kind == "follower" || kind == "armor" ? kind + "strengthen" : "armsstrengthen", "imixclass", a.grade + b.grade, col), 100 * Math.Max(a.grade, b.grade));
         }
 
         // 등급이 높은 쪽이 강화되고 다른 쪽은 재료로 사라진다
@@ -356,7 +365,7 @@ namespace GameServer
             if (a == null || b == null || a == b)
                 return No(1000, "부적절한 인수입니다.");
             Piece main = b.grade > a.grade ? b : a;
-            if (main.strengthen >= main.maxStrengthen || !Pay(r.u, res, 50 * main.grade))
+            if (main.strengthen >= main.maxStrengthen || !Pay(r.u, res, MixCost(a, b)))
                 return No(1103, "더이상 강화할 수 없거나 강화에 필요한 재화가 충분하지 않습니다.");
             Drop(r.u, (main == a ? b : a).key);
             main.strengthen++;
@@ -638,9 +647,9 @@ namespace GameServer
         }
 
         // 우편: type 은 RewardType (0 무기, 1 방어구, 2 장신구, 3 추종자, 4 다이아, 5 골드, 6 명예, 7 약탈권, 8 회복약)
-        static void Send(User u, int type, int index, int count)
+        static void Send(User u, string subject, int type, int index, int count)
         {
-            u.mails.Add(new Mail { key = "mail:" + ++serial, type = type, index = index, count = count });
+            u.mails.Add(new Mail { key = "mail:" + ++serial, subject = subject, type = type, index = index, count = count, regDate = Now() });
         }
 
         static object Receive(Req r)
@@ -665,9 +674,12 @@ namespace GameServer
             r.u.achievements.Add(index);
             int type = Num(Cell("achievementreward", "achevementindex", index, "irewardtype"), -1);
             if (type == -1)
-                Send(r.u, Num(Cell("achievementreward", "achevementindex", index, "irewardtype2"), 4), 0, Num(Cell("achievementreward", "achevementindex", index, "ireward"), 10));
+                Send(r.u, "업적 보상", Num(Cell("achievementreward", "achevementindex", index, "irewardtype2"), 4), 0, Num(Cell("achievementreward", "achevementindex", index, "ireward"), 10));
             else
-                Send(r.u, type, Num(Cell("achievementreward", "achevementindex", index, "irewardindex"), 0), 1);
+            {
+                int reward = Num(Cell("achievementreward", "achevementindex", index, "irewardindex"), 0);
+                Send(r.u, "업적 보상", type, type < 4 ? reward : 0, type < 4 ? 1 : reward);
+            }
             return "1";
         }
 
@@ -680,7 +692,7 @@ namespace GameServer
             if (pay < 4 || pay >= rewardRes.Length || !Pay(r.u, rewardRes[pay], Num(Cell("limitededition", "index", index, "ipayquantity"), 0)))
                 return No(1081, "구매에 필요한 재화가 부족합니다.");
             r.u.limited.Add(index);
-            Send(r.u, Num(Cell("limitededition", "index", index, "iitemtype"), 5), Num(Cell("limitededition", "index", index, "iitemindex"), 0),
+            Send(r.u, "한정 판매", Num(Cell("limitededition", "index", index, "iitemtype"), 5), Num(Cell("limitededition", "index", index, "iitemindex"), 0),
                 Num(Cell("limitededition", "index", index, "iexchangequantity"), 1));
             return "1";
         }

@@ -39,8 +39,9 @@ namespace GameServer
 
     public class Mail
     {
-        public string key;
+        public string key, subject;
         public int type, index, count;
+        public long regDate;
     }
 
     public class PlunderLog

@@ -1,17 +1,142 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
+using REST;
 using UnityEngine;
 using Xunit;
 
+// 영지 화면·성(영지/건물 레벨업)·금광: 로그인해서 플레이어의 버튼으로 서버 스탠드인까지 간다.
 public class KingdomTests
 {
-    [Fact]
-    public void Explore()
+    const string Popup = "GameScene/UI Root/PopUpUI/TextPopup21000";
+    const string Castle = "Castle UI Root/Castle/";
+    const string Line = "GoldMine/Production Mine_AA_1/";
+
+    // 가입하고, 로그인 전에 서버의 사용자 상태를 setup으로 바꾼 뒤(튜토리얼은 모두 마침) 영지로 들어간다.
+    static void Enter(string id, Action<GameServer.User> setup)
     {
         TestGame.Boot();
-        TestGame.Join("kexp", true);
-        TestGame.Run("frames 100");
-        Console.WriteLine("SCENE " + Application.loadedLevelName);
-        Console.WriteLine(Program.Show("GameScene/UI Root/MainUI"));
-        Console.WriteLine(Program.Show("GameScene/UI Root/ResourceTap"));
+        string form = "type LoginScene/UI Root/Login/B_Creat_Account/JoinLabel/";
+        TestGame.Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput " + id, form + "PWInput pass1234", form + "PWChkInput pass1234",
+            "send LoginScene Join");
+        foreach (string index in TutorialManager.My.tutorialDic.Keys)
+        {
+            CLogicClients.Instance.simulate("user/tutorial/update/", HTTPMethod.PUT, new Dictionary<string, string> { { "index", index } });
+        }
+        setup(CLogicClients.Instance.userinfo);
+        TestGame.Run("send LoginScene Login", "frames 160");
+    }
+
+    // 버튼을 누르고 서버의 HTTP 응답이 메인 루프에 올 때까지 프레임을 돌린다.
+    static void Press(string path)
+    {
+        TestGame.Run("send " + path + " OnClick");
+        for (int i = 0; i < 6; i++)
+        {
+            Thread.Sleep(100);
+            TestGame.Run("frames 2");
+        }
+    }
+
+    static string Text(string path)
+    {
+        return TestGame.Find(path).GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void KingdomScreenShowsTheServersResources()
+    {
+        Enter("kingdom3", u => { u.res["gold"] = 12345; u.res["diamond"] = 0; u.fameRatings = 77; });
+        string res = "GameScene/UI Root/MainUI/Sprite/ResourceTap/";
+        Assert.Equal("12,345", Text(res + "gold"));
+        Assert.Equal("1,000", Text(res + "famePoind"));
+        Assert.Equal("0", Text(res + "diamond"));
+        Assert.Equal("5", Text(res + "plunderTicket"));
+        Assert.Equal("77", Text("GameScene/UI Root/MainUI/Sprite/User_Info/Anchor_TopLeft/UserInfo/Fame"));
+    }
+
+    [Fact]
+    public void CastleBuildsWithBuildPointsUntilTheCapAndRefusesWithoutThem()
+    {
+        Enter("kingdom4", u => { });
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
+        Assert.Equal("x4", Text(Castle + "BuildPoint/PointLabel"));
+
+        Press(Castle + "Tap_A/Tap_A_Button_ON");
+        Assert.Equal("Lv2/2", Text(Castle + "Tap_A/LVLabel"));
+        Assert.False(TestGame.Find(Castle + "Tap_A/Tap_A_Button_ON").activeSelf);
+        Press(Castle + "Tap_D/Tap_D_Button_ON");
+        Assert.Equal("x0", Text(Castle + "BuildPoint/PointLabel"));
+        Assert.Equal(2, CLogicClients.Instance.userinfo.lv["mineLevel"]);
+
+        Press(Castle + "Tap_B/Tap_B_Button_ON");
+        Assert.Equal("건설 포인트가 부족합니다.", Text(Popup + "/Label"));
+        Assert.Equal("Lv1/2", Text(Castle + "Tap_B/LVLabel"));
+        Assert.Equal(1, CLogicClients.Instance.userinfo.lv["castleGateLevel"]);
+
+        Press(Castle + "Bar_Back/Button_Repair");
+        Assert.Contains("MAX", Text(Popup + "/Label"));
+        Press(Castle + "Info/Button_Up_ON");
+        Assert.Equal("영지레벨업이 가능한 진행단계가 아닙니다.", Text(Popup + "/Label"));
+        Assert.Equal(1, CLogicClients.Instance.userinfo.territoryLevel);
+    }
+
+    [Fact]
+    public void TerritoryLevelUpStartsAndQuickBuildFinishesItForDiamonds()
+    {
+        Enter("kingdom5", u => { u.territoryLevel = 3; u.fameRatings = 5000; u.plunderCount = 10; u.res["gold"] = 20000; });
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
+        Assert.Equal("LV1 영지", Text("Castle UI Root/Title/Label"));
+
+        Press(Castle + "Info/Button_Up_ON");
+        Assert.Equal(4000, CLogicClients.Instance.userinfo.res["gold"]);
+        Assert.True(TestGame.Find(Castle + "Castle_InfoFrame").activeSelf);
+        Assert.Equal("20", Text(Castle + "Castle_InfoFrame/QuickBuildDia/DLabel"));
+
+        Press(Castle + "Castle_InfoFrame/QuickBuildDia");
+        TestGame.Run("frames 60");
+        Assert.Equal(4, CLogicClients.Instance.userinfo.territoryLevel);
+        Assert.Equal(30, CLogicClients.Instance.userinfo.res["diamond"]);
+        Assert.Equal("LV2 영지", Text("Castle UI Root/Title/Label"));
+        Assert.Equal("99010004", UserData.userInfo.myTerritoryIndex);
+    }
+
+    [Fact]
+    public void GoldMineGathersWhatTheMinersDugAndExtendsTheStorage()
+    {
+        Enter("kingdom6", u =>
+        {
+            CLogicClients.Instance.simulate("user/mine/follower/default/", HTTPMethod.POST, null);
+            CLogicClients.Instance.simulate("user/follower/", HTTPMethod.POST, new Dictionary<string, string> { { "index", "99050004" } });
+        });
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonB OnClick", "frames 40");
+        Assert.Equal("0/2000", Text(Line + "GoldGuage/Label"));
+
+        // 집을 눌러 광부 팝업: 두더지(광부)를 고르고 첫 자리에 둔다
+        string popup = "GameScene/UI Root/BrisaDex/GoldMineUI/GoldMinePopup/";
+        TestGame.Run("send " + Line + "House OnClick", "send " + popup + "Scroll View/Scroll ItemParent/itemRow1/itemSlot1 OnClick");
+        Press(popup + "PopupBottom/BottomItemSlot1");
+        TestGame.Run("send " + popup + "BackButton OnClick");
+        Assert.NotEqual("", CLogicClients.Instance.userinfo.mines[0].followers[0]);
+
+        Press(Line + "Cart");
+        Assert.True(TestGame.Find("GameScene/UI Root/BrisaDex/GoldMineUI/Toast").activeSelf);
+
+        CLogicClients.Instance.userinfo.mines[0].gatherTime -= 10 * 60000;
+        Press(Line + "Cart");
+        Assert.Equal("+50", Text(Line + "GoldGuage/GoldFontEffect"));
+        Assert.Equal("5,050", Text("GameScene/UI Root/BrisaDex/ResourceTap/ResourceTap/Gold/GLabel"));
+
+        Press(Line + "Cart/Extention");
+        Press(Popup + "/TextPopupButton1");
+        TestGame.Run("frames 50");
+        Assert.Equal("0/4000", Text(Line + "GoldGuage/Label"));
+        Assert.Equal("4,050", Text("GameScene/UI Root/BrisaDex/ResourceTap/ResourceTap/Gold/GLabel"));
+
+        CLogicClients.Instance.userinfo.res["gold"] = 100;
+        Press(Line + "Cart/Extention");
+        Press(Popup + "/TextPopupButton1");
+        Assert.Equal("저장고 확장에 필요한 골드가 부족합니다.", Text(Popup + "/Label"));
+        Assert.Equal(2, CLogicClients.Instance.userinfo.mines[0].storageLevel);
     }
 }

@@ -1,0 +1,59 @@
+using UnityEngine;
+using Xunit;
+
+public class DataTests
+{
+    static string Label(string path)
+    {
+        return TestGame.Find(path).GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void IntroReadsItsLinesByIndexAndFollowsTheLanguageSwitch()
+    {
+        TestGame.Boot();
+        TestGame.Join("data1", false);
+        string intro = "LoginScene/UI Root/Intro";
+        Assert.True(TestGame.Find(intro).activeSelf);
+        Assert.Equal("일곱 왕국이 하나였던 시절이 있었다.", Label(intro + "/Intro_TextLabel"));
+
+        // Option이 하듯 언어를 영어로 바꾸면 다음 줄과 코드 안 문장이 영어로 나온다
+        Option option = TestGame.Find("GameScene/UI Root/Option").GetComponent<Option>();
+        option.mainOptionButtonEvent(new GameObject("Tlanslation_Eng_"));
+        TestGame.Run("send " + intro + " touch");
+        Assert.Equal("When the armies of chaos swept the continent, the kingdom fell.", Label(intro + "/Intro_TextLabel"));
+        Assert.Equal("Logging in", LanguageMgr._Instance.getInCodeLanguageString("로그인 중"));
+        Assert.Equal("번역 없는 문장", LanguageMgr._Instance.getInCodeLanguageString("번역 없는 문장"));
+
+        // 4줄(88020001의 행 수)을 다 보이면 더 넘어가지 않고 닉네임 창이 뜬다
+        TestGame.Run("send " + intro + " touch", "send " + intro + " touch", "send " + intro + " touch");
+        Assert.Equal("Your name shall begin the new kingdom.", Label(intro + "/Intro_TextLabel"));
+        TestGame.Run("frames 150");
+        Assert.True(TestGame.Find("LoginScene/UI Root/NickName").activeSelf);
+
+        option.mainOptionButtonEvent(new GameObject("Tlanslation_Kor_"));
+        Assert.Equal("로그인 중", LanguageMgr._Instance.getInCodeLanguageString("로그인 중"));
+    }
+
+    [Fact]
+    public void CastleShowsTheNextLevelsConditionsFromTheTerritorySheet()
+    {
+        TestGame.Boot();
+        TestGame.Join("data2", true);
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
+        Assert.Equal("Castle", Application.loadedLevelName);
+        // 1레벨 영지의 다음 행(99010002): 명성 조건 200, 약탈 2회; 광산 2레벨 건설 포인트 2
+        string castle = "Castle UI Root/Castle/";
+        Assert.Equal("200", Label(castle + "Info/ResourceTab/Honor/Label"));
+        Assert.Equal("2회", Label(castle + "Info/ResourceTab/Plunder/Label"));
+        Assert.Equal("2", Label(castle + "Tap_D/CostLabel"));
+
+        // 없는 키, 없는 행, 없는 시트는 빈 값
+        AutoXmlParser data = AutoXmlParser.Instance;
+        Assert.Equal(-1, data.sheetAttributeFind("territory", "idataindex", "99010099"));
+        Assert.Equal(string.Empty, data.getAttributeFind("territory", "idataindex", "99010099", "igolduseup"));
+        Assert.Equal(string.Empty, data.getXmlAttributeIndexItem("88020001", "sdialogue", 4));
+        Assert.False(data.xmlAttributeItemContain("setitem", "iarmdataindex", "99020001"));
+        Assert.Equal(0, data.getSheetAttributeCount("nosuchsheet"));
+    }
+}

@@ -1,0 +1,177 @@
+using System.Collections.Generic;
+using System.Threading;
+using REST;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+    const string UI = "GameScene/UI Root/";
+    const string Menu = UI + "MainUI/Sprite/temp/";
+
+    // 가입하고, 서버에 튜토리얼을 마치고 닉네임을 정하고 setup을 부른 뒤 로그인해 영지로 간다.
+    static void Kingdom(string nick, System.Action setup)
+    {
+        TestGame.Boot();
+        string form = "type LoginScene/UI Root/Login/B_Creat_Account/JoinLabel/";
+        TestGame.Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput " + nick, form + "PWInput pass1234", form + "PWChkInput pass1234",
+            "send LoginScene Join");
+        foreach (string index in TutorialManager.My.tutorialDic.Keys)
+        {
+            Call("user/tutorial/update/", "index", index);
+        }
+        Call("user/info/nickname/", "nickname", nick);
+        if (setup != null)
+        {
+            setup();
+        }
+        TestGame.Run("send LoginScene Login", "frames 60", "frames 100");
+    }
+
+    // 네트워크 응답을 기다리며 프레임을 돌린다.
+    static void Until(System.Func<bool> done)
+    {
+        for (int i = 0; i < 250 && !done(); i++)
+        {
+            Thread.Sleep(20);
+            Engine.Frame();
+        }
+    }
+
+    static string Call(string route, string key, string value)
+    {
+        return CLogicClients.Instance.simulate(route, HTTPMethod.POST, new Dictionary<string, string> { { key, value } });
+    }
+
+    static string Text(string path)
+    {
+        UILabel label = TestGame.Find(path).GetComponent<UILabel>();
+        return label == null ? null : label.text;
+    }
+
+    static string Popup()
+    {
+        return Text(UI + "PopUpUI/TextPopup21000/Label");
+    }
+
+    [Fact]
+    public void ProfileShowsTheLeaderboardsOfTheServer()
+    {
+        Kingdom("ranker", () => Call("user/plunder/result/", "isSuccess", "1"));
+        TestGame.Run("send " + UI + "MainUI/Sprite/User_Info OnClick", "frames 20");
+        string profile = UI + "SI_UI/Popup_Profile/";
+        Assert.Equal("ranker", Text(profile + "Page1/NameBox/NickLabel"));
+        Assert.Equal("20", Text(profile + "Page1/Label/UserRankingLabel_1"));
+        Assert.Equal("2 위", Text(profile + "Page1/Label/UserRankingLabel_2"));
+        Assert.Equal("1 위", Text(profile + "Page1/Label/PlunderRankingLabel_2"));
+
+        TestGame.Run("send " + profile + "Left_Menu/Button3 OnClick");
+        Transform grid = TestGame.Find(profile + "Page3/Scroll View/Grid").transform;
+        Assert.Equal(2, grid.childCount);
+        Assert.Equal("Guard", grid.GetChild(0).FindChild("NickLabel").GetComponent<UILabel>().text);
+        Assert.Equal("2 위", Text(profile + "Page3/UserTap/RankLabel"));
+        Assert.Equal("Mark_trophy2", TestGame.Find(profile + "Page3/UserTap/Trophy").GetComponent<UISprite>().spriteName);
+
+        TestGame.Run("send " + profile + "Left_Menu/Button4 OnClick");
+        Assert.Equal("Mark_trophy1", TestGame.Find(profile + "Page4/UserTap/Trophy").GetComponent<UISprite>().spriteName);
+        Assert.Equal(1, TestGame.Find(profile + "Page4/Scroll View/Grid").transform.childCount);
+        TestGame.Run("send " + profile + "OK OnClick");
+        Assert.False(TestGame.Find(profile).activeSelf);
+    }
+
+    [Fact]
+    public void AchievementRewardArrivesInTheMailBox()
+    {
+        Kingdom("medal1", () => Call("user/kingdom/stage/clear/", "s_idx", "111103"));
+        string rows = UI + "SI_UI/Achievement/Scroll View/Grid/";
+        TestGame.Run("send " + Menu + "Button_Record OnClick");
+        Assert.Equal("Achievement_Reward", TestGame.Find(rows + "0/Reward").GetComponent<UISprite>().spriteName);
+        Assert.Equal("Achievement_Reward_", TestGame.Find(rows + "1/Reward").GetComponent<UISprite>().spriteName);
+        TestGame.Run("send " + rows + "1/Reward OnClick");
+        Assert.True(TestGame.Find(rows + "1/Reward").activeSelf);
+        TestGame.Run("send " + rows + "0/Reward OnClick");
+        Assert.False(TestGame.Find(rows + "0/Reward").activeSelf);
+        Assert.Equal("아이템이 우편함으로 발송되었습니다.", Popup());
+        Assert.Equal(string.Empty, Call("user/achievement/reward/", "index", "1"));
+
+        string mail = UI + "SI_UI/MailBox/Popup/Scroll View/Grid/";
+        TestGame.Run("send " + UI + "SI_UI/Achievement/Close OnClick", "send " + Menu + "Button_Mail OnClick");
+        Assert.Equal("업적 보상", Text(mail + "0/TextLabel"));
+        Assert.Equal("x50", Text(mail + "0/CntLabel"));
+        Assert.Equal("7일 남음", Text(mail + "0/TimeLabel"));
+        TestGame.Run("send " + mail + "0 OnTouch", "frames 1");
+        Assert.Equal(100, UserData.userInfo.resourcesGet(ResourcesName.diamond));
+        Assert.Equal("아이템을 수령하였습니다.", Popup());
+        Assert.Null(TestGame.Find(mail + "0"));
+        TestGame.Run("send " + UI + "SI_UI/MailBox/Close OnClick", "send " + Menu + "Button_Mail OnClick", "frames 1");
+        Assert.Equal(0, TestGame.Find(mail.TrimEnd('/')).transform.childCount);
+    }
+
+    [Fact]
+    public void LimitedEditionIsBoughtIntoTheMailAndRefusedWithoutDiamonds()
+    {
+        Kingdom("shopper", () =>
+        {
+            Call("user/kingdom/stage/clear/", "s_idx", "111103");
+            Call("user/achievement/reward/", "index", "1");
+            Call("user/mail/receive/", "m_key", JsonParser.jsonArrayReader(Call("user/mail/", "", ""))[0]["m_key"].ToString());
+        });
+        string popup = UI + "SI_UI/PopupLimited/";
+        Assert.Equal(100, UserData.userInfo.resourcesGet(ResourcesName.diamond));
+        TestGame.Run("send " + UI + "MainUI/Sprite/LimitedEdition/Limited_1 OnTouch", "send " + popup + "Button_Buy OnClick");
+        Assert.Equal("아이템을 구매하시겠습니까?", Popup());
+        TestGame.Run("send " + UI + "PopUpUI/TextPopup21000/TextPopupButton1 OnClick");
+        Until(() => Popup() == "아이템이 우편함으로 발송되었습니다.");
+        Assert.Equal("아이템이 우편함으로 발송되었습니다.", Popup());
+        Assert.Equal(0, UserData.userInfo.resourcesGet(ResourcesName.diamond));
+        Assert.Equal(string.Empty, Call("user/shop/limitedItem/", "index", "1"));
+        TestGame.Run("send " + UI + "PopUpUI/TextPopup21000/TextPopupButton3 OnClick", "send " + Menu + "Button_Mail OnClick");
+        Assert.Equal("Weapon_05", TestGame.Find(UI + "SI_UI/MailBox/Popup/Scroll View/Grid/0/Icon").GetComponent<UISprite>().spriteName);
+
+        TestGame.Run("send " + UI + "MainUI/Sprite/LimitedEdition/Limited_2 OnTouch", "send " + popup + "Button_Buy OnClick");
+        Assert.Equal("다이아가 부족합니다", Popup());
+    }
+
+    [Fact]
+    public void NoticePublishedToTheTopicShowsOnTheNoticeLabel()
+    {
+        Kingdom("listener", null);
+        Assert.NotNull(NoticeManager.listMqttMsg);
+        NoticeManager.MQTTSend("서버 점검 안내");
+        Until(() => Text(UI + "MainUI/Sprite/Chat/ChatA/Clipping/view/UserName") == "서버 점검 안내");
+        Assert.Equal("서버 점검 안내", Text(UI + "MainUI/Sprite/Chat/ChatA/Clipping/view/UserName"));
+    }
+
+    [Fact]
+    public void OptionsSwitchLanguageAndSound()
+    {
+        Kingdom("options", null);
+        string buttons = UI + "Option/Popup_OptionMain/Button/";
+        TestGame.Run("send " + Menu + "OptionL OnClick");
+        Assert.Equal("options", Text(UI + "Option/Popup_OptionMain/LabelSet/NickName"));
+        Assert.True(TestGame.Find(buttons + "Tlanslation_Kor").activeSelf);
+        TestGame.Run("send " + buttons + "Tlanslation_Eng_ OnClick", "send " + buttons + "BgmButton OnClick");
+        Assert.True(TestGame.Find(buttons + "Tlanslation_Eng").activeSelf);
+        Assert.False(TestGame.Find(buttons + "Tlanslation_Kor").activeSelf);
+        Assert.Equal("Not enough diamonds", LanguageMgr._Instance.getInCodeLanguageString("다이아가 부족합니다"));
+        Assert.False(UserData.UserSaveData.Bgm);
+        Assert.Equal("OptionP_ButtonOff", TestGame.Find(buttons + "BgmButton").GetComponent<UISprite>().spriteName);
+        TestGame.Run("send " + buttons + "Tlanslation_Kor_ OnClick", "send " + buttons + "Close OnClick");
+        Assert.Equal("다이아가 부족합니다", LanguageMgr._Instance.getInCodeLanguageString("다이아가 부족합니다"));
+        Assert.False(TestGame.Find(UI + "Option/Popup_OptionMain").activeSelf);
+    }
+
+    [Fact]
+    public void AttendanceTabsShowOneGradeAtATime()
+    {
+        Kingdom("attender", null);
+        string attend = UI + "SI_UI/Popup_Attend/";
+        TestGame.Find(attend.TrimEnd('/')).SetActive(true);
+        Assert.True(TestGame.Find(attend + "1_King").activeSelf);
+        TestGame.Run("send " + attend + "Knight_Off OnClick");
+        Assert.True(TestGame.Find(attend + "3_Knight").activeSelf);
+        Assert.False(TestGame.Find(attend + "1_King").activeSelf);
+        TestGame.Run("send " + attend + "Close OnClick");
+        Assert.False(TestGame.Find(attend.TrimEnd('/')).activeSelf);
+    }
+}
