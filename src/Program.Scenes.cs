@@ -145,6 +145,9 @@ public static partial class Program
         {
             Button(optionBattle, "Button/" + button, option, "battleOptionButtonEvent");
         }
+        Button(optionBattle, "Button/Button1", option, "backHome");
+        Button(optionBattle, "Button/Button2", option, "reStart");
+        Button(optionBattle, "Button/Button3", option, "goLastWorldMap");
         BuildMainUI(Off(ui, "MainUI"));
 
         GameObject popup = Off(ui, "PopUpUI");
@@ -157,6 +160,13 @@ public static partial class Program
         {
             Button(popup.transform, "TextPopup21000/TextPopupButton" + i, popup, "popupButtonEvent");
         }
+        GameObject charge = Node(popup.transform, "Charge");
+        charge.AddComponent<Charge_Popup>();
+        for (int i = 1; i <= 12; i++)
+        {
+            Button(charge.transform, i.ToString(), charge, "OnTouch");
+        }
+        Button(charge.transform, "Close", charge, "CloseTouch");
         foreach (string star in new[] { "Star_A", "Star_B", "Star_C", "Star_D", "Star_E" })
         {
             Node(popup.transform, "Fallower_Popup_Cha/Main/Star/" + star);
@@ -178,7 +188,15 @@ public static partial class Program
         }
         Button(popup.transform, "Item_Popup/ResultButton/Back", armory, "ResultBackTouch");
         Button(popup.transform, "Item_Popup/ResultButton/Reset", armory, "ResultRetryTouch");
-        Off(dex, "ArmoryUI/Blacksmith_B/B_Popup").AddComponent<B_Popup>();
+        GameObject smithMix = Off(dex, "ArmoryUI/Blacksmith_B/B_Popup");
+        Button(smithMix.transform, "TargetItemA", smithMix, "B_PopupMixTargetTouch");
+        Button(smithMix.transform, "TargetItemB", smithMix, "B_PopupMixTargetTouch");
+        Button(smithMix.transform, "ButtonMix", smithMix, "B_PopupMixEvoButtonTouch");
+        for (int i = 1; i <= 5; i++)
+        {
+            Button(smithMix.transform, "Scroll View/Scroll ItemParent/itemRow1/ItemSlot" + i, smithMix, "B_PopupItemTouch");
+        }
+        smithMix.AddComponent<B_Popup>();
         BuildAltarUI(Off(dex, "AltarUI").AddComponent<AltarUI>().gameObject, popup.transform);
         Off(dex, "DefenseDeckUI").AddComponent<DefenceDeckUI>();
         Off(dex, "DefenseDeckUI/Tower_Popup").AddComponent<Tower_Popup>();
@@ -412,7 +430,7 @@ public static partial class Program
         }
     }
 
-    // 숙소: 메뉴 탭, 스탯 네 줄(+, -, 저장, 취소), 대표 영웅 버튼.
+    // 숙소: 메뉴 탭, 스탯 네 줄(+, -, 저장, 취소), 대표 영웅 버튼, 가방 한 줄과 판매 버튼.
     static void BuildLodge(GameObject lodge)
     {
         lodge.AddComponent<Lodge>();
@@ -422,6 +440,11 @@ public static partial class Program
             Node(lodge.transform, "Lodge_Menu/MenuButton/ON_Button_" + tab).AddComponent<UISprite>().spriteName = "LodgeMenu_A";
         }
         Button(lodge.transform, "Lodge_Menu/UserInfo/LeadButton", lodge, "charLeadSet");
+        Button(lodge.transform, "Lodge_Menu/1_Inventory/Serve_Inventory/Info/sell", lodge, "itemSell");
+        for (int i = 1; i <= 5; i++)
+        {
+            Button(lodge.transform, "Lodge_Menu/1_Inventory/Serve_Inventory/Scroll View/Scroll ItemParent/itemRow1/None_Fllower" + i, lodge, "inventoryItemTouch");
+        }
         Transform status = Node(lodge.transform, "Lodge_Menu/2_Status/Serve_Status").transform;
         foreach (string stat in new[] { "STR", "CON", "CHA", "INT" })
         {

@@ -89,4 +89,76 @@ public class HeroTests
         Assert.Equal("5", Label("GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/2_Status/Serve_Status/InvenMark/ST"));
         Assert.Equal("LV.1", Label("GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/UserInfo/Info/LV"));
     }
+
+    [Fact]
+    public void ForgeMixesTwoNewWeaponsForTheSheetCostThenHasNothingToMix()
+    {
+        Kingdom("forge2");
+        string armory = "GameScene/UI Root/BrisaDex/ArmoryUI/", mix = armory + "Blacksmith_B/B_Popup/", row = mix + "Scroll View/Scroll ItemParent/itemRow1/";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge01 OnClick", "frames 60",
+            "send " + armory + "Blacksmith_A/ButtonA/NormalWeaponA OnClick", "frames 200", "send " + Popup + "Item_Popup/ResultButton/Reset OnClick", "frames 200",
+            "send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100", "send Forge/Char/Forge02 OnClick", "frames 60",
+            "send " + armory + "Blacksmith_B/A_Menu/MixBS_Weapon OnClick", "frames 20");
+        int[] fresh = Enumerable.Range(0, 5).Where(i => UserData.userInfo.hasItem[i]?.UseCharIndex == 0).ToArray();   // 창이 정렬한 뒤 새 무기 둘의 자리
+        TestGame.Run("send " + row + "ItemSlot" + (fresh[0] + 1) + " OnClick", "send " + mix + "TargetItemB OnClick", "send " + row + "ItemSlot" + (fresh[1] + 1) + " OnClick");
+        Item a = UserData.userInfo.hasItem[fresh[0]], b = UserData.userInfo.hasItem[fresh[1]];
+        int ga = int.Parse(SelsaTra.getItemGradeForXmlSheet(a.Dataindex.ToString())), gb = int.Parse(SelsaTra.getItemGradeForXmlSheet(b.Dataindex.ToString()));
+        string cost = AutoXmlParser.Instance.getAttributeFind("armsstrengthen", "imixclass", (ga + gb).ToString(), "iarmscost");
+        Assert.Equal(cost, Label(mix + "Gold/GLabel"));
+        Assert.Equal(ga == gb ? "BSButton_B" : "BSButton_C", TestGame.Find(mix + "ButtonMix").GetComponent<UISprite>().spriteName);
+        TestGame.Run("send " + mix + "ButtonMix OnClick", "frames 300");
+        Assert.Equal(3000 - int.Parse(cost), UserData.userInfo.resourcesGet(ResourcesName.gold));
+        if (ga == gb)   // 합성: 둘 다 사라지고 한 등급 위의 무기 하나
+        {
+            Assert.DoesNotContain(UserData.userInfo.hasItem, i => i == a || i == b);
+            Assert.Contains(UserData.userInfo.hasItem, i => i != null && SelsaTra.getItemGradeForXmlSheet(i.Dataindex.ToString()) == (ga + 1).ToString());
+        }
+        else            // 강화: 높은 등급이 강화되고 낮은 쪽은 재료로 사라진다
+        {
+            Item main = ga > gb ? a : b;
+            Assert.Equal(1, main.EvolutionCount);
+            Assert.DoesNotContain(UserData.userInfo.hasItem, i => i == (main == a ? b : a));
+        }
+        int gold = UserData.userInfo.resourcesGet(ResourcesName.gold);
+        TestGame.Run("send " + mix + "ButtonMix OnClick", "frames 20");   // 고른 것이 없으면 아무 일도 없다
+        Assert.Equal(gold, UserData.userInfo.resourcesGet(ResourcesName.gold));
+    }
+
+    [Fact]
+    public void LodgeStatPlusSavesToTheServerAndStopsAtTheStatPoints()
+    {
+        Kingdom("lodge2");
+        string status = "GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/2_Status/Serve_Status/";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
+            "send GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/MenuButton/ON_Button_B OnClick", "frames 10");
+        for (int i = 0; i < 6; i++)
+        {
+            TestGame.Run("send " + status + "StatSet/Stat_STR/+ OnClick");
+        }
+        Assert.Equal("5", Label(status + "StatSet/Stat_STR/add"));   // 여섯 번째는 스탯 포인트가 모자라 거절
+        TestGame.Run("send " + status + "StatSet/Stat_STR/- OnClick", "send " + status + "InvenMark/saveButton OnClick", "frames 40");
+        Assert.Equal(1, UserData.userInfo.resourcesGet(ResourcesName.stPoint));
+        Assert.Equal("1", Label(status + "InvenMark/ST"));
+    }
+
+    [Fact]
+    public void LodgeSellsAnUnequippedItemForTheSheetPriceButNotAnEquippedOne()
+    {
+        Kingdom("lodge3");
+        string armory = "GameScene/UI Root/BrisaDex/ArmoryUI/", inv = "GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/1_Inventory/Serve_Inventory/";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge01 OnClick", "frames 60",
+            "send " + armory + "Blacksmith_A/ButtonA/NormalWeaponA OnClick", "frames 200", "send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100",
+            "send " + armory + "BackButton OnClick", "frames 120", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
+            "send GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/MenuButton/ON_Button_A OnClick", "frames 10", "send " + inv + "Info/sell OnClick");
+        Assert.Equal("3/50", Label(inv + "Label"));
+        int equipped = UserData.userInfo.hasItem.FindIndex(i => i != null && i.UseCharIndex > 0), fresh = UserData.userInfo.hasItem.FindIndex(i => i != null && i.UseCharIndex == 0);
+        Item item = UserData.userInfo.hasItem[fresh];
+        TestGame.Run("send " + inv + "Scroll View/Scroll ItemParent/itemRow1/None_Fllower" + (equipped + 1) + " OnClick");
+        Assert.Equal("Lodge_CancelButton", TestGame.Find(inv + "Info/sell").GetComponent<UISprite>().spriteName);   // 착용 중인 것은 목록에 들지 않는다
+        TestGame.Run("send " + inv + "Scroll View/Scroll ItemParent/itemRow1/None_Fllower" + (fresh + 1) + " OnClick", "send " + inv + "Info/sell OnClick", "frames 20");
+        string grade = AutoXmlParser.Instance.getAttributeFind("arms", "iitemdataindex", item.Dataindex.ToString(), "iclass");
+        Assert.Equal(4000 + int.Parse(AutoXmlParser.Instance.getAttributeFind("price", "iclass", grade, "iarms")), UserData.userInfo.resourcesGet(ResourcesName.gold));
+        Assert.DoesNotContain(item, UserData.userInfo.hasItem);
+        Assert.Equal("2/50", Label(inv + "Label"));
+    }
 }

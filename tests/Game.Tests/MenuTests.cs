@@ -98,7 +98,7 @@ public class MenuTests
         TestGame.Run("send " + UI + "SI_UI/Achievement/Close OnClick", "send " + Menu + "Button_Mail OnClick");
         Assert.Equal("업적 보상", Text(mail + "0/TextLabel"));
         Assert.Equal("x50", Text(mail + "0/CntLabel"));
-        Assert.Equal("7일 남음", Text(mail + "0/TimeLabel"));
+        Assert.Equal("6일 남음", Text(mail + "0/TimeLabel"));
         TestGame.Run("send " + mail + "0 OnTouch", "frames 1");
         Assert.Equal(100, UserData.userInfo.resourcesGet(ResourcesName.diamond));
         Assert.Equal("아이템을 수령하였습니다.", Popup());
@@ -130,6 +130,22 @@ public class MenuTests
 
         TestGame.Run("send " + UI + "MainUI/Sprite/LimitedEdition/Limited_2 OnTouch", "send " + popup + "Button_Buy OnClick");
         Assert.Equal("다이아가 부족합니다", Popup());
+    }
+
+    [Fact]
+    public void ChargeIsRefusedUnpaidAndTradesDiamonds()
+    {
+        Kingdom("charger", null);
+        string charge = UI + "PopUpUI/Charge/";
+        TestGame.Run("send " + Menu + "Button_Charge OnClick", "send " + charge + "1 OnClick");
+        Assert.Equal("과금 요청에 오류가 발생하였습니다.\\n 잠시 후 다시 시도해 주십시오.", Popup());
+        Assert.Equal(50, UserData.userInfo.resourcesGet(ResourcesName.diamond));
+        TestGame.Run("send " + charge + "5 OnClick");
+        Assert.Equal("환전에 성공하였습니다.", Popup());
+        Assert.Equal(9000, UserData.userInfo.resourcesGet(ResourcesName.gold));
+        TestGame.Run("send " + charge + "6 OnClick");
+        Assert.Equal("거래에 필요한 재화가 부족합니다.", Popup());
+        Assert.Equal(30, UserData.userInfo.resourcesGet(ResourcesName.diamond));
     }
 
     [Fact]

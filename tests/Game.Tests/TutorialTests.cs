@@ -1,29 +1,87 @@
-using System;
 using System.Collections.Generic;
+using System.Threading;
 using REST;
 using UnityEngine;
 using Xunit;
 
 public class TutorialTests
 {
-    [Fact]
-    public void Explore()
+    // HTTP 응답(LWClientApi)은 다른 스레드에서 오므로 프레임 사이에 잠깐 기다린다.
+    static void Wait(int frames)
     {
-        var w = new System.IO.StreamWriter("/tmp/tuto/out.txt") { AutoFlush = true };
-        Console.SetOut(w);
+        for (int i = 0; i < frames; i++)
+        {
+            Thread.Sleep(10);
+            TestGame.Run("frames 1");
+        }
+    }
+
+    [Fact]
+    public void NicknameQuestionAndStoryLeadIntoTheBattleTutorial()
+    {
+        TestGame.Boot();
+        TestGame.Join("rookie", false);
+        TestGame.Run("send LoginScene/UI Root/Intro touch", "send LoginScene/UI Root/Intro touch", "send LoginScene/UI Root/Intro touch", "frames 100",
+            "type LoginScene/UI Root/NickName/NickInput rookie", "send LoginScene onClickNickName", "frames 40",
+            "send Question Scene/UI Root/Question onClickQuestion", "frames 40");
+        Assert.Equal("지혜와 마법", TestGame.Find("Question Scene/UI Root/Question/questionB/QA_Label").GetComponent<UILabel>().text);
+        int followers = UserData.userInfo.hasMonster.Count;
+        TestGame.Run("send Question Scene/UI Root/Question/questionB OnClick", "frames 60");
+        Assert.Equal("Tutorial_001", Application.loadedLevelName);
+        Assert.Equal(followers + 1, UserData.userInfo.hasMonster.Count);
+
+        TestGame.Run("send Tutorial_001/UI Root/Skip OnClick", "frames 150");
+        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("missionstagesetup", "imissionindex", "511001", "icamproundsetup1"), Application.loadedLevelName);
+        Assert.True(BattleTutorialControll.isBattleTutorial);
+        Assert.Equal(new[] { "1000", "10000", "11000", "100000" }, UserData.userInfo.tutorialListInfo.ToArray());
+    }
+
+    [Fact]
+    public void TerritoryAndGoldMineTutorialsLeadIntoTheKingdom()
+    {
         TestGame.Boot();
         string form = "type LoginScene/UI Root/Login/B_Creat_Account/JoinLabel/";
-        TestGame.Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput tuto1", form + "PWInput pass1234", form + "PWChkInput pass1234", "send LoginScene Join");
+        TestGame.Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput veteran", form + "PWInput pass1234", form + "PWChkInput pass1234", "send LoginScene Join");
         foreach (string index in new[] { "1000", "10000", "11000", "100000", "150000" })
         {
             CLogicClients.Instance.simulate("user/tutorial/update/", HTTPMethod.PUT, new Dictionary<string, string> { { "index", index } });
         }
-        TestGame.Run("send LoginScene Login", "frames 60");
-        foreach (string c in (Environment.GetEnvironmentVariable("TUTO_CMDS") ?? "").Split(';'))
-        {
-            if (c.StartsWith("wait")) { for (int i = 0; i < int.Parse(c.Substring(5)); i++) { System.Threading.Thread.Sleep(10); TestGame.Run("frames 1"); } }
-            else if (c.StartsWith("dir")) SI_Mgr._Instance.OpenDirScene(c.Substring(4), () => Console.WriteLine("DIR END"));
-            else TestGame.Run(c);
-        }
+        TestGame.Run("send LoginScene Login", "frames 100");
+        Assert.Equal("TutorialTerritory1", Application.loadedLevelName);
+
+        TestGame.Run("send TutorialTerritory1 GoTerritoryTouch", "frames 250");
+        Assert.Equal("Lv1/2", TestGame.Find("Castle UI Root/Castle/Tap_A/LVLabel").GetComponent<UILabel>().text);
+        TestGame.Run("send Castle UI Root/Castle/Button_Back OnClick");
+        Wait(100);
+        Assert.Equal("TutorialGoldMine1", Application.loadedLevelName);
+        TestGame.Run("send TutorialGoldMine1 GoTerritoryTouch");
+        Wait(100);
+        Assert.Equal("TutorialGoldMine2", Application.loadedLevelName);
+
+        TestGame.Run("send TutorialGoldMine2/Production Mine_AA_1/House/Popup OnClick", "frames 100");
+        Assert.Equal("생산 1라인", TestGame.Find("GameScene/UI Root/BrisaDex/TutorialGoldMineUI/TutorialGoldMinePopup/MineLineName/Label").GetComponent<UILabel>().text);
+        TestGame.Run("send GameScene/UI Root/BrisaDex/TutorialGoldMineUI/TutorialGoldMinePopup/Filter OnClick", "frames 100",
+            "send GameScene/UI Root/BrisaDex/TutorialGoldMineUI/BackButton OnClick", "frames 100");
+        Assert.Equal(AutoXmlParser.Instance.getXmlAttributeIndexItem("territory", "iterritoryindex", 0), Application.loadedLevelName);
+        Assert.True(TestGame.Find("GameScene/UI Root/MainUI").activeSelf);
+        Assert.Contains("220000", UserData.userInfo.tutorialListInfo);
+        Assert.Contains("230000", UserData.userInfo.tutorialListInfo);
+    }
+
+    [Fact]
+    public void StorySceneOpensThroughTheLoaderAndHandsBackWhenItEnds()
+    {
+        TestGame.Boot();
+        TestGame.Join("reader", true);
+        TestGame.Run("frames 100");
+        bool ended = false;
+        SI_Mgr._Instance.OpenDirScene("D_88020004", () => ended = true);
+        TestGame.Run("frames 20");
+        Assert.NotNull(TestGame.Find("D_88020004"));
+        Assert.NotNull(Dir_Mgr._Instance);
+        TestGame.Run("send D_88020004/UI Root/Skip OnClick", "frames 80");
+        Assert.True(ended);
+        Assert.Null(TestGame.Find("D_88020004"));
+        Assert.Null(Dir_Mgr._Instance);
     }
 }
