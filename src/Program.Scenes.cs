@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using TorroRo;
 
@@ -198,7 +199,12 @@ public static partial class Program
         }
         smithMix.AddComponent<B_Popup>();
         BuildAltarUI(Off(dex, "AltarUI").AddComponent<AltarUI>().gameObject, popup.transform);
-        Off(dex, "DefenseDeckUI").AddComponent<DefenceDeckUI>();
+        GameObject defence = Off(dex, "DefenseDeckUI");
+        defence.AddComponent<DefenceDeckUI>();
+        Node(defence.transform, "HeroIcon/Hero1/Icon");
+        Node(defence.transform, "HeroIcon/Hero1/Token");
+        Button(defence.transform, "HeroIcon/Hero1", defence, "HeroIconTouch");
+        Button(defence.transform, "BackButton", defence, "BackButtonTouch");
         Off(dex, "DefenseDeckUI/Tower_Popup").AddComponent<Tower_Popup>();
         Off(dex, "GoldMineUI").AddComponent<GoldMineUI>();
         GameObject minePopup = Off(dex, "GoldMineUI/GoldMinePopup");
@@ -333,8 +339,19 @@ public static partial class Program
         root.tag = "Territory";
         root.AddComponent<MainScene>();
         root.AddComponent<DefenceDeckMap>();
-        Node(root.transform, "Main Camera").AddComponent<MainSceneCameraControl>();
+        GameObject camera = Node(root.transform, "Main Camera");
+        camera.AddComponent<MainSceneCameraControl>();
+        // 방어 모드로 들어가고(DC_001) 나오는(DC_002) 카메라 이동: 이름은 "<영지 씬>_" 뒤에 번호
+        foreach (string move in new[] { "DC_001", "DC_002" })
+        {
+            camera.GetComponent<Animation>().AddClip(new AnimationClip(), Application.loadedLevelName + "_" + move);
+        }
         Node(root.transform, "HeroStatue").AddComponent<HeroStatue>();
+        // 영웅 전술대 자리 1..9: 누르면 DefenceDeckMap.HeroTileTouch
+        for (int i = 1; i <= 9; i++)
+        {
+            Button(root.transform, "Arrangement/Arrangement/Pos/My/" + i + "/" + i, root, "HeroTileTouch");
+        }
     }
 
     static void BuildPosmap()
@@ -463,6 +480,14 @@ public static partial class Program
         pillage.leftCloud = Node(root, "Camera/Cloud_L");
         pillage.rightCloud = Node(root, "Camera/Cloud_R");
         pillage.searchItem = Node(root, "SearchItem");
+        Node(root, "SearchItem/Effect");
+        // 깃발: 리그마다 하나의 재질
+        Node(root, "UI Root/SW Flag AA2").AddComponent<SkinnedMeshRenderer>().materials =
+            AutoXmlParser.Instance.getSheetAttributeList("plunder", "imatching").Select(league => new Material()).ToArray();
+        for (int i = 0; i < 14; i++)
+        {
+            Node(root, "CastleParent/Castle" + i);
+        }
         pillage.castleParent = Node(root, "CastleParent").transform;
         Node(root, "UI Root/Pillage").AddComponent<PillageUI>();
     }

@@ -57,24 +57,29 @@ public class MenuTests
     [Fact]
     public void ProfileShowsTheLeaderboardsOfTheServer()
     {
-        Kingdom("ranker", () => Call("user/plunder/result/", "isSuccess", "1"));
+        // 순위는 서버의 모든 사용자(다른 테스트의 사용자 포함)에서 나오므로, 목록에서의 자리와 맞춰 본다
+        Kingdom("ranker", () => { for (int i = 0; i < 6; i++) Call("user/plunder/result/", "isSuccess", "1"); });
         TestGame.Run("send " + UI + "MainUI/Sprite/User_Info OnClick", "frames 20");
         string profile = UI + "SI_UI/Popup_Profile/";
         Assert.Equal("ranker", Text(profile + "Page1/NameBox/NickLabel"));
-        Assert.Equal("20", Text(profile + "Page1/Label/UserRankingLabel_1"));
-        Assert.Equal("2 위", Text(profile + "Page1/Label/UserRankingLabel_2"));
-        Assert.Equal("1 위", Text(profile + "Page1/Label/PlunderRankingLabel_2"));
+        Assert.Equal("120", Text(profile + "Page1/Label/UserRankingLabel_1"));
+        string rank = Text(profile + "Page1/Label/UserRankingLabel_2");
+        string plunderRank = Text(profile + "Page1/Label/PlunderRankingLabel_2");
 
         TestGame.Run("send " + profile + "Left_Menu/Button3 OnClick");
         Transform grid = TestGame.Find(profile + "Page3/Scroll View/Grid").transform;
-        Assert.Equal(2, grid.childCount);
-        Assert.Equal("Guard", grid.GetChild(0).FindChild("NickLabel").GetComponent<UILabel>().text);
-        Assert.Equal("2 위", Text(profile + "Page3/UserTap/RankLabel"));
-        Assert.Equal("Mark_trophy2", TestGame.Find(profile + "Page3/UserTap/Trophy").GetComponent<UISprite>().spriteName);
+        List<string> names = new List<string>();
+        foreach (Transform row in grid)
+        {
+            names.Add(row.FindChild("NickLabel").GetComponent<UILabel>().text);
+        }
+        Assert.Contains("Guard", names);
+        Assert.Equal((names.IndexOf("ranker") + 1) + " 위", rank);
+        Assert.Equal(rank, Text(profile + "Page3/UserTap/RankLabel"));
 
         TestGame.Run("send " + profile + "Left_Menu/Button4 OnClick");
-        Assert.Equal("Mark_trophy1", TestGame.Find(profile + "Page4/UserTap/Trophy").GetComponent<UISprite>().spriteName);
-        Assert.Equal(1, TestGame.Find(profile + "Page4/Scroll View/Grid").transform.childCount);
+        Assert.EndsWith(" 위", plunderRank);
+        Assert.Equal(plunderRank, Text(profile + "Page4/UserTap/RankLabel"));
         TestGame.Run("send " + profile + "OK OnClick");
         Assert.False(TestGame.Find(profile).activeSelf);
     }

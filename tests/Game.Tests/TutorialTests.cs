@@ -1,21 +1,10 @@
 using System.Collections.Generic;
-using System.Threading;
 using REST;
 using UnityEngine;
 using Xunit;
 
 public class TutorialTests
 {
-    // HTTP 응답(LWClientApi)은 다른 스레드에서 오므로 프레임 사이에 잠깐 기다린다.
-    static void Wait(int frames)
-    {
-        for (int i = 0; i < frames; i++)
-        {
-            Thread.Sleep(10);
-            TestGame.Run("frames 1");
-        }
-    }
-
     [Fact]
     public void NicknameQuestionAndStoryLeadIntoTheBattleTutorial()
     {
@@ -33,6 +22,7 @@ public class TutorialTests
         TestGame.Run("send Tutorial_001/UI Root/Skip OnClick", "frames 150");
         Assert.Equal(AutoXmlParser.Instance.getAttributeFind("missionstagesetup", "imissionindex", "511001", "icamproundsetup1"), Application.loadedLevelName);
         Assert.True(BattleTutorialControll.isBattleTutorial);
+        BattleTutorialControll.isBattleTutorial = false; // 전투가 끝나지 않으므로 다음 테스트의 전투를 위해 끈다
         Assert.Equal(new[] { "1000", "10000", "11000", "100000" }, UserData.userInfo.tutorialListInfo.ToArray());
     }
 
@@ -51,11 +41,9 @@ public class TutorialTests
 
         TestGame.Run("send TutorialTerritory1 GoTerritoryTouch", "frames 250");
         Assert.Equal("Lv1/2", TestGame.Find("Castle UI Root/Castle/Tap_A/LVLabel").GetComponent<UILabel>().text);
-        TestGame.Run("send Castle UI Root/Castle/Button_Back OnClick");
-        Wait(100);
+        TestGame.Run("send Castle UI Root/Castle/Button_Back OnClick", "frames 100");
         Assert.Equal("TutorialGoldMine1", Application.loadedLevelName);
-        TestGame.Run("send TutorialGoldMine1 GoTerritoryTouch");
-        Wait(100);
+        TestGame.Run("send TutorialGoldMine1 GoTerritoryTouch", "frames 100");
         Assert.Equal("TutorialGoldMine2", Application.loadedLevelName);
 
         TestGame.Run("send TutorialGoldMine2/Production Mine_AA_1/House/Popup OnClick", "frames 100");
