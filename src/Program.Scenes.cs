@@ -39,7 +39,7 @@ public static partial class Program
         SceneRegistry.Register("SK_Bar", () => new GameObject("SK_Bar").AddComponent<SK_Bar>());
         SceneRegistry.Register("Posmap", BuildPosmap);
         SceneRegistry.Register("World Map_Re", BuildWorldMap);
-        SceneRegistry.Register("RaidMap", () => new GameObject("RaidMap").AddComponent<RaidMapScene>());
+        SceneRegistry.Register("RaidMap", BuildRaidMap);
         SceneRegistry.Register("Raid Room", BuildRaidRoom);
         SceneRegistry.Register("runViewScene", () => new GameObject("RunView").AddComponent<RunView>());
         SceneRegistry.Register("Temp", () => new GameObject("Temp").AddComponent<TempScene>());
@@ -473,29 +473,48 @@ public static partial class Program
         Node(status, "InvenMark/saveButton").AddComponent<UISprite>().spriteName = "SaveButton_D";
     }
 
+    // 약탈: Pillage는 카메라에 붙어 고른 성으로 날아간다(LookAtTarget); 성 14채, 리그마다 깃발 재질 하나.
     static void BuildPlunder()
     {
         Transform root = new GameObject("SK_Plunder_AA").transform;
-        Pillage pillage = root.gameObject.AddComponent<Pillage>();
+        GameObject camera = Node(root, "Camera");
+        Pillage pillage = camera.AddComponent<Pillage>();
+        camera.AddComponent<LookAtTarget>();
         pillage.leftCloud = Node(root, "Camera/Cloud_L");
         pillage.rightCloud = Node(root, "Camera/Cloud_R");
         pillage.searchItem = Node(root, "SearchItem");
         Node(root, "SearchItem/Effect");
-        // 깃발: 리그마다 하나의 재질
         Node(root, "UI Root/SW Flag AA2").AddComponent<SkinnedMeshRenderer>().materials =
             AutoXmlParser.Instance.getSheetAttributeList("plunder", "imatching").Select(league => new Material()).ToArray();
         for (int i = 0; i < 14; i++)
         {
-            Node(root, "CastleParent/Castle" + i);
+            Node(root, "CastleParent/Castle" + i).transform.position = new Vector3(30f * i, 0f, 0f);
         }
         pillage.castleParent = Node(root, "CastleParent").transform;
-        Node(root, "UI Root/Pillage").AddComponent<PillageUI>();
+        GameObject ui = Node(root, "UI Root/Pillage");
+        ui.AddComponent<PillageUI>();
+        Button(ui.transform, "reSearch", ui, "touch");
+        Button(ui.transform, "back", ui, "touch");
+        Button(root, "UI Root/PlunderInfo/Plunder", camera, "StartPlunder");
+    }
+
+    // 레이드 맵: 보스 자리 Collider/1..3 (1만 들어갈 수 있다)
+    static void BuildRaidMap()
+    {
+        GameObject root = new GameObject("RaidMap");
+        root.AddComponent<RaidMapScene>();
+        for (int i = 1; i <= 3; i++)
+        {
+            Button(root.transform, "Collider/" + i, root, "touchObject");
+        }
     }
 
     static void BuildRaidRoom()
     {
         Transform root = new GameObject("Raid Room").transform;
         root.gameObject.AddComponent<RaidRoomScene>();
+        Button(root, "UI Root/RaidRoom_UI/RaidStart", root.gameObject, "RaidStartBtn");
+        Button(root, "UI Root/RaidRoom_UI/Town", root.gameObject, "TownBtn");
         Node(root, "UI Root/RaidRoom_UI").AddComponent<RaidRoom_UI>();
         Off(root, "UI Root/RaidRoom_UI/Invite_Popup").AddComponent<PopupRaidInvite>();
     }

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using REST;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+    // 가입하고, 서버에서 튜토리얼을 마치고 setup으로 상태를 맞춘 뒤 로그인해 영지로 들어간다.
+    static GameServer.User Join(string id, Action<GameServer.User> setup)
+    {
+        TestGame.Boot();
+        Pillage.PlunderSuccess();   // 앞 테스트가 남긴 약탈 상대를 지운다 (새 프로세스처럼)
+        string form = "type LoginScene/UI Root/Login/B_Creat_Account/JoinLabel/";
+        TestGame.Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput " + id, form + "PWInput pass1234", form + "PWChkInput pass1234",
+            "send LoginScene Join");
+        foreach (string index in TutorialManager.My.tutorialDic.Keys)
+        {
+            CLogicClients.Instance.simulate("user/tutorial/update/", HTTPMethod.PUT, new Dictionary<string, string> { { "index", index } });
+        }
+        GameServer.User user = CLogicClients.Instance.userinfo;
+        setup(user);
+        TestGame.Run("send LoginScene Login", "frames 160");
+        return user;
+    }
+
+    static string Label(string path)
+    {
+        GameObject go = TestGame.Find(path);
+        return go == null ? null : go.GetComponent<UILabel>().text;
+    }
+
+    const string Rival = "SK_Plunder_AA/UI Root/PlunderInfo/InfoBack/";
+
+    // WWW(순위 조회)의 답은 실제 시간이 지나야 오므로, 화면이 바뀔 때까지 프레임을 돌리며 기다린다.
+    static void RunUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 200 && !done(); i++)
+        {
+            System.Threading.Thread.Sleep(10);
+            TestGame.Run("frames 10");
+        }
+    }
+
+    const string Popup = "GameScene/UI Root/PopUpUI/TextPopup21000/Label";
+    const string Defence = "GameScene/UI Root/BrisaDex/DefenseDeckUI";
+
+    [Fact]
+    public void DefenceDeckOpensFromTheKingdomAndSavesTheDeckOnTheServer()
+    {
+        GameServer.User user = Join("defence1", u => u.territoryLevel = 2);
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100");
+        Assert.True(TestGame.Find(Defence).activeSelf);
+        Assert.Equal("0/8", Label(Defence + "/CostFrame/CostText"));
+        user.deck[0] = 7;
+        TestGame.Run("send " + Defence + "/BackButton OnClick", "frames 100");
+        Assert.True(TestGame.Find("GameScene/UI Root/MainUI").activeSelf);
+        Assert.Equal(-1, user.deck[0]);
+    }
+
+    [Fact]
+    public void DefenceIsClosedOnTheFirstTerritoryAndWhileBeingPlundered()
+    {
+        GameServer.User user = Join("defence2", u => { });
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100");
+        Assert.False(TestGame.Find(Defence).activeSelf);
+
+        Join("defence3", u => { u.territoryLevel = 2; u.sufferUntil = long.MaxValue; });
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100");
+        Assert.False(TestGame.Find(Defence).activeSelf);
+        Assert.Contains("약탈이 진행중", Label(Popup));
+    }
+
+    [Fact]
+    public void StageStartPaysTheServerAndRunsIntoTheRoundMap()
+    {
+        GameServer.User user = Join("stage1", u => CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST,
+            new Dictionary<string, string> { { "s_idx", "111101" } }));
+        int gold = user.res["gold"];
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
+            "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1");
+        Assert.Equal("S 1/3", Label("WorldMap Root/SK_WM_ALL/WM_001/ButtonParent/1/Mark/Button/StageLabelSet/Label"));
+        Assert.Equal("World_StageSelect", TestGame.Find("GameScene/UI Root/StageSelectMapUI/StageSelect/Stage_Scroll/Scroll View/Button_Story111102")
+            .GetComponent<UISprite>().spriteName);
+        TestGame.Run("send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100");
+        Assert.Equal(gold - 200, user.res["gold"]);
+        Assert.Equal("11110001", Application.loadedLevelName);
+        Assert.True(TestGame.Find("GameScene/UI Root/BattleUI").activeSelf);
+    }
+
+    [Fact]
+    public void StageStartIsRefusedWithoutGold()
+    {
+        GameServer.User user = Join("stage2", u => u.res["gold"] = 50);
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
+            "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
+            "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100");
+        Assert.Equal("World Map_Re", Application.loadedLevelName);
+        Assert.Equal("통신 실패", Label(Popup));
+        Assert.Equal(50, user.res["gold"]);
+    }
+
+    [Fact]
+    public void PlunderFindsARivalAndSpendsATicketToAttack()
+    {
+        GameServer.User user = Join("plunder1", u => { });
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder OnClick");
+        RunUntil(() => !string.IsNullOrEmpty(Label(Rival + "RankLabel")));
+        Assert.NotEqual(user.key, Pillage.DicPlunderMatchUser["key"].ToString());
+        Assert.Equal(Pillage.DicPlunderMatchUser["nickname"].ToString(), Label(Rival + "NickLabel"));
+        TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 100");
+        Assert.Equal(4, user.res["plunderTicket"]);
+        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("territory", "ilevel", "1", "ibattlemapindex"), Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void PlunderIsRefusedWithoutATicket()
+    {
+        Join("plunder2", u => u.res["plunderTicket"] = 0);
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder OnClick");
+        RunUntil(() => !string.IsNullOrEmpty(Label(Rival + "RankLabel")));
+        TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 100");
+        Assert.Equal("SK_Plunder_AA", Application.loadedLevelName);
+        Assert.Equal("약탈권이 부족합니다.", Label(Popup));
+    }
+
+    [Fact]
+    public void RaidRoomOpensOnlyTheFirstBossAndStartsItsRounds()
+    {
+        Join("raid1", u => { });
+        try
+        {
+            TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Boss OnClick", "frames 100", "send RaidMap/Collider/2 OnClick");
+            Assert.Equal("입장하실 수 없습니다.", Label(Popup));
+            TestGame.Run("send RaidMap/Collider/1 OnClick", "frames 100", "send Raid Room/UI Root/RaidRoom_UI/RaidStart OnClick", "frames 100");
+            Assert.True(Raid_Mgr._Instance.Raid);
+            string first = AutoXmlParser.Instance.getAttributeFind("kingdomstagesetup", "istageindex", "111100", "icamproundsetup1");
+            Assert.Equal(new[] { first, AutoXmlParser.Instance.getAttributeFind("kingdomstagesetup", "istageindex", "111100", "isiegewarfare") },
+                BattleUI.My.RoundIndexList);
+            Assert.Equal(first, Application.loadedLevelName);
+        }
+        finally
+        {
+            Raid_Mgr._Instance.Raid = false;
+        }
+    }
+}
