@@ -52,7 +52,5 @@ namespace UnityEngine
                 Engine.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return enabledValue && owner.activeInHierarchy; } }
     }
 }

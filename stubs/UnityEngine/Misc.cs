@@ -56,8 +56,6 @@ namespace UnityEngine
         static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n"); }
         static string Unescape(string s) { return s.Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\"); }
 
-        public static void Reload() { values = null; }
-
         public static void Save() { File.WriteAllLines(FilePath, Values.Select(p => Escape(p.Key) + "\t" + Escape(p.Value))); }
 
         public static IEnumerable<KeyValuePair<string, string>> All { get { return Values; } }

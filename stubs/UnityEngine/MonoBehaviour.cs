@@ -25,8 +25,6 @@ namespace UnityEngine
             return r is IEnumerator ? StartRoutine((IEnumerator)r, methodName) : null;
         }
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
         internal Coroutine StartRoutine(IEnumerator routine, string methodName)
         {
             if (routine == null) return null;
@@ -66,9 +64,6 @@ namespace UnityEngine
 
         public void CancelInvoke(string methodName) { Engine.Invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
 
-        public bool IsInvoking(string methodName) { return Engine.Invokes.Any(i => i.owner == this && i.method == methodName); }
-
-        public bool IsInvoking() { return Engine.Invokes.Any(i => i.owner == this); }
     }
 
     public class YieldInstruction { }

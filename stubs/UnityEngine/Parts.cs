@@ -85,8 +85,6 @@ namespace UnityEngine
 
         public bool Play(string name, PlayMode mode) { return Play(name); }
 
-        public void CrossFade(string name) { Play(name); }
-
         public AnimationState PlayQueued(string name)
         {
             if (!isPlaying) Play(name);
