@@ -25,7 +25,7 @@ public static partial class Program
         SceneRegistry.Register("LoginScene", BuildLoginScene);
         SceneRegistry.Register("QuestionScene", BuildQuestionScene);
         SceneRegistry.Register("Tutorial_001", BuildTutorial001);
-        SceneRegistry.Register("TutorialBattleScene", () => new GameObject("BattleTutorial").AddComponent<BattleTutorialControll>());
+        SceneRegistry.Register("TutorialBattleScene", () => Inspect(new GameObject("BattleTutorial").AddComponent<BattleTutorialControll>(), "textBox", Resources.Load("UI/TextBox")));
         SceneRegistry.Register("TutorialTerritory1", () => new GameObject("TutorialTerritory1").AddComponent<TutorialTerritory1>());
         SceneRegistry.Register("TutorialTerritory2", BuildTutorialTerritory2);
         SceneRegistry.Register("TutorialGoldMine1", () => new GameObject("TutorialGoldMine1").AddComponent<TutorialGoldMine1>());
@@ -81,11 +81,31 @@ public static partial class Program
         SceneRegistry.Register(name, () =>
         {
             Transform root = new GameObject(name).transform;
+            Node(root, "Singleton Object/Dir_Mgr").AddComponent<Dir_Mgr>();
             Node(root, "UI Root/TouchCollider").AddComponent<UIButtonMessage>().functionName = "OnTouch";
             Node(root, "UI Root/Skip").AddComponent<UIButtonMessage>().functionName = "OnSkip";
+            string[] cast = (StoryCast.FirstOrDefault(c => c.StartsWith(name)) ?? name).Split(' ').Skip(1).ToArray();
+            for (int type = 1; cast.Length > 0 && type <= int.Parse(cast[0]); type++)
+            {
+                Node(root, "Pos/MyPos/130" + type + "0001");
+            }
+            foreach (string slot in cast.Skip(1))
+            {
+                Transform pos = Node(root, "Pos/EnumyPos/" + slot.Split('/')[0]).transform;
+                foreach (string follower in slot.Split('/').Skip(1))
+                {
+                    Node(pos, follower);
+                }
+            }
             root.gameObject.AddComponent<T>();
         });
     }
+
+    // 3D 연출 씬에 놓여 있던 출연진: 영웅 수(Pos/MyPos에 1번 종류부터 차례로; _lstCharTra[종류-1]), Pos/EnumyPos의 몬스터 자리/부하 자리
+    static readonly string[] StoryCast = { "D_88020004 2 15011040/001/002/003", "D_88020005 2 15011040/001/002/003", "D_88020006 2",
+        "D_88020007 3", "D_88020008 3 15011040 15011055 15011077", "D_88020009 4", "D_88020010 3 15011040 15011055", "D_88020011 3 15011040 15011055",
+        "D_88020012 3 15011040 15011055", "D_88020021 6 15011040", "D_88020044 1 15011040 15011055", "D_88020045 1 15991001 15011040",
+        "D_88020046 5 15011040", "D_88020047 6", "D_88020048 6" };
 
     static GameObject Node(Transform parent, string path)
     {
@@ -205,7 +225,17 @@ public static partial class Program
         Node(defence.transform, "HeroIcon/Hero1/Token");
         Button(defence.transform, "HeroIcon/Hero1", defence, "HeroIconTouch");
         Button(defence.transform, "BackButton", defence, "BackButtonTouch");
-        Off(dex, "DefenseDeckUI/Tower_Popup").AddComponent<Tower_Popup>();
+        foreach (string button in new[] { "BuildConfirmButton", "CancelButton", "MoveConfirmButton" })
+        {
+            Button(defence.transform, button, defence, button + "Touch");
+        }
+        // 성 무기 창 (DefenceIcon.PopupButtonTouch가 연다): 무기 아이콘 한 줄은 Tower_Icon1을 본떠 만든다
+        GameObject tower = Off(dex, "DefenseDeckUI/Tower_Popup");
+        Node(tower.transform, "Tower_Icon/Tower_Icon1/Label");
+        Button(tower.transform, "Tower_Icon/Tower_Icon1", tower, "TowerButtonTouch");
+        Button(tower.transform, "BuildButton", tower, "BuildButtonTouch");
+        Button(tower.transform, "BackButton", tower, "BackButtonTouch");
+        tower.AddComponent<Tower_Popup>();
         Off(dex, "GoldMineUI").AddComponent<GoldMineUI>();
         GameObject minePopup = Off(dex, "GoldMineUI/GoldMinePopup");
         Button(dex, "GoldMineUI/BackButton", Node(dex, "GoldMineUI"), "ButtonTouch");
@@ -231,9 +261,13 @@ public static partial class Program
         Off(ui, "CharRoomUI").AddComponent<CharRoomUI>();
         BuildLodge(Off(ui, "CharRoomUI/Lodge"));
         Off(ui, "BattleUI").AddComponent<BattleUI>();
+        Node(ui, "BattleUI/X_Label/GoldPointLabel").AddComponent<UILabel>().text = "0";
         Off(ui, "BattleUI/BattleResult5100").AddComponent<BattleResult>();
         Off(ui, "BattleUI/endFilter").AddComponent<EndFilter>();
-        Off(ui, "StageSelectMapUI").AddComponent<StageSelectMapUI>();
+        GameObject mapUI = Off(ui, "StageSelectMapUI");
+        mapUI.AddComponent<StageSelectMapUI>();
+        Button(mapUI.transform, "right", mapUI, "rightMove");
+        Button(mapUI.transform, "left", mapUI, "leftMove");
         GameObject stageSelect = Off(ui, "StageSelectMapUI/StageSelect");
         stageSelect.AddComponent<StageSelect>();
         Node(stageSelect.transform, "SelectTap/Story").AddComponent<UISprite>().spriteName = "Button_StoryOff";
@@ -347,10 +381,27 @@ public static partial class Program
             camera.GetComponent<Animation>().AddClip(new AnimationClip(), Application.loadedLevelName + "_" + move);
         }
         Node(root.transform, "HeroStatue").AddComponent<HeroStatue>();
-        // 영웅 전술대 자리 1..9: 누르면 DefenceDeckMap.HeroTileTouch
+        // 영웅 전술대 자리 1..9 (발판 001..009): 누르면 DefenceDeckMap.HeroTileTouch
         for (int i = 1; i <= 9; i++)
         {
-            Button(root.transform, "Arrangement/Arrangement/Pos/My/" + i + "/" + i, root, "HeroTileTouch");
+            Button(root.transform, "Arrangement/Arrangement/Pos/My/" + i + "/00" + i, root, "HeroTileTouch");
+        }
+        // 성 무기 자리 041..096: 누르면 Arrangement.tileTouch; 위치로 번호를 찾고(getTileIndex), 타워 없는 자리의 Tower_Obj는 null.
+        GameObject arrangement = Node(root.transform, "Arrangement");
+        arrangement.AddComponent<Arrangement>();
+        for (int i = 41; i <= 96; i++)
+        {
+            Button(root.transform, "Arrangement/SelectBox/Weapon/0" + i, arrangement, "tileTouch");
+            Transform tile = Node(root.transform, "Arrangement/SelectBox/Weapon/0" + i).transform;
+            tile.localPosition = new Vector3((i - 41) % 8, 0, (i - 41) / 8);
+            tile.complete = true;
+        }
+        Node(root.transform, "Arrangement/SelectBox/Weapon").transform.complete = true;
+        // 영지를 걷는 자리: 영웅은 CPos001, 추종자는 남은 자리 (MainScene.getCharPosEmpty)
+        for (int i = 1; i <= 5; i++)
+        {
+            Node(root.transform, "Char Pos/CPos001/" + i);
+            Node(root.transform, "Char Pos/MPos001/" + i);
         }
     }
 
@@ -471,6 +522,26 @@ public static partial class Program
         Button(status, "InvenMark/saveButton", lodge, "saveStat");
         Button(status, "InvenMark/ResetButton", lodge, "statRest");
         Node(status, "InvenMark/saveButton").AddComponent<UISprite>().spriteName = "SaveButton_D";
+        // 스킬: 트리의 한 줄(baseItem, 칸 1..4)을 본떠 줄을 만든다; 장착 칸 Skill0..4
+        for (int i = 1; i <= 4; i++)
+        {
+            string item = "Lodge_Menu/3_Skill/Serve_Skill/Scroll View/ScrollA/Scroll/baseItem/" + i;
+            Button(lodge.transform, item, lodge, "skillIconTouch");
+            foreach (string mark in new[] { "Right_Guide", "Left_Guide", "lock", "skPointLabel", "Active", "Passive", "E", "select" })
+            {
+                Off(lodge.transform, item + "/" + mark);
+            }
+        }
+        Button(lodge.transform, "Lodge_Menu/3_Skill/Serve_Skill/scrollForwardUI/Info/skillGet", lodge, "skillGet");
+        for (int i = 0; i < 5; i++)
+        {
+            Button(lodge.transform, "Lodge_Menu/UserInfo/BottomSlot/Type2/Skill" + i, lodge, "skillsetIconTouch");
+        }
+        Button(lodge.transform, "Lodge_Menu/BackButton", lodge, "LodgeButton");
+        // 영웅 아이콘: CharRoomUI.charIconSet이 영웅마다 RoomCharIcon을 본떠 RoomCharIcon1..N을 만든다
+        GameObject icon = Off(lodge.transform.parent, "CharIcon2100/RoomCharIcon");
+        icon.AddComponent<RoomCharIcon>();
+        icon.AddComponent<UIButtonMessage>().functionName = "buttonTouch";
     }
 
     // 약탈: Pillage는 카메라에 붙어 고른 성으로 날아간다(LookAtTarget); 성 14채, 리그마다 깃발 재질 하나.
@@ -519,14 +590,19 @@ public static partial class Program
         Off(root, "UI Root/RaidRoom_UI/Invite_Popup").AddComponent<PopupRaidInvite>();
     }
 
-    // 월드 맵: 왕국 WM_001의 영토 버튼 일곱 개 (StageMap이 이름, 진행, 잠금을 붙인다).
+    // 월드 맵: 왕국 WM_001, WM_002(kingdominfo 두 줄)의 영토 버튼 일곱 개 (StageMap이 이름, 진행, 잠금을 붙인다).
+    // Collider/N을 누르면 StageMap.touchObject; Mark/Fiter는 자식이 Lock 하나뿐 (열리지 않는 영토는 "Lock_"이 된다).
     static void BuildWorldMap()
     {
         GameObject root = new GameObject("WorldMap Root");
         root.AddComponent<StageMap>();
-        for (int i = 1; i <= 7; i++)
+        for (int k = 1; k <= 2; k++)
         {
-            Node(root.transform, "SK_WM_ALL/WM_001/ButtonParent/" + i);
+            for (int i = 1; i <= 7; i++)
+            {
+                Node(root.transform, "SK_WM_ALL/WM_00" + k + "/ButtonParent/" + i + "/Mark/Fiter/Lock").transform.parent.complete = true;
+                Button(root.transform, "SK_WM_ALL/WM_00" + k + "/Collider/" + i, root, "touchObject");
+            }
         }
     }
 
@@ -541,8 +617,9 @@ public static partial class Program
         {
             foreach (string pos in new[] { "StartPos", "MovePos" })
             {
-                Node(stage.transform, "BattlePos/" + pos + "/My/" + i).transform.position = new Vector3(-5f, 0f, i);
-                Node(stage.transform, "BattlePos/" + pos + "/Enumy/" + i).transform.position = new Vector3(5f, 0f, i);
+                float x = pos == "StartPos" ? 8f : 4f;
+                Node(stage.transform, "BattlePos/" + pos + "/My/" + i).transform.position = new Vector3(-x, 0f, i);
+                Node(stage.transform, "BattlePos/" + pos + "/Enumy/" + i).transform.position = new Vector3(x, 0f, i);
             }
         }
     }
@@ -584,8 +661,10 @@ public static partial class Program
     static void BuildTutorial001()
     {
         Transform root = new GameObject("Tutorial_001").transform;
+        Node(root, "Singleton Object/Dir_Mgr").AddComponent<Dir_Mgr>();
         root.gameObject.AddComponent<Tutorial_001>();
         Button(root, "UI Root/Skip", root.gameObject, "OnSkip");
+        Button(root, "UI Root/TouchCollider", root.gameObject, "OnTouch");
         foreach (string hero in new[] { "13011004", "13021004", "13082006", "13062001" })
         {
             Node(root, "Pos/MyPos/" + hero);

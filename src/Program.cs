@@ -27,6 +27,7 @@ public static partial class Program
         GameServer.Server.Start(Settings.Instance.Host);
         MqttBroker.Start(Settings.Instance.MqttPort);
         RegisterScenes();
+        RegisterPrefabs();
         Application.LoadLevel("LoginScene");
         Engine.Frame();
     }

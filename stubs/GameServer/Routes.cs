@@ -208,8 +208,8 @@ namespace GameServer
         {
             Hero h = HeroAt(r, "h_idx");
             int skill = r.I("s_idx");
-            int cost = Num(Cell(skill / 10000 == 9906 ? "activeskill" : "passiveskill", "idataindex", skill, "iskillpointconsume"), 1);
-            if (h == null || h.learned.Contains(skill) || !Pay(r.u, "skillPoint", cost))
+            string tree = h == null ? null : At("abilitybasestate", h.index, "isheetname").Replace("user", "").Replace("ability", "skilltree").Replace("elskill", "eliskill");
+            if (h == null || h.learned.Contains(skill) || !Pay(r.u, "skillPoint", Num(Cell(tree, "iskillindex", skill, "iskillpointconsume"), 1)))
                 return No(1043, "스킬 포인트가 부족합니다.");
             h.learned.Add(skill);
             return "1";
@@ -451,6 +451,8 @@ namespace GameServer
         {
             User u = r.u;
             int stage = r.I("s_idx"), time = r.I("time");
+            if (!u.stageClears.ContainsKey(stage) && Cell("herodefault", "istage", stage, "istage") != null)
+                AddHero(u);   // 영웅 스테이지(herodefault)를 처음 깨면 영웅이 하나 온다
             u.stageClears[stage] = u.stageClears.GetValueOrDefault(stage) + 1;
             if (time > 0 && (u.stageTimes.GetValueOrDefault(stage) == 0 || time < u.stageTimes[stage]))
                 u.stageTimes[stage] = time;

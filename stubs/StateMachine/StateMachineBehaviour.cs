@@ -1,4 +1,4 @@
-// Stand-in for the StateMachine asset's StateMachineBehaviour: the component that holds a unit's running state machine.
+// Stand-in for the StateMachine asset's StateMachineBehaviour: the component that runs a unit's AI graph.
 using UnityEngine;
 
 namespace StateMachine
@@ -7,6 +7,7 @@ namespace StateMachine
     {
         public bool isPaused;
         StateMachine machine;
+        float nextAttack;
 
         public StateMachine executingStateMachine
         {
@@ -25,5 +26,43 @@ namespace StateMachine
             isPaused = disable;
             enabled = !disable;
         }
+
+        T Get<T>(string name, T otherwise)
+        {
+            ObjectParameter p = executingStateMachine.GetPrameter(name);
+            return p != null && p.Value is T ? (T)p.Value : otherwise;
+        }
+
+        // 전투 그래프: 전투 중(isBattle)이면 TargetTag의 가장 가까운 상대를 Target으로 잡아 AttackRange까지 다가가고,
+        // attackCool마다 공격 동작(aniAttack)과 타격(sendDamage)을 보낸다.
+        void Update()
+        {
+            if (isPaused || !Get("isBattle", false)) return;
+            string tag = Get("TargetTag", "").Replace("HeroHeal", "");
+            GameObject target = null;
+            foreach (StateMachineBehaviour other in FindObjectsOfType(typeof(StateMachineBehaviour)))
+            {
+                if (other.gameObject.tag == tag && (target == null || Distance(other.gameObject) < Distance(target))) target = other.gameObject;
+            }
+            if (target == null) return;
+            executingStateMachine.SetParameter("Target", target);
+            NavMeshAgent agent = GetComponent<NavMeshAgent>();
+            if (Distance(target) > Get("AttackRange", 2f))
+            {
+                if (agent != null && agent.enabled)
+                {
+                    agent.speed = Get("MoveSpeed", 3.5f);
+                    agent.SetDestination(target.transform.position);
+                }
+                return;
+            }
+            if (agent != null) agent.Stop();
+            if (Time.time < nextAttack) return;
+            nextAttack = Time.time + Get("attackCool", 1f);
+            SendMessage("aniAttack", SendMessageOptions.DontRequireReceiver);
+            SendMessage("sendDamage", SendMessageOptions.DontRequireReceiver);
+        }
+
+        float Distance(GameObject go) { return Vector3.Distance(transform.position, go.transform.position); }
     }
 }

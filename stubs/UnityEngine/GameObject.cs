@@ -87,6 +87,7 @@ namespace UnityEngine
                 if (GetComponentRaw(req.m_Type0) == null) AddComponent(req.m_Type0);
             }
             Component c = (Component)Activator.CreateInstance(type, true);
+            Cloner.FillSerialized(c);
             Attach(c);
             Engine.ComponentAdded(c);
             return c;
@@ -197,8 +198,8 @@ namespace UnityEngine
             {
                 string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
                 GameObject root = Engine.Roots.FirstOrDefault(r => r.name == parts[0] && !r.destroyed) ?? Placeholder(parts[0]);
-                GameObject found = root.transform.Find(parts[1]).gameObject;
-                return found.activeInHierarchy ? found : null;
+                Transform found = root.transform.Find(parts[1]);
+                return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
             }
             bool inactiveMatch = false;
             foreach (GameObject go in Engine.AllObjects())

@@ -90,6 +90,10 @@ namespace UnityEngine
         public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
         static readonly string[] textExtensions = { ".xml", ".txt", ".json", ".bytes", ".csv" };
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
+
+        // 아트 대신: 시작이 경로(또는 "/"로 끝나는 폴더)에 빌더를 걸면 그 프리팹은 placeholder가 아니라 빌더가 만든 내용이다.
+        public static void RegisterPrefab(string path, Action<GameObject> build) { prefabs[path] = build; }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -106,8 +110,10 @@ namespace UnityEngine
             else if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
                 GameObject prefab = new GameObject(name, true);
-                prefab.placeholder = true;
                 prefab.isAsset = true;
+                Action<GameObject> build = prefabs.Where(p => p.Key == path || p.Key.EndsWith("/") && path.StartsWith(p.Key)).Select(p => p.Value).FirstOrDefault();
+                if (build != null) build(prefab);
+                else prefab.placeholder = true;
                 o = type == typeof(Object) || type == typeof(GameObject) ? (Object)prefab : prefab.GetComponent(type);
             }
             else if (file != null || typeof(TextAsset) != type)

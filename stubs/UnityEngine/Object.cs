@@ -138,6 +138,7 @@ namespace UnityEngine
                 Component n = (Component)Activator.CreateInstance(c.GetType(), true);
                 map[c] = n;
                 dst.Attach(n);
+                Engine.ComponentAdded(n);
             }
             foreach (Transform child in src.transform.children)
             {
@@ -147,17 +148,50 @@ namespace UnityEngine
             return dst;
         }
 
+        // 유니티처럼 직렬화되는 필드(public, [SerializeField])만 복사한다: 배열과 리스트는 새로 만들고 계층 안의 참조는 복사본을 가리킨다.
         static void CopyFields(Object src, Object dst, Dictionary<Object, Object> map)
         {
-            for (Type t = src.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            foreach (FieldInfo f in Serialized(src.GetType()))
+            {
+                f.SetValue(dst, CopyValue(f.GetValue(src), map));
+            }
+        }
+
+        static object CopyValue(object v, Dictionary<Object, Object> map)
+        {
+            Object o = v as Object;
+            if (!ReferenceEquals(o, null)) return map.ContainsKey(o) ? map[o] : o;
+            System.Collections.IList list = v as System.Collections.IList;
+            if (list == null || !(v is Array || v.GetType().IsGenericType)) return v;
+            System.Collections.IList copy = v is Array ? Array.CreateInstance(v.GetType().GetElementType(), list.Count) : (System.Collections.IList)Activator.CreateInstance(v.GetType());
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (v is Array) copy[i] = CopyValue(list[i], map);
+                else copy.Add(CopyValue(list[i], map));
+            }
+            return copy;
+        }
+
+        internal static IEnumerable<FieldInfo> Serialized(Type type)
+        {
+            for (Type t = type; t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != null; t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    object v = f.GetValue(src);
-                    Object o = v as Object;
-                    if (!ReferenceEquals(o, null) && map.ContainsKey(o)) v = map[o];
-                    f.SetValue(dst, v);
+                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false)) yield return f;
                 }
+            }
+        }
+
+        // 직렬화되는 배열과 리스트는 비어 있어도 null이 아니다.
+        internal static void FillSerialized(Component c)
+        {
+            foreach (FieldInfo f in Serialized(c.GetType()))
+            {
+                Type ft = f.FieldType;
+                if (f.GetValue(c) != null) continue;
+                if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
             }
         }
     }

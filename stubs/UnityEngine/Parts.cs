@@ -141,9 +141,19 @@ namespace UnityEngine
 
         public Vector3 destination { get { return destinationValue; } set { SetDestination(value); } }
 
+        static readonly List<NavMeshAgent> agents = new List<NavMeshAgent>();
+
+        // 프레임마다 목적지가 있는 에이전트를 움직인다 (Engine.Frame)
+        internal static void MoveAll()
+        {
+            agents.RemoveAll(a => a.destroyed || !a.hasDestination);
+            foreach (NavMeshAgent a in agents.ToArray()) a.Move();
+        }
+
         public bool SetDestination(Vector3 target)
         {
             Move();
+            if (!agents.Contains(this)) agents.Add(this);
             destinationValue = target;
             hasDestination = true;
             lastMove = Time.time;
@@ -157,7 +167,7 @@ namespace UnityEngine
             lastMove = Time.time;
             Vector3 target = destinationValue;
             target.y = transform.position.y;
-            transform.position = Vector3.MoveTowards(transform.position, target, step);
+            transform.position = Vector3.MoveTowards(transform.position, target, Mathf.Min(step, Mathf.Max(0f, Vector3.Distance(transform.position, target) - stoppingDistance)));
             if (updateRotation && (target - transform.position).sqrMagnitude > 0f) transform.LookAt(target);
         }
 

@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         internal readonly List<Transform> children = new List<Transform>();
         Transform parentValue;
+        public bool complete;   // 씬 빌더가 켠다: 자식이 다 있으니 없는 자식은 Unity처럼 null (빈 오브젝트를 만들지 않는다)
 
         public Vector3 localPosition = Vector3.zero;
         public Quaternion localRotation = Quaternion.identity;
@@ -122,6 +123,7 @@ namespace UnityEngine
                 }
                 if (next == null)
                 {
+                    if (t.complete) return null;
                     GameObject go = new GameObject(part, true);
                     go.placeholder = true;
                     go.transform.SetParentRaw(t);

@@ -11,7 +11,8 @@ public class BattleTests
     static GameServer.User Join(string id, Action<GameServer.User> setup)
     {
         TestGame.Boot();
-        Pillage.PlunderSuccess();   // 앞 테스트가 남긴 약탈 상대를 지운다 (새 프로세스처럼)
+        Pillage.PlunderSuccess();   // 앞 테스트가 남긴 약탈 상대와 전투 유닛을 지운다 (새 프로세스처럼)
+        CharUnit.charUnitClear();
         string form = "type LoginScene/UI Root/Login/B_Creat_Account/JoinLabel/";
         TestGame.Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput " + id, form + "PWInput pass1234", form + "PWChkInput pass1234",
             "send LoginScene Join");
@@ -87,6 +88,26 @@ public class BattleTests
         Assert.Equal(gold - 200, user.res["gold"]);
         Assert.Equal("11110001", Application.loadedLevelName);
         Assert.True(TestGame.Find("GameScene/UI Root/BattleUI").activeSelf);
+    }
+
+    [Fact]
+    public void StageBattleIsFoughtRoundByRoundToAVictoryThatTheServerRecords()
+    {
+        GameServer.User user = Join("stage3", u =>
+        {
+            u.heroes[0].level = 20;
+            CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST, new Dictionary<string, string> { { "s_idx", "111101" } });
+        });
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
+            "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
+            "send GameScene/UI Root/StageSelectMapUI/StageSelect/Stage_Scroll/Scroll View/Button_Story111102 OnClick",
+            "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100");
+        Assert.False(user.stageClears.ContainsKey(111102));
+        TestGame.Run("frames 7000");
+        Assert.Equal("11110002", Application.loadedLevelName);
+        Assert.Equal(1, user.stageClears[111102]);
+        Assert.True(TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/Victory").activeInHierarchy);
+        Assert.Equal("100", Label("GameScene/UI Root/BattleUI/BattleResult5100/Victory/ResourcesLabel/PointG"));
     }
 
     [Fact]

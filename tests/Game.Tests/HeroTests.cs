@@ -161,4 +161,61 @@ public class HeroTests
         Assert.DoesNotContain(item, UserData.userInfo.hasItem);
         Assert.Equal("2/50", Label(inv + "Label"));
     }
+
+    const string Lodge = "GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/";
+    const string Tree = Lodge + "3_Skill/Serve_Skill/Scroll View/ScrollA/Scroll/skillItemParent/0/";
+
+    static void SkillTab(string id, int skillPoints)
+    {
+        Kingdom(id);
+        CLogicClients.Instance.userinfo.res["skillPoint"] = skillPoints;
+        UserData.my.restclientApiAllInfoLoad(null, null);
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40", "send " + Lodge + "MenuButton/ON_Button_C OnClick", "frames 10",
+            "send " + Tree + "1 OnClick", "send " + Lodge + "3_Skill/Serve_Skill/scrollForwardUI/Info/skillGet OnClick", "frames 10");
+    }
+
+    [Fact]
+    public void LodgeLearnsASkillForItsPointsAndEquipsItOnlyInAnActiveSlot()
+    {
+        SkillTab("lodge4", 5);
+        GameServer.Hero hero = CLogicClients.Instance.userinfo.heroes[0];
+        Assert.Equal(new[] { 99060101 }, hero.learned);   // skilltree.xml 첫 칸, 1 포인트
+        Assert.Equal(4, CLogicClients.Instance.userinfo.res["skillPoint"]);
+        Assert.Equal(4, UserData.userInfo.resourcesGet(ResourcesName.skPoint));
+        TestGame.Run("send " + Tree + "1 OnClick", "send " + Lodge + "UserInfo/BottomSlot/Type2/Skill2 OnClick");
+        Assert.Equal(Refusal("액티브 스킬은 패시브 스킬 슬롯에 장착할수 없습니다"), Label(Popup + "TextPopup21000/Label"));
+        TestGame.Run("send " + Lodge + "UserInfo/BottomSlot/Type2/Skill0 OnClick", "frames 10");
+        Assert.Equal(99060101, hero.skills[0]);
+        Assert.Equal("Skill_0101", TestGame.Find(Lodge + "UserInfo/BottomSlot/Type2/Skill0").GetComponent<UISprite>().spriteName);
+        Assert.True(TestGame.Find(Tree + "1/E").activeSelf);
+    }
+
+    [Fact]
+    public void LodgeRefusesASkillWithoutSkillPoints()
+    {
+        SkillTab("lodge5", 0);
+        Assert.Equal(Refusal("스킬 포인트가 부족합니다"), Label(Popup + "TextPopup21000/Label"));
+        Assert.Empty(CLogicClients.Instance.userinfo.heroes[0].learned);
+        Assert.True(TestGame.Find(Tree + "1/skPointLabel").activeSelf);
+    }
+
+    [Fact]
+    public void AHeroStageGivesASecondHeroThatTheLodgeMakesTheRepresentative()
+    {
+        Kingdom("lodge6");
+        CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST, new System.Collections.Generic.Dictionary<string, string> { { "s_idx", "111103" } });
+        UserData.my.restclientApiAllInfoLoad(null, null);   // 승리 뒤 BattleResult가 하듯이
+        string icons = "GameScene/UI Root/CharRoomUI/CharIcon2100/IconParent/";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40");
+        System.Threading.Thread.Sleep(600);   // RoomCharIcon은 0.5초 안의 두 번째 누름을 무시한다
+        TestGame.Run("send " + icons + "RoomCharIcon2 OnClick");
+        Assert.Equal("바이올렛", Label(Lodge + "UserInfo/Name"));
+        Assert.Equal("LeaderMark_Off", TestGame.Find(Lodge + "UserInfo/LeadButton").GetComponent<UISprite>().spriteName);
+        TestGame.Run("send " + Lodge + "UserInfo/LeadButton OnClick", "frames 10");
+        Assert.Equal(1, CLogicClients.Instance.userinfo.selectedHero);
+        Assert.True(TestGame.Find(icons + "RoomCharIcon2/LeadMark").activeSelf);
+        Assert.False(TestGame.Find(icons + "RoomCharIcon1/LeadMark").activeSelf);
+        TestGame.Run("send " + Lodge + "BackButton OnClick", "frames 10");
+        Assert.Equal("17090201", TestGame.Find("GameScene/UI Root/MainUI/Sprite/User_Info/Anchor_TopLeft/UserInfo_L/LeadHero").GetComponent<UISprite>().spriteName);
+    }
 }

@@ -72,4 +72,41 @@ public class TutorialTests
         Assert.Null(TestGame.Find("D_88020004"));
         Assert.Null(Dir_Mgr._Instance);
     }
+
+    [Fact]
+    public void Tutorial001PlaysLineByLineIntoTheBattleTutorial()
+    {
+        TestGame.Boot();
+        TestGame.Join("lines", false);
+        TestGame.Run("send LoginScene/UI Root/Intro touch", "frames 100", "type LoginScene/UI Root/NickName/NickInput lines", "send LoginScene onClickNickName",
+            "frames 40", "send Question Scene/UI Root/Question onClickQuestion", "send Question Scene/UI Root/Question/questionB OnClick", "frames 60");
+        List<string> speakers = new List<string>();
+        for (int i = 0; i < 12 && TestGame.Find("Tutorial_001/UI Root/Skip").activeSelf; i++)
+        {
+            string name = TestGame.Find("Tutorial_001/UI Root/Bubble/BubbleSprite/NameLabel").GetComponent<UILabel>().text;
+            if (!speakers.Contains(name))
+            {
+                speakers.Add(name);
+            }
+            TestGame.Run("send Tutorial_001/UI Root/TouchCollider OnClick", "frames 40");
+        }
+        Assert.Equal(AutoXmlParser.Instance.getSheetAttributeList("88020002", "sname"), speakers);
+        TestGame.Run("frames 200");
+        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("missionstagesetup", "imissionindex", "511001", "icamproundsetup1"), Application.loadedLevelName);
+        BattleTutorialControll.isBattleTutorial = false;
+    }
+
+    [Fact]
+    public void FirstStageStoryPlaysLineByLineThenTheBattleLoads()
+    {
+        TestGame.Boot();
+        TestGame.Join("story", true);
+        TestGame.Run("frames 100", "send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
+            "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100");
+        Assert.Equal(2, TestGame.Find("D_88020005/Character").transform.childCount);
+        Assert.Equal("숲 속에서 이상한 기척이 느껴져요.", TestGame.Find("D_88020005/UI Root/Bubble/BubbleSprite/TalkLabel").GetComponent<UILabel>().text);
+        TestGame.Run("send D_88020005/UI Root/TouchCollider OnClick", "frames 40", "send D_88020005/UI Root/TouchCollider OnClick", "frames 100");
+        Assert.Null(TestGame.Find("D_88020005"));
+        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("kingdomstagesetup", "istageindex", "111101", "icamproundsetup1"), Application.loadedLevelName);
+    }
 }

@@ -1,0 +1,84 @@
+using TorroRo;
+using UnityEngine;
+
+// 아트 프리팹 대신: YM/Prefab 아래 유닛, 무기, 애니메이션 묶음을 이름으로 만들고 인스펙터 연결을 채운다.
+// 이름: 13 영웅, 14 무기, 15 몬스터/부하, 167 발사체, 169 성 무기; 열 자리는 유닛 이름 + 무기 종류의 애니메이션 묶음.
+public static partial class Program
+{
+    static void RegisterPrefabs()
+    {
+        Resources.RegisterPrefab("YM/Prefab/", BuildPrefab);
+        foreach (string coin in new[] { "Coin", "Gold" })
+        {
+            Resources.RegisterPrefab(coin, go => { Shadow(go.transform); go.AddComponent<BattleCoin>(); });
+        }
+    }
+
+    // 인스펙터에서 연결하던 [SerializeField] 필드
+    static void Inspect(Component c, string field, object value)
+    {
+        c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(c, value);
+    }
+
+    static Transform Part(Transform parent, string name)
+    {
+        Transform t = new GameObject(name).transform;
+        t.parent = parent;
+        return t;
+    }
+
+    static GameObject Shadow(Transform unit)
+    {
+        GameObject shadow = Part(unit, "Shadow").gameObject;
+        shadow.AddComponent<MeshRenderer>();
+        return shadow;
+    }
+
+    static void BuildPrefab(GameObject go)
+    {
+        Transform t = go.transform;
+        if (go.name.Length != 8)
+        {
+            go.AddComponent<Animation>();
+            return;
+        }
+        switch (go.name.Substring(0, 2))
+        {
+            case "13":
+                go.AddComponent<Animation>();
+                KingdomCharacters pc = go.AddComponent<KingdomCharacters>();
+                pc.animationgroup = Part(t, "Group");
+                Part(pc.animationgroup, "Body").gameObject.AddComponent<CAnimationCallBack>().root = pc;
+                pc.weaponParent = new[] { Part(t, "Weapon R"), Part(t, "Weapon L") };
+                pc.shadow = Shadow(t);
+                pc.barGageTra = pc.damageFontPos = pc.rangeObjectStartTra = Part(t, "Bar");
+                // 영지, 팝업, 튜토리얼 코드는 같은 영웅 프리팹의 SevenChar(Character)로 무기를 들리고 자리를 잡는다
+                SevenChar hero = go.AddComponent<SevenChar>();
+                hero.weaponParent = pc.weaponParent;
+                hero.shadow = pc.shadow;
+                hero.barGageTra = hero.damageFontPos = hero.rangeObjectStartTra = pc.barGageTra;
+                go.AddComponent<CharBattle>();
+                break;
+            case "14":
+                go.AddComponent<WeaponSupport>().Type = (WeaponType)(go.name[3] - '1');
+                break;
+            case "16" when go.name[2] == '7':
+                go.AddComponent<RangeObjectDespawn>();
+                break;
+            default:
+                SevenChar mob = go.AddComponent<SevenChar>();
+                mob.charType = go.name.StartsWith("16") ? SevenChar.Type.weapon : SevenChar.Type.Monster;
+                mob.weaponParent = new[] { Part(t, "Weapon") };
+                mob.shadow = Shadow(t);
+                mob.barGageTra = mob.damageFontPos = mob.rangeObjectStartTra = Part(t, "Bar");
+                go.AddComponent<Animation>();
+                go.AddComponent<WeaponSupport>().Type = WeaponType.Monster_99;
+                if (mob.charType == SevenChar.Type.weapon)
+                {
+                    go.AddComponent<CastleWeapon>();
+                }
+                go.AddComponent<CharBattle>();
+                break;
+        }
+    }
+}
