@@ -57,6 +57,12 @@ public class BattleUI : MonoBehaviour
     public void timerStop() { BattleTimer.timerStop(); }
     public float getTime() { return BattleTimer.curTime; }
 
+    // 전투 화면의 옵션 버튼(Option): 전투 옵션 창(속도, 효과, 나가기, 다시 하기, 월드맵)을 연다
+    void optionTouch()
+    {
+        Option.my.open(OptionType.Battle);
+    }
+
     // 전투 시간이 다 차면 라운드를 끝낸다: BattleStage.stageEnd가 남은 유닛으로 승패와 다음 라운드를 가른다
     void Update()
     {

@@ -2,7 +2,7 @@ using TorroRo;
 using UnityEngine;
 
 // 아트 프리팹 대신: YM/Prefab 아래 유닛, 무기, 애니메이션 묶음을 이름으로 만들고 인스펙터 연결을 채운다.
-// 이름: 13 영웅, 14 무기, 15 몬스터/부하, 167 발사체, 169 성 무기; 열 자리는 유닛 이름 + 무기 종류의 애니메이션 묶음.
+// 이름: 13 영웅, 14 무기, 15 몬스터/부하 (1599 레이드 보스), 167 발사체, 169 성 무기; 열 자리는 유닛 이름 + 무기 종류의 애니메이션 묶음.
 public static partial class Program
 {
     static void RegisterPrefabs()
@@ -10,7 +10,7 @@ public static partial class Program
         Resources.RegisterPrefab("YM/Prefab/", BuildPrefab);
         foreach (string coin in new[] { "Coin", "Gold" })
         {
-            Resources.RegisterPrefab(coin, go => { Shadow(go.transform); go.AddComponent<BattleCoin>(); });
+            Resources.RegisterPrefab(coin, go => Shadow(go.transform) && go.AddComponent<BattleCoin>());
         }
     }
 
@@ -34,13 +34,41 @@ public static partial class Program
         return shadow;
     }
 
-    static void BuildPrefab(GameObject go)
+    // 방어 덱의 아이콘: 자식 버튼이 눌리면 function을 보낸다 (건설, 타워 이동/삭제는 DefenceIcon, 영웅 아이콘은 코드가 대상을 정한다)
+    static bool Icon(GameObject go, string child, string function)
+    {
+        GameObject button = Part(go.transform, child).gameObject;
+        button.AddComponent<UISprite>();
+        button.AddComponent<BoxCollider>();
+        UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+        message.target = go;
+        message.functionName = function;
+        if (!function.StartsWith("Hero"))
+        {
+            go.AddComponent<DefenceIcon>();
+        }
+        return true;
+    }
+
+    static bool BuildPrefab(GameObject go)
     {
         Transform t = go.transform;
+        switch (go.name)
+        {
+            case "BuildIcon": return Icon(go, "Button", "PopupButtonTouch");
+            case "MoveIcon": return Icon(go, "Button", "MoveButtonTouch");
+            case "DeleteIcon": return Icon(go, "Button", "DeleteButtonTouch");
+            case "MoveHeroIcon": return Icon(go, "Sprite", "HeroMoveIconTouch");
+            case "DeleteHeroIcon": return Icon(go, "Sprite", "HeroDeleteIconTouch");
+        }
+        if (!long.TryParse(go.name, out _))
+        {
+            return false;
+        }
         if (go.name.Length != 8)
         {
             go.AddComponent<Animation>();
-            return;
+            return true;
         }
         switch (go.name.Substring(0, 2))
         {
@@ -67,7 +95,7 @@ public static partial class Program
                 break;
             default:
                 SevenChar mob = go.AddComponent<SevenChar>();
-                mob.charType = go.name.StartsWith("16") ? SevenChar.Type.weapon : SevenChar.Type.Monster;
+                mob.charType = go.name.StartsWith("16") ? SevenChar.Type.weapon : go.name.StartsWith("1599") ? SevenChar.Type.Boss : SevenChar.Type.Monster;
                 mob.weaponParent = new[] { Part(t, "Weapon") };
                 mob.shadow = Shadow(t);
                 mob.barGageTra = mob.damageFontPos = mob.rangeObjectStartTra = Part(t, "Bar");
@@ -77,8 +105,19 @@ public static partial class Program
                 {
                     go.AddComponent<CastleWeapon>();
                 }
+                if (mob.charType == SevenChar.Type.Boss)
+                {
+                    // 레이드 보스: 원거리 공격이 노리는 부위(DP 아래, BossDamagePoint가 본체에 넘긴다)
+                    Transform dp = Part(t, "DP");
+                    Part(dp, "1").gameObject.AddComponent<BossDamagePoint>();
+                    Part(dp, "2").gameObject.AddComponent<BossDamagePoint>();
+                    go.AddComponent<StateMachine.StateMachineBehaviour>();
+                    go.AddComponent<BossChar>();
+                    break;
+                }
                 go.AddComponent<CharBattle>();
                 break;
         }
+        return true;
     }
 }

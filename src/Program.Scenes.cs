@@ -260,7 +260,9 @@ public static partial class Program
 
         Off(ui, "CharRoomUI").AddComponent<CharRoomUI>();
         BuildLodge(Off(ui, "CharRoomUI/Lodge"));
-        Off(ui, "BattleUI").AddComponent<BattleUI>();
+        GameObject battleUI = Off(ui, "BattleUI");
+        battleUI.AddComponent<BattleUI>();
+        Button(ui, "BattleUI/Option", battleUI, "optionTouch");
         Node(ui, "BattleUI/X_Label/GoldPointLabel").AddComponent<UILabel>().text = "0";
         Off(ui, "BattleUI/BattleResult5100").AddComponent<BattleResult>();
         Off(ui, "BattleUI/endFilter").AddComponent<EndFilter>();
@@ -621,6 +623,15 @@ public static partial class Program
                 Node(stage.transform, "BattlePos/" + pos + "/My/" + i).transform.position = new Vector3(-x, 0f, i);
                 Node(stage.transform, "BattlePos/" + pos + "/Enumy/" + i).transform.position = new Vector3(x, 0f, i);
             }
+        }
+        // 보스 자리 둘과 그 앞의 피격 영역(BossChar.bossPosMove가 켠다; 영웅은 이 영역을 친다)
+        for (int i = 1; boss && i <= 2; i++)
+        {
+            Node(stage.transform, "BattlePos/BossPos/" + i).transform.position = new Vector3(6f, 0f, i * 3);
+            Transform field = Part(Node(stage.transform, "Mapinfo/BossDamageField").transform, i.ToString());
+            field.gameObject.SetActive(false);
+            field.position = new Vector3(4f, 0f, i * 3);
+            field.gameObject.AddComponent<BossDamageField>();
         }
     }
 

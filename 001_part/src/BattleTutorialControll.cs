@@ -647,6 +647,7 @@ public class BattleTutorialControll : MonoBehaviour
         UserData.userInfo.hasMonster = tempMyFollwerList;
         UserData.userInfo.charList = tempMyCharList;
         UserData.userInfo.battlePosition = tempMyBattlePosition;
+        UserData.UserSaveData.sortInvenItem(invenSortItemType.Class);//아이템 리스트 복구
 
         TutorialManager.My.endTutorial(null);
 

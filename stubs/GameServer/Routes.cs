@@ -614,11 +614,11 @@ namespace GameServer
             return "1";
         }
 
-        // 이기면 상대 골드의 10%와 보상 상자, 지면 리그의 igold 를 잃고 상대가 방어 보상으로 받는다
+        // isSuccess 는 방어의 성공(승리 화면 0, 패배 화면 1). 이기면 상대 골드의 10%와 보상 상자, 지면 리그의 igold 를 잃고 상대가 방어 보상으로 받는다
         static object PlunderResult(Req r)
         {
             User u = r.u, t = users.Find(x => x.key == r.f.GetValueOrDefault("t_key"));
-            bool win = r.I("isSuccess") == 1;
+            bool win = r.I("isSuccess") == 0;
             int gold = win ? (t == null ? 0 : t.res["gold"] / 10) : Math.Min(u.res["gold"], Num(At("plunder", League(u), "igold"), 100));
             u.res["gold"] += win ? gold : -gold;
             if (t != null)
@@ -626,7 +626,7 @@ namespace GameServer
                 t.sufferUntil = 0;
                 t.res["gold"] -= win ? gold : 0;
                 t.castleGateHp = Math.Min(t.castleGateHp, r.I("cGateHp", t.castleGateHp));
-                t.logs.Add(new PlunderLog { key = "plunder:" + ++serial, success = win, deposit = win ? 0 : gold });
+                t.logs.Add(new PlunderLog { key = "plunder:" + ++serial, success = !win, deposit = win ? 0 : gold });
             }
             if (!win)
                 return new { gold = -gold, honor = 0, score = 0 };
@@ -641,7 +641,7 @@ namespace GameServer
         static object DefenceReward(Req r)
         {
             PlunderLog log = r.u.logs.Find(x => x.key == r.arg);
-            if (log == null || log.success || log.rewarded)
+            if (log == null || !log.success || log.rewarded)
                 return No(1092, "받을 수 있는 방어 보상이 없습니다.");
             log.rewarded = true;
             r.u.res["gold"] += log.deposit;

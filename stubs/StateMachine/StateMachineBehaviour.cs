@@ -40,9 +40,9 @@ namespace StateMachine
             if (isPaused || !Get("isBattle", false)) return;
             string tag = Get("TargetTag", "").Replace("HeroHeal", "");
             GameObject target = null;
-            foreach (StateMachineBehaviour other in FindObjectsOfType(typeof(StateMachineBehaviour)))
+            foreach (GameObject other in GameObject.FindGameObjectsWithTag(tag))
             {
-                if (other.gameObject.tag == tag && (target == null || Distance(other.gameObject) < Distance(target))) target = other.gameObject;
+                if (target == null || Distance(other) < Distance(target)) target = other;
             }
             if (target == null) return;
             executingStateMachine.SetParameter("Target", target);

@@ -90,10 +90,11 @@ namespace UnityEngine
         public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
         static readonly string[] textExtensions = { ".xml", ".txt", ".json", ".bytes", ".csv" };
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
-        static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
+        static readonly Dictionary<string, Func<GameObject, bool>> prefabs = new Dictionary<string, Func<GameObject, bool>>();
 
-        // 아트 대신: 시작이 경로(또는 "/"로 끝나는 폴더)에 빌더를 걸면 그 프리팹은 placeholder가 아니라 빌더가 만든 내용이다.
-        public static void RegisterPrefab(string path, Action<GameObject> build) { prefabs[path] = build; }
+        // 아트 대신: 시작이 경로(또는 "/"로 끝나는 폴더)에 빌더를 걸면 그 프리팹은 placeholder가 아니라 빌더가 만든 내용이다
+        // (빌더가 모르는 이름이면 false: placeholder로 남는다).
+        public static void RegisterPrefab(string path, Func<GameObject, bool> build) { prefabs[path] = build; }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
@@ -111,9 +112,8 @@ namespace UnityEngine
             {
                 GameObject prefab = new GameObject(name, true);
                 prefab.isAsset = true;
-                Action<GameObject> build = prefabs.Where(p => p.Key == path || p.Key.EndsWith("/") && path.StartsWith(p.Key)).Select(p => p.Value).FirstOrDefault();
-                if (build != null) build(prefab);
-                else prefab.placeholder = true;
+                Func<GameObject, bool> build = prefabs.Where(p => p.Key == path || p.Key.EndsWith("/") && path.StartsWith(p.Key)).Select(p => p.Value).FirstOrDefault();
+                prefab.placeholder = build == null || !build(prefab);
                 o = type == typeof(Object) || type == typeof(GameObject) ? (Object)prefab : prefab.GetComponent(type);
             }
             else if (file != null || typeof(TextAsset) != type)

@@ -111,6 +111,26 @@ public class BattleTests
     }
 
     [Fact]
+    public void BattleOptionsPauseRestartTheStageAndGoHome()
+    {
+        Join("stage4", u => CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST,
+            new Dictionary<string, string> { { "s_idx", "111101" } }));
+        string options = "GameScene/UI Root/Option/Popup_Option/Button/";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
+            "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
+            "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 300",
+            "send GameScene/UI Root/BattleUI/Option OnClick", "frames 20");
+        Assert.True(TestGame.Find("GameScene/UI Root/Option/Popup_Option").activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        TestGame.Run("send " + options + "Button2 OnClick", "frames 100");
+        Assert.Equal("11110001", Application.loadedLevelName);
+        Assert.Equal(1, BattleUI.My.CurRound);
+        Assert.Equal(1f, Time.timeScale);
+        TestGame.Run("send GameScene/UI Root/BattleUI/Option OnClick", "frames 20", "send " + options + "Button1 OnClick", "frames 200");
+        Assert.Equal("11010001", Application.loadedLevelName);
+    }
+
+    [Fact]
     public void StageStartIsRefusedWithoutGold()
     {
         GameServer.User user = Join("stage2", u => u.res["gold"] = 50);
@@ -165,5 +185,40 @@ public class BattleTests
         {
             Raid_Mgr._Instance.Raid = false;
         }
+    }
+    [Fact]
+    public void RaidIsFoughtThroughItsBossRoundToAVictoryThatTheServerRecords()
+    {
+        GameServer.User user = Join("raid2", u => u.heroes[0].level = 20);
+        try
+        {
+            TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Boss OnClick", "frames 100", "send RaidMap/Collider/1 OnClick", "frames 100",
+                "send Raid Room/UI Root/RaidRoom_UI/RaidStart OnClick", "frames 3000");
+            Assert.Equal("11510002", Application.loadedLevelName);   // 보스 라운드: 보스(15991001)가 BossPos/1에, 피격 영역 1이 켜진다
+            Assert.Equal("Boss", TestGame.Find("BattleMapRoot/BattlePos/BossPos/1/15991001").tag);
+            Assert.False(user.stageClears.ContainsKey(111100));
+            TestGame.Run("frames 11000");
+            Assert.Equal(1, user.stageClears[111100]);
+            Assert.True(TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/Victory/ResourcesLabel/Clan_Label18").activeInHierarchy);
+        }
+        finally
+        {
+            Raid_Mgr._Instance.Raid = false;
+        }
+    }
+
+    [Fact]
+    public void PlunderIsFoughtToAVictoryThatTheServerRecords()
+    {
+        GameServer.User user = Join("plunder3", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 300, 300, 300, 300 }; });
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder OnClick");
+        RunUntil(() => !string.IsNullOrEmpty(Label(Rival + "RankLabel")));
+        int gold = user.res["gold"], honor = user.res["honor"];
+        // 상대(서버의 아무 사용자)의 방어 덱이 비어 있으면 전투 시간이 다 찰 때 끝난다
+        TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 13000");
+        Assert.True(user.res["gold"] >= gold);   // 상대 골드의 10%
+        Assert.Equal(honor + 20, user.res["honor"]);
+        Assert.Equal(1, user.plunderCount);
+        Assert.True(TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/PillageVictory").activeInHierarchy);
     }
 }

@@ -63,4 +63,17 @@ public class MapTests
         Assert.Equal(99090001, user.deck[40]);
         Assert.All(user.deck.Skip(41), x => Assert.Equal(-1, x));
     }
+
+    [Fact]
+    public void DefenceDeckBuildsATowerFromItsPopupOnAChosenPad()
+    {
+        GameServer.User user = Join("deck2", u => u.territoryLevel = 2);
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100",
+            "send Territory/Arrangement/SelectBox/Weapon/045 OnClick", "send Territory/Arrangement/SelectBox/Weapon/045/BuildIcon(Clone)/Button OnClick");
+        Assert.True(TestGame.Find(Deck + "/Tower_Popup").activeSelf);
+        TestGame.Run("send " + Deck + "/Tower_Popup/Tower_Icon/Tower_Icon2 OnClick", "send " + Deck + "/Tower_Popup/BuildButton OnClick",
+            "send " + Deck + "/BuildConfirmButton OnClick", "frames 40");
+        Assert.Equal(99090002, user.deck[44]);
+        Assert.Equal("3/8", Label(Deck + "/CostFrame/CostText"));
+    }
 }

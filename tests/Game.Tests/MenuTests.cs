@@ -58,7 +58,7 @@ public class MenuTests
     public void ProfileShowsTheLeaderboardsOfTheServer()
     {
         // 순위는 서버의 모든 사용자(다른 테스트의 사용자 포함)에서 나오므로, 목록에서의 자리와 맞춰 본다
-        Kingdom("ranker", () => { for (int i = 0; i < 6; i++) Call("user/plunder/result/", "isSuccess", "1"); });
+        Kingdom("ranker", () => { for (int i = 0; i < 6; i++) Call("user/plunder/result/", "isSuccess", "0"); });
         TestGame.Run("send " + UI + "MainUI/Sprite/User_Info OnClick", "frames 20");
         string profile = UI + "SI_UI/Popup_Profile/";
         Assert.Equal("ranker", Text(profile + "Page1/NameBox/NickLabel"));

@@ -22,8 +22,14 @@ public class TutorialTests
         TestGame.Run("send Tutorial_001/UI Root/Skip OnClick", "frames 150");
         Assert.Equal(AutoXmlParser.Instance.getAttributeFind("missionstagesetup", "imissionindex", "511001", "icamproundsetup1"), Application.loadedLevelName);
         Assert.True(BattleTutorialControll.isBattleTutorial);
-        BattleTutorialControll.isBattleTutorial = false; // 전투가 끝나지 않으므로 다음 테스트의 전투를 위해 끈다
         Assert.Equal(new[] { "1000", "10000", "11000", "100000" }, UserData.userInfo.tutorialListInfo.ToArray());
+
+        // 튜토리얼 전투가 끝나면 마무리 연출 뒤 자기 영웅과 아이템으로 돌아온다
+        TestGame.Run("frames 500", "send D_88020004/UI Root/Skip OnClick", "frames 100");
+        Assert.False(BattleTutorialControll.isBattleTutorial);
+        Assert.Equal("TutorialTerritory1", Application.loadedLevelName);
+        Char hero = Assert.Single(UserData.userInfo.charList);
+        Assert.Equal(hero.ItemEquip_Key[0], UserData.userInfo.hasItem[hero.ItemEquip[0]].I_key);
     }
 
     [Fact]
