@@ -2,12 +2,13 @@ using TorroRo;
 using UnityEngine;
 
 // 아트 프리팹 대신: YM/Prefab 아래 유닛, 무기, 애니메이션 묶음을 이름으로 만들고 인스펙터 연결을 채운다.
-// 이름: 13 영웅, 14 무기, 15 몬스터/부하 (1599 레이드 보스), 167 발사체, 169 성 무기; 열 자리는 유닛 이름 + 무기 종류의 애니메이션 묶음.
+// 풀 프리팹 PublicLabel(안내 문구), Coin/Gold(전투 코인). 이름: 13 영웅, 14 무기, 15 몬스터/부하 (1599 레이드 보스), 167 발사체, 169 성 무기; 열 자리는 유닛 이름 + 무기 종류의 애니메이션 묶음.
 public static partial class Program
 {
     static void RegisterPrefabs()
     {
         Resources.RegisterPrefab("YM/Prefab/", BuildPrefab);
+        Resources.RegisterPrefab("PublicLabel", go => Part(go.transform, "Label").gameObject.AddComponent<UILabel>() && go.AddComponent<PublicUILabel>());
         foreach (string coin in new[] { "Coin", "Gold" })
         {
             Resources.RegisterPrefab(coin, go => Shadow(go.transform) && go.AddComponent<BattleCoin>());
