@@ -8,7 +8,7 @@ using Xunit;
 public class BattleTests
 {
     // 가입하고, 서버에서 튜토리얼을 마치고 setup으로 상태를 맞춘 뒤 로그인해 영지로 들어간다.
-    static GameServer.User Join(string id, Action<GameServer.User> setup)
+    internal static GameServer.User Join(string id, Action<GameServer.User> setup)
     {
         TestGame.Boot();
         Pillage.PlunderSuccess();   // 앞 테스트가 남긴 약탈 상대와 전투 유닛을 지운다 (새 프로세스처럼)

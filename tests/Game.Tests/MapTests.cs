@@ -1,29 +1,9 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
-using REST;
 using UnityEngine;
 using Xunit;
 
 public class MapTests
 {
-    // BattleTests.Join: 가입하고, 서버에서 튜토리얼을 마치고 setup으로 상태를 맞춘 뒤 로그인해 영지로 들어간다.
-    static GameServer.User Join(string id, Action<GameServer.User> setup)
-    {
-        TestGame.Boot();
-        string form = "type LoginScene/UI Root/Login/B_Creat_Account/JoinLabel/";
-        TestGame.Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput " + id, form + "PWInput pass1234", form + "PWChkInput pass1234",
-            "send LoginScene Join");
-        foreach (string index in TutorialManager.My.tutorialDic.Keys)
-        {
-            CLogicClients.Instance.simulate("user/tutorial/update/", HTTPMethod.PUT, new Dictionary<string, string> { { "index", index } });
-        }
-        GameServer.User user = CLogicClients.Instance.userinfo;
-        setup(user);
-        TestGame.Run("send LoginScene Login", "frames 160");
-        return user;
-    }
-
     static string Label(string path)
     {
         GameObject go = TestGame.Find(path);
@@ -36,7 +16,7 @@ public class MapTests
     [Fact]
     public void WorldMapButtonOpensAnOpenDominionAndRefusesLockedOnes()
     {
-        Join("map1", u => { });
+        BattleTests.Join("map1", u => { });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
             "send WorldMap Root/SK_WM_ALL/WM_001/Collider/2 OnClick");
         Assert.Equal("이전 지역을 클리어해야 진행이 가능합니다.", Label(Popup));
@@ -53,7 +33,7 @@ public class MapTests
     [Fact]
     public void DefenceDeckPlacesAHeroAndKeepsOnlyTheSavedTowers()
     {
-        GameServer.User user = Join("deck1", u => { u.territoryLevel = 2; u.deck[40] = 99090001; });
+        GameServer.User user = BattleTests.Join("deck1", u => { u.territoryLevel = 2; u.deck[40] = 99090001; });
         string open = "send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", back = "send " + Deck + "/BackButton OnClick";
         TestGame.Run(open, "frames 100", "send " + Deck + "/HeroIcon/Hero1 OnClick", "send Territory/Arrangement/Arrangement/Pos/My/3/003 OnClick",
             back, "frames 100", open, "frames 100", back, "frames 100");
@@ -67,7 +47,7 @@ public class MapTests
     [Fact]
     public void DefenceDeckBuildsATowerFromItsPopupOnAChosenPad()
     {
-        GameServer.User user = Join("deck2", u => u.territoryLevel = 2);
+        GameServer.User user = BattleTests.Join("deck2", u => u.territoryLevel = 2);
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100",
             "send Territory/Arrangement/SelectBox/Weapon/045 OnClick", "send Territory/Arrangement/SelectBox/Weapon/045/BuildIcon(Clone)/Button OnClick");
         Assert.True(TestGame.Find(Deck + "/Tower_Popup").activeSelf);
