@@ -279,9 +279,18 @@ public static partial class Program
         Off(ui, "StageSelectMapUI/StageSelect/StageSelectPopup").AddComponent<StageSelectPopup>();
 
         Transform si = Node(ui, "SI_UI").transform;
-        foreach (string window in new[] { "PlunderLog", "Popup_Clan" })
+        Off(si, "Popup_Clan");
+        GameObject plunderLog = Off(si, "PlunderLog");
+        plunderLog.AddComponent<PlunderLog>();
+        Button(si, "PlunderLog/Close", plunderLog, "CloseTouch");
+        GameObject logParts = Off(si, "PlunderLog/PlunderLogParts");
+        logParts.AddComponent<PlunderLogParts>();
+        Button(logParts.transform, "Reward", logParts, "onTouch");
+        Off(logParts.transform, "Reward");
+        Off(logParts.transform, "Coin");
+        for (int i = 0; i < 5; i++)
         {
-            Off(si, window);
+            Node(logParts.transform, "Heros/" + i + "/Sprite");
         }
         GameObject mail = Off(si, "MailBox");
         mail.AddComponent<MailBox>();

@@ -46,9 +46,11 @@ namespace GameServer
 
     public class PlunderLog
     {
-        public string key;
-        public int deposit;
+        public string key, nickname;
+        public int deposit, gold, representHero;
+        public int[] heroes;
         public bool success, rewarded;
+        public long regDate;
     }
 
     public class User

@@ -156,6 +156,28 @@ public class BattleTests
     }
 
     [Fact]
+    public void PlunderLogListsTheDefencesAndPaysAWonDefenceOnce()
+    {
+        GameServer.User user = Join("guard1", u =>
+        {
+            u.logs.Add(new GameServer.PlunderLog { key = "plunder:w", nickname = "thief", deposit = 300, success = true, heroes = new[] { 0 }, regDate = 1000 });
+            u.logs.Add(new GameServer.PlunderLog { key = "plunder:l", nickname = "robber", gold = 500, heroes = new[] { 0, 1 }, regDate = 1000 });
+        });
+        int gold = user.res["gold"];
+        string log = "GameScene/UI Root/SI_UI/PlunderLog/Scroll View/Grid/";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Quest OnClick");
+        Assert.Equal("thief", Label(log + "0/Nickname"));
+        Assert.Equal("-500", Label(log + "1/Coin/Label"));
+        Assert.Equal("DFLog_Defeat", TestGame.Find(log + "1/Frame").GetComponent<UISprite>().spriteName);
+        Assert.False(TestGame.Find(log + "1/Reward").activeSelf);
+        TestGame.Run("send " + log + "0/Reward OnClick", "frames 20");
+        Assert.Equal(gold + 300, user.res["gold"]);
+        Assert.Equal("+300", Label(log + "0/Coin/Label"));
+        TestGame.Run("send " + log + "0/Reward OnClick", "frames 20");   // 두 번째 보상은 서버가 거절한다
+        Assert.Equal(gold + 300, user.res["gold"]);
+    }
+
+    [Fact]
     public void PlunderIsRefusedWithoutATicket()
     {
         Join("plunder2", u => u.res["plunderTicket"] = 0);
