@@ -333,6 +333,8 @@ public static partial class Program
             Off(si, "Popup_Attend/" + grade);
         }
         Button(si, "Popup_Attend/Close", attend, "CloseTouch");
+        // 출석부를 여는 코드는 없다: 씬의 영지 화면 버튼(NGUI UIButtonActivate)이 켠다
+        Node(ui, "MainUI/Sprite/temp/Button_Attend").AddComponent<UIButtonActivate>().target = attend;
         Off(si, "Tuto_Store").AddComponent<Tuto_Store>();
         Off(si, "Tuto_Plunder").AddComponent<Tuto_Plunder>();
     }

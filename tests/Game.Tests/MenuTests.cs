@@ -187,7 +187,7 @@ public class MenuTests
     {
         Kingdom("attender", null);
         string attend = UI + "SI_UI/Popup_Attend/";
-        TestGame.Find(attend.TrimEnd('/')).SetActive(true);
+        TestGame.Run("send " + UI + "MainUI/Sprite/temp/Button_Attend OnClick");
         Assert.True(TestGame.Find(attend + "1_King").activeSelf);
         TestGame.Run("send " + attend + "Knight_Off OnClick");
         Assert.True(TestGame.Find(attend + "3_Knight").activeSelf);
