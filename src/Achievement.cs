@@ -20,12 +20,7 @@ public class Achievement : MonoBehaviour
         int nCount = AutoXmlParser.Instance.getSheetAttributeList("achievementreward", "achevementindex").Count;
         for (int i = 0; i < nCount; i++)
         {
-            Transform traParts = ((GameObject)Instantiate(_objParts)).transform;
-            traParts.parent = _traGrid;
-            traParts.localPosition = Vector3.zero;
-            traParts.localScale = Vector3.one;
-            traParts.name = i.ToString();
-            traParts.gameObject.SetActive(true);
+            Transform traParts = GridParts.Add(_objParts, _traGrid, i);
             traParts.SendMessage("SetAchievementPartsInfo", i);
         }
         _traGrid.GetComponent<UIGrid>().Reposition();

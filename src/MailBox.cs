@@ -37,12 +37,7 @@ public class MailBox : MonoBehaviour
             info.ReceiveCount = Convert.ToInt32(rows[i]["receiveCount"]);
             info.RegDate = Convert.ToInt64(rows[i]["regDate"]);
 
-            Transform traParts = ((GameObject)Instantiate(_objParts)).transform;
-            traParts.parent = _traGrid;
-            traParts.localPosition = Vector3.zero;
-            traParts.localScale = Vector3.one;
-            traParts.name = i.ToString();
-            traParts.gameObject.SetActive(true);
+            Transform traParts = GridParts.Add(_objParts, _traGrid, i);
             traParts.SendMessage("SetIdx", i);
             traParts.SendMessage("SetMailBoxPartsInfo", info);
             _lstParts.Add(traParts.gameObject);

@@ -6,7 +6,6 @@ public class PlunderLog : MonoBehaviour
 {
     private Transform _traGrid;
     private GameObject _objParts;
-    private List<GameObject> _lstParts = new List<GameObject>();
 
     void Awake()
     {
@@ -16,21 +15,14 @@ public class PlunderLog : MonoBehaviour
 
     void OnEnable()
     {
-        foreach (GameObject obj in _lstParts)
-            Destroy(obj);
-        _lstParts.Clear();
+        for (int i = 0; i < _traGrid.childCount; i++)
+            Destroy(_traGrid.GetChild(i).gameObject);
 
         Dictionary<string, object>[] rows = JsonParser.jsonArrayReader(CLogicClients.Instance.simulate("user/plunder/log/", REST.HTTPMethod.GET, null));
         for (int i = 0; rows != null && i < rows.Length; i++)
         {
-            Transform traParts = ((GameObject)Instantiate(_objParts)).transform;
-            traParts.parent = _traGrid;
-            traParts.localPosition = Vector3.zero;
-            traParts.localScale = Vector3.one;
-            traParts.name = i.ToString();
-            traParts.gameObject.SetActive(true);
+            Transform traParts = GridParts.Add(_objParts, _traGrid, i);
             traParts.GetComponent<PlunderLogParts>().SetPlunderLogInfo(rows[i]);
-            _lstParts.Add(traParts.gameObject);
         }
         _traGrid.GetComponent<UIGrid>().Reposition();
     }

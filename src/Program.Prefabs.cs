@@ -44,10 +44,6 @@ public static partial class Program
         UIButtonMessage message = button.AddComponent<UIButtonMessage>();
         message.target = go;
         message.functionName = function;
-        if (!function.StartsWith("Hero"))
-        {
-            go.AddComponent<DefenceIcon>();
-        }
         return true;
     }
 
@@ -56,9 +52,9 @@ public static partial class Program
         Transform t = go.transform;
         switch (go.name)
         {
-            case "BuildIcon": return Icon(go, "Button", "PopupButtonTouch");
-            case "MoveIcon": return Icon(go, "Button", "MoveButtonTouch");
-            case "DeleteIcon": return Icon(go, "Button", "DeleteButtonTouch");
+            case "BuildIcon": return Icon(go, "Button", "PopupButtonTouch") && go.AddComponent<DefenceIcon>();
+            case "MoveIcon": return Icon(go, "Button", "MoveButtonTouch") && go.AddComponent<DefenceIcon>();
+            case "DeleteIcon": return Icon(go, "Button", "DeleteButtonTouch") && go.AddComponent<DefenceIcon>();
             case "MoveHeroIcon": return Icon(go, "Sprite", "HeroMoveIconTouch");
             case "DeleteHeroIcon": return Icon(go, "Sprite", "HeroDeleteIconTouch");
         }
