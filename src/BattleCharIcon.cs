@@ -12,6 +12,12 @@ public class BattleCharIcon : MonoBehaviour
         transform.FindChild("Level").GetComponent<UILabel>().text = charInfo.Level.ToString();
         unit.Char.setCharIcon(this);
         hpSet(1f);
+        // 이번 전투의 영웅 수(nCharCnt)보다 뒤의 아이콘은 끈다
+        foreach (Transform icon in transform.parent)
+        {
+            if (icon.name.StartsWith("CharIcon") && int.Parse(icon.name.Substring("CharIcon".Length)) > nCharCnt)
+                icon.gameObject.SetActive(false);
+        }
     }
 
     void hpSet(float fHp)

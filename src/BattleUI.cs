@@ -3,7 +3,8 @@ using UnityEngine;
 
 // 전투 UI: 라운드 목록과 현재 라운드, 라운드별 코인, 보스 여부, 전투 시간(TimerBar1200의 Timer)을 들고
 // 다음 라운드 맵(라운드 인덱스 이름의 씬)을 읽고, 마지막 라운드를 이기면 서버에 결과를 보내 승리 화면을 연다.
-public class BattleUI : MonoBehaviour
+// UI 창이므로 전투를 떠나 다른 씬이 창을 모두 닫을 때(uiAllWindowClose) 결과 화면과 함께 닫힌다.
+public class BattleUI : UIBase
 {
     private static BattleUI my;
     public static BattleUI My
@@ -84,7 +85,7 @@ public class BattleUI : MonoBehaviour
             LWClientApi.api("user/plunder/result/" + uuid, REST.HTTPMethod.PUT, new Dictionary<string, string> {
                 { "isSuccess", "0" }, { "cGateHp", "0" }, { "type", Pillage.PlunderMathchType },
                 { "t_key", Pillage.DicPlunderMatchUser["key"].ToString() }, { "pTime", ((int)getTime()).ToString() } },
-                (code, json) => BattleResult.My.openPillageVictory(json));
+                (code, json) => { Pillage.PlunderSuccess(); BattleResult.My.openPillageVictory(json); });
             return;
         }
 

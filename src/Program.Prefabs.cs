@@ -73,7 +73,9 @@ public static partial class Program
                 go.AddComponent<Animation>();
                 KingdomCharacters pc = go.AddComponent<KingdomCharacters>();
                 pc.animationgroup = Part(t, "Group");
-                Part(pc.animationgroup, "Body").gameObject.AddComponent<CAnimationCallBack>().root = pc;
+                GameObject body = Part(pc.animationgroup, "Body").gameObject;
+                body.AddComponent<Animation>();
+                body.AddComponent<CAnimationCallBack>().root = pc;
                 pc.weaponParent = new[] { Part(t, "Weapon R"), Part(t, "Weapon L") };
                 pc.shadow = Shadow(t);
                 pc.barGageTra = pc.damageFontPos = pc.rangeObjectStartTra = Part(t, "Bar");

@@ -264,7 +264,18 @@ public static partial class Program
         battleUI.AddComponent<BattleUI>();
         Button(ui, "BattleUI/Option", battleUI, "optionTouch");
         Node(ui, "BattleUI/X_Label/GoldPointLabel").AddComponent<UILabel>().text = "0";
-        Off(ui, "BattleUI/BattleResult5100").AddComponent<BattleResult>();
+        // 결과 화면: 승리 화면 터치, 보상 상자 셋, 약탈 승리 화면 터치, 보상 뒤의 버튼(홈, 다시 하기, 다음 스테이지)
+        GameObject result = Off(ui, "BattleUI/BattleResult5100");
+        result.AddComponent<BattleResult>();
+        Button(result.transform, "Victory", result, "touchChack");
+        for (int i = 1; i <= 3; i++)
+        {
+            Button(result.transform, "Victory/Box" + i, result, "itmeOpen" + i);
+        }
+        Button(result.transform, "PillageVictory", result, "pillageTouchChack");
+        Button(popup.transform, "ResultButton/Button1", result, "backHome");
+        Button(popup.transform, "ResultButton/Button2", result, "rePlay");
+        Button(popup.transform, "ResultButton/Button3", result, "nextStage");
         Off(ui, "BattleUI/endFilter").AddComponent<EndFilter>();
         GameObject mapUI = Off(ui, "StageSelectMapUI");
         mapUI.AddComponent<StageSelectMapUI>();
@@ -425,6 +436,10 @@ public static partial class Program
         root.AddComponent<DefenceDeckMap>();
     }
 
+    // 성 화면과 성 튜토리얼이 ButtonTouch로 받는 버튼: 건물 넷, 영지 레벨업, 업그레이드 안내
+    static readonly string[] CastleButtons = { "Castle/Tap_A/Tap_A_Button_ON", "Castle/Tap_B/Tap_B_Button_ON", "Castle/Tap_C/Tap_C_Button_ON",
+        "Castle/Tap_D/Tap_D_Button_ON", "Castle/Info/Button_Up_ON", "Title/UpgradeInfo" };
+
     static void BuildCastle()
     {
         Transform root = new GameObject("Castle UI Root").transform;
@@ -432,9 +447,7 @@ public static partial class Program
         Off(root, "CastleUpdatePopup");
         Off(root, "WaitFilter");
         castle.AddComponent<Castle>();
-        foreach (string path in new[] { "Castle/Tap_A/Tap_A_Button_ON", "Castle/Tap_B/Tap_B_Button_ON", "Castle/Tap_C/Tap_C_Button_ON",
-            "Castle/Tap_D/Tap_D_Button_ON", "Castle/Info/Button_Up_ON", "Castle/Bar_Back/Button_Repair", "Castle/Button_Back",
-            "Castle/Button_DEF", "Title/UpgradeInfo" })
+        foreach (string path in CastleButtons.Concat(new[] { "Castle/Bar_Back/Button_Repair", "Castle/Button_Back", "Castle/Button_DEF" }))
         {
             Button(root, path, castle, "ButtonTouch");
         }
@@ -659,13 +672,17 @@ public static partial class Program
         }
     }
 
-    // 성 튜토리얼: 성 화면(Castle)과 같은 자리; 뒤로 버튼이 튜토리얼을 마친다.
+    // 성 튜토리얼: 성 화면(Castle)과 같은 자리와 버튼(영지 레벨업은 레벨 3까지 시험 레벨업); 뒤로 버튼이 튜토리얼을 마친다.
     static void BuildTutorialTerritory2()
     {
         Transform root = new GameObject("Castle UI Root").transform;
         GameObject castle = Node(root, "Castle");
         Off(root, "CastleUpdatePopup");
         castle.AddComponent<TutorialTerritory2>();
+        foreach (string path in CastleButtons)
+        {
+            Button(root, path, castle, "ButtonTouch");
+        }
         Button(root, "Castle/Button_Back", castle, "TutorialTouch");
     }
 
