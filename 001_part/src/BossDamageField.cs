@@ -27,7 +27,7 @@ public class BossDamageField : SevenBehaviourScript {
 		scriptListRemove();
 	}
 	
-	private void getDamage(float f)
+	private void getDamage(int f)
 	{
 		if (bossGO != null && bossGO.activeSelf) {
 			bossGO.SendMessage("getDamage", f);
