@@ -110,6 +110,10 @@ public static partial class Program
                     Part(dp, "2").gameObject.AddComponent<BossDamagePoint>();
                     go.AddComponent<StateMachine.StateMachineBehaviour>();
                     go.AddComponent<BossChar>();
+                    // 쓰러지는 동작(Dead01)이 끝나면 그 이벤트가 bossDieMessage로 보스를 치우고 라운드를 끝낸다
+                    AnimationClip dead = new AnimationClip { name = "Dead01" };
+                    dead.AddEvent(new AnimationEvent { functionName = "bossDieMessage", time = dead.length, floatParameter = 1f });
+                    go.animation.AddClip(dead, dead.name);
                     break;
                 }
                 go.AddComponent<CharBattle>();

@@ -16,6 +16,16 @@ namespace UnityEngine
     {
         public float length = 1f;
         public WrapMode wrapMode;
+        internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+
+        public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+    }
+
+    public class AnimationEvent
+    {
+        public string functionName;
+        public float floatParameter;
+        public float time;
     }
 
     public class AnimationState
@@ -27,6 +37,7 @@ namespace UnityEngine
         public AnimationClip clip;
         internal float startTime;
         internal bool playing;
+        internal int fired;
 
         public float time
         {
@@ -46,12 +57,32 @@ namespace UnityEngine
     }
 
     // 애니메이션: 클립이 없으므로 길이(기본 1초)가 지나면 재생이 끝난 것으로 본다.
+    // AddClip으로 받은 클립(복사본도 가진다)은 이벤트를 지니고, 재생이 이벤트 시각에 이르면 오브젝트에 functionName을 보낸다.
     public class Animation : Behaviour, IEnumerable
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         readonly Queue<string> queued = new Queue<string>();
+        [SerializeField] List<AnimationClip> clips = new List<AnimationClip>();
         public WrapMode wrapMode;
         public AnimationClip clip;
+
+        static readonly List<KeyValuePair<Animation, AnimationState>> firing = new List<KeyValuePair<Animation, AnimationState>>();
+
+        // 프레임마다 (Engine.Frame): 재생 중인 클립의 이벤트 시각이 지났으면 보낸다; 다른 재생이나 Stop이 끊은 것은 버린다
+        internal static void FireEvents()
+        {
+            foreach (KeyValuePair<Animation, AnimationState> p in firing.ToArray())
+            {
+                AnimationState s = p.Value;
+                List<AnimationEvent> events = s.clip.events;
+                while (!p.Key.destroyed && s.playing && s.fired < events.Count && s.time >= events[s.fired].time)
+                {
+                    AnimationEvent e = events[s.fired++];
+                    p.Key.gameObject.SendMessage(e.functionName, e.floatParameter);
+                }
+                if (p.Key.destroyed || !s.playing || s.fired == events.Count) firing.Remove(p);
+            }
+        }
 
         public AnimationState this[string name]
         {
@@ -60,7 +91,7 @@ namespace UnityEngine
                 AnimationState s;
                 if (!states.TryGetValue(name, out s))
                 {
-                    s = new AnimationState { name = name, clip = new AnimationClip { name = name } };
+                    s = new AnimationState { name = name, clip = clips.Find(c => c.name == name) ?? new AnimationClip { name = name } };
                     states[name] = s;
                 }
                 return s;
@@ -80,6 +111,8 @@ namespace UnityEngine
             AnimationState s = this[name];
             s.playing = true;
             s.time = s.speed < 0f ? s.length : 0f;
+            s.fired = 0;
+            if (s.clip.events.Count > 0 && !firing.Any(p => p.Value == s)) firing.Add(new KeyValuePair<Animation, AnimationState>(this, s));
             return true;
         }
 
@@ -110,7 +143,7 @@ namespace UnityEngine
 
         public AnimationClip GetClip(string name) { return this[name].clip; }
 
-        public void AddClip(AnimationClip clip, string newName) { this[newName].clip = clip; this[newName].length = clip != null ? clip.length : 1f; }
+        public void AddClip(AnimationClip clip, string newName) { this[newName].clip = clip; this[newName].length = clip != null ? clip.length : 1f; clips.Add(clip); }
 
         public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
     }
