@@ -34,7 +34,8 @@ namespace StateMachine
         }
 
         // 전투 그래프: 전투 중(isBattle)이면 TargetTag의 가장 가까운 상대를 Target으로 잡아 AttackRange까지 다가가고,
-        // attackCool마다 공격 동작(aniAttack)과 타격(sendDamage)을 보낸다.
+        // attackCool(보스는 attCoolTime)마다 공격 동작(aniAttack)과 타격(sendDamage)을 보낸다.
+        // 걷지 않는 유닛(NavMeshAgent가 없는 레이드 보스)은 선 자리에서 친다.
         void Update()
         {
             if (isPaused || !Get("isBattle", false)) return;
@@ -47,9 +48,9 @@ namespace StateMachine
             if (target == null) return;
             executingStateMachine.SetParameter("Target", target);
             NavMeshAgent agent = GetComponent<NavMeshAgent>();
-            if (Distance(target) > Get("AttackRange", 2f))
+            if (agent != null && Distance(target) > Get("AttackRange", 2f))
             {
-                if (agent != null && agent.enabled)
+                if (agent.enabled)
                 {
                     agent.speed = Get("MoveSpeed", 3.5f);
                     agent.SetDestination(target.transform.position);
@@ -58,7 +59,7 @@ namespace StateMachine
             }
             if (agent != null) agent.Stop();
             if (Time.time < nextAttack) return;
-            nextAttack = Time.time + Get("attackCool", 1f);
+            nextAttack = Time.time + Get("attackCool", Get("attCoolTime", 1f));
             SendMessage("aniAttack", SendMessageOptions.DontRequireReceiver);
             SendMessage("sendDamage", SendMessageOptions.DontRequireReceiver);
         }

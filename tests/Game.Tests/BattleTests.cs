@@ -208,20 +208,38 @@ public class BattleTests
             Raid_Mgr._Instance.Raid = false;
         }
     }
+
+    // 보스 라운드: 보스(15991001)가 BossPos/1에 서서 영웅 모두를 친다. 강한 영웅은 보스의 HP를 0으로 만들어 (Dead01의 이벤트가
+    // 라운드를 끝낸다) 타이머(600초) 전에 이기고, 약한 영웅은 보스에게 쓰러져 진다.
     [Fact]
-    public void RaidIsFoughtThroughItsBossRoundToAVictoryThatTheServerRecords()
+    public void RaidBossRoundIsWonByTheBossDeathBeforeItsTimerAndLostToItsAttacks()
     {
-        GameServer.User user = Join("raid2", u => u.heroes[0].level = 20);
+        const string boss = "BattleMapRoot/BattlePos/BossPos/1/15991001";
+        const string result = "GameScene/UI Root/BattleUI/BattleResult5100/";
+        string[] raid = { "send GameScene/UI Root/MainUI/Sprite/temp/Button_Boss OnClick", "frames 100", "send RaidMap/Collider/1 OnClick", "frames 100",
+            "send Raid Room/UI Root/RaidRoom_UI/RaidStart OnClick" };
         try
         {
-            TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Boss OnClick", "frames 100", "send RaidMap/Collider/1 OnClick", "frames 100",
-                "send Raid Room/UI Root/RaidRoom_UI/RaidStart OnClick", "frames 3000");
-            Assert.Equal("11510002", Application.loadedLevelName);   // 보스 라운드: 보스(15991001)가 BossPos/1에, 피격 영역 1이 켜진다
-            Assert.Equal("Boss", TestGame.Find("BattleMapRoot/BattlePos/BossPos/1/15991001").tag);
+            GameServer.User user = Join("raid2", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 300, 300, 300, 300 }; });
+            TestGame.Run(raid);
+            TestGame.Run("frames 1500");   // 1라운드(11110003)를 지나 보스 라운드
+            Assert.Equal("11510002", Application.loadedLevelName);
+            BossChar bossChar = TestGame.Find(boss).GetComponent<BossChar>();
+            Assert.Equal("Boss", bossChar.tag);
             Assert.False(user.stageClears.ContainsKey(111100));
-            TestGame.Run("frames 11000");
+            TestGame.Run("frames 2000");   // 보스 라운드의 100초 남짓: 타이머보다 한참 앞
+            Assert.True(bossChar.getCurHp() <= 0);
+            Assert.False(bossChar.gameObject.activeSelf);
             Assert.Equal(1, user.stageClears[111100]);
-            Assert.True(TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/Victory/ResourcesLabel/Clan_Label18").activeInHierarchy);
+            Assert.True(TestGame.Find(result + "Victory/ResourcesLabel/Clan_Label18").activeInHierarchy);
+
+            user = Join("raid3", u => u.heroes[0].level = 20);
+            TestGame.Run(raid);
+            TestGame.Run("frames 5000");
+            Assert.Equal("11510002", Application.loadedLevelName);
+            Assert.True(TestGame.Find(result + "Defeat").activeInHierarchy);
+            Assert.InRange(TestGame.Find(boss).GetComponent<BossChar>().getCurHp(), 1, 19999);
+            Assert.False(user.stageClears.ContainsKey(111100));
         }
         finally
         {
