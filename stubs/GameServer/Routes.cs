@@ -196,14 +196,15 @@ namespace GameServer
             };
         }
 
+        // 로지가 보내는 것은 이번에 더한 포인트
         static object Status(Req r)
         {
             Hero h = HeroAt(r, "h_seq");
             int[] stat = { r.I("st_str"), r.I("st_con"), r.I("st_cha"), r.I("st_int") };
-            if (h == null || stat.Any(x => x < 0) || !Pay(r.u, "statePoint", stat.Sum() - h.stat.Sum()))
+            if (h == null || stat.Any(x => x < 0) || !Pay(r.u, "statePoint", stat.Sum()))
                 return No(1041, "스탯 포인트가 부족합니다.");
-            h.stat = stat;
-            return new { addedStat = stat };
+            h.stat = h.stat.Zip(stat, (a, b) => a + b).ToArray();
+            return new { addedStat = h.stat };
         }
 
         static object Learn(Req r)

@@ -139,6 +139,10 @@ public class HeroTests
         TestGame.Run("send " + status + "StatSet/Stat_STR/- OnClick", "send " + status + "InvenMark/saveButton OnClick", "frames 40");
         Assert.Equal(1, UserData.userInfo.resourcesGet(ResourcesName.stPoint));
         Assert.Equal("1", Label(status + "InvenMark/ST"));
+        TestGame.Run("send " + status + "StatSet/Stat_CON/+ OnClick", "send " + status + "InvenMark/saveButton OnClick", "frames 40");   // 두 번째 저장은 더한 만큼
+        Assert.Equal(new[] { 4, 1, 0, 0 }, CLogicClients.Instance.userinfo.heroes[0].stat);
+        Assert.Equal(0, CLogicClients.Instance.userinfo.res["statePoint"]);
+        Assert.Equal("0", Label(status + "InvenMark/ST"));
     }
 
     [Fact]
