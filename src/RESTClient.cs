@@ -36,11 +36,18 @@ public class RESTClient
             Send(new HttpRequestMessage(new HttpMethod(name), url) { Content = form }, callback);
     }
 
+    // 거절이면 코드는 서버의 errCode (DefenceDeckUI 가 1026, 1029 로 가른다)
     public static void JsonApi(string query, string jsonString, Action<Result> callback)
     {
         HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, Settings.Instance.Host + query.TrimStart('/'));
         request.Content = new StringContent(jsonString, Encoding.UTF8, "application/json");
-        Send(request, callback);
+        Send(request, result =>
+        {
+            Dictionary<string, object> refusal = result.StatusCode == 500 ? JsonParser.jsonReader(result.Text) : null;
+            if (refusal != null && refusal.ContainsKey("errCode"))
+                result.StatusCode = (int)refusal["errCode"];
+            callback(result);
+        });
     }
 
     private static async void Send(HttpRequestMessage request, Action<Result> callback)

@@ -77,7 +77,7 @@ namespace GameServer
             { "user/defence/plunderState/", r => new { inProgressSufferPlunder = Now() < r.u.sufferUntil } },
             { "user/defence/castleGate/repair/", r => Repair(r.u) },
             { "user/defence/deck/", r => Deck(r) },
-            { "user/defence/buyItem/", r => Deck(r) },
+            { "user/defence/buyItem/", r => BuyTower(r) },
             { "user/plunder/match/", r => Match(r.u, false) },
             { "user/plunder/match/re-search/", r => Match(r.u, true) },
             { "user/plunder/start/", r => PlunderStart(r) },
@@ -575,6 +575,23 @@ namespace GameServer
                 return No(1000, "부적절한 인수입니다.");
             r.u.deck = deck;
             return "1";
+        }
+
+        // 수성병기 구매: 덱에 든 i_idx 의 igold 를 치르고, 덱의 수성병기 icost 합은 야전 레벨의 icastleweaponcost 까지
+        static object BuyTower(Req r)
+        {
+            int tower = r.I("i_idx"), price = Num(Cell("ecastleweapon", "idataindex", tower, "igold"), -1);
+            string[] deck = (r.f.GetValueOrDefault("deck") ?? string.Empty).Split(',');
+            if (price < 0 || !deck.Contains(tower.ToString()))
+                return No(1029, "구매한 수성병기가 방어덱에 포함되어 있지 않습니다.");
+            if (deck.Sum(x => Num(Cell("ecastleweapon", "idataindex", x, "icost"), 0)) > Num(Cell("fieldbuild", "idataindex", 99011000 + r.u.lv["fieldLevel"], "icastleweaponcost"), 8))
+                return No(1026, "야전레벨에 따른 최대 COST 범위를 벗어난 요청입니다.");
+            if (r.u.res["gold"] < price)
+                return No(1027, "골드가 부족합니다.");
+            object saved = Deck(r);
+            if (saved is string)
+                r.u.res["gold"] -= price;
+            return saved;
         }
 
         static int League(User u)

@@ -48,6 +48,7 @@ public class MapTests
     public void DefenceDeckBuildsATowerFromItsPopupOnAChosenPad()
     {
         GameServer.User user = BattleTests.Join("deck2", u => u.territoryLevel = 2);
+        int gold = user.res["gold"];
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100",
             "send Territory/Arrangement/SelectBox/Weapon/045 OnClick", "send Territory/Arrangement/SelectBox/Weapon/045/BuildIcon(Clone)/Button OnClick");
         Assert.True(TestGame.Find(Deck + "/Tower_Popup").activeSelf);
@@ -55,5 +56,23 @@ public class MapTests
             "send " + Deck + "/BuildConfirmButton OnClick", "frames 40");
         Assert.Equal(99090002, user.deck[44]);
         Assert.Equal("3/8", Label(Deck + "/CostFrame/CostText"));
+        Assert.Equal(gold - 1000, user.res["gold"]);   // 투석기 igold
+        Assert.Equal(gold - 1000, UserData.userInfo.resourcesGet(ResourcesName.gold));
+    }
+
+    // 화면은 로그인 때의 야전 레벨(2, COST 10)을 알고 서버는 1(COST 8): 서버가 1026 으로 거절하고 값을 받지 않는다
+    [Fact]
+    public void DefenceDeckTowerPastTheFieldsCostIsRefusedUnpaid()
+    {
+        GameServer.User user = BattleTests.Join("deck3", u => { u.territoryLevel = 2; u.lv["fieldLevel"] = 2; u.deck[40] = 99090004; });
+        user.lv["fieldLevel"] = 1;
+        int gold = user.res["gold"];
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100",
+            "send Territory/Arrangement/SelectBox/Weapon/045 OnClick", "send Territory/Arrangement/SelectBox/Weapon/045/BuildIcon(Clone)/Button OnClick",
+            "send " + Deck + "/Tower_Popup/Tower_Icon/Tower_Icon4 OnClick", "send " + Deck + "/Tower_Popup/BuildButton OnClick",
+            "send " + Deck + "/BuildConfirmButton OnClick", "frames 40");
+        Assert.Equal(LanguageMgr._Instance.getInCodeLanguageString("야전레벨에 따른 최대 COST 범위를\\n 벗어난 요청입니다."), Label(Popup));
+        Assert.Equal(-1, user.deck[44]);
+        Assert.Equal(gold, user.res["gold"]);
     }
 }
