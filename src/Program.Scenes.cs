@@ -276,6 +276,9 @@ public static partial class Program
         Node(stageSelect.transform, "SelectTap/Mission").AddComponent<UISprite>().spriteName = "Button_MissionOff";
         Button(stageSelect.transform, "ButtonStart", stageSelect, "stagePopupOpen");
         Button(stageSelect.transform, "Stage_Scroll/Button_Story", stageSelect, "touchStage");
+        Button(stageSelect.transform, "Stage_Scroll/Button_Mission", stageSelect, "touchStage");
+        Button(stageSelect.transform, "SelectTap/Story", stageSelect, "smTapSelect");
+        Button(stageSelect.transform, "SelectTap/Mission", stageSelect, "smTapSelect");
         Off(ui, "StageSelectMapUI/StageSelect/StageSelectPopup").AddComponent<StageSelectPopup>();
 
         Transform si = Node(ui, "SI_UI").transform;

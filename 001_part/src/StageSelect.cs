@@ -292,8 +292,8 @@ public class StageSelect : MonoBehaviour
 		Debug.Log (stageName);
 		this.stageName = stageName;
 
-		stageSetupSheetName = "kingdomstagesetup";
-		stageIndexKeyName = "istageindex";
+		stageSetupSheetName = selectStoryTap ? "kingdomstagesetup" : "missionstagesetup";
+		stageIndexKeyName = selectStoryTap ? "istageindex" : "imissionindex";
 
 		BattleUI.My.setRoundList (new string[]{AutoXmlParser.Instance.getAttributeFind (stageSetupSheetName,stageIndexKeyName,this.stageName,"icamproundsetup1")});
 

@@ -422,7 +422,7 @@ namespace GameServer
                         kingdomProgressStage = cleared + 1,
                         kingdomStageList = stages.Select(s => new { stageIndex = s, stageClearCount = u.stageClears.GetValueOrDefault(s), stageClearTime = u.stageTimes.GetValueOrDefault(s) }).ToList(),
                         missionStageList = Enumerable.Range(missionMin, Math.Max(0, missionMax - missionMin + 1))
-                            .Select(m => new { missionIndex = m, missionClearCount = 0, missionClearTime = 0, missionClear = u.missionRewards.Contains(m) ? 2 : 0 }).ToList()
+                            .Select(m => new { missionIndex = m, missionClearCount = u.stageClears.GetValueOrDefault(m), missionClearTime = u.stageTimes.GetValueOrDefault(m), missionClear = u.missionRewards.Contains(m) ? 2 : 0 }).ToList()
                     });
                     open = cleared == stages.Count;
                 }
@@ -472,6 +472,8 @@ namespace GameServer
             int mission = r.I("s_idx");
             if (r.u.missionRewards.Contains(mission))
                 return No(1052, "이미 받은 보상입니다.");
+            if (r.u.stageClears.GetValueOrDefault(mission) < Num(Cell("missionstagesetup", "imissionindex", mission, "ipostcondition"), 0))
+                return No(1053, "미션을 아직 완료하지 못했습니다.");
             r.u.missionRewards.Add(mission);
             int index = new[] { "ifollower2", "iweapon2", "parmor2", "passistequip2" }.Select(c => Num(Cell("missionstagesetup", "imissionindex", mission, c), -1)).FirstOrDefault(i => Kind(i) != null);
             Piece p = Give(r.u, index != 0 ? index : Any("arms", 1, 2));

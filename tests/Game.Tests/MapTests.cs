@@ -75,4 +75,26 @@ public class MapTests
         Assert.Equal(-1, user.deck[44]);
         Assert.Equal(gold, user.res["gold"]);
     }
+
+    [Fact]
+    public void AMissionIsCountedByItsWonBattlesUpToItsReward()
+    {
+        GameServer.User user = BattleTests.Join("mission1", u => { });
+        string mission = Select + "/Stage_Scroll/Scroll View/Button_Mission511001/ClearCountLabel", tab = "send " + Select + "/SelectTap/Mission OnClick";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", tab);
+        Assert.Equal("0/2 클리어", Label(mission));
+        TestGame.Run("send " + Select + "/ButtonStart OnClick", "frames 1600", "send D_88020004/UI Root/Skip OnClick", "frames 100");   // 511001 의 첫 승리는 끝 이야기를 연다
+        Assert.Equal(1, user.stageClears[511001]);
+        Assert.Equal(string.Empty, CLogicClients.Instance.simulate("user/kingdom/mission/clear/", REST.HTTPMethod.POST,
+            new System.Collections.Generic.Dictionary<string, string> { { "s_idx", "511001" } }));   // 1/2: 아직 보상이 없다
+        CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST,
+            new System.Collections.Generic.Dictionary<string, string> { { "m_idx", "12011001" }, { "s_idx", "511001" } });
+        TestGame.Run("send GameScene/UI Root/BattleUI/Option OnClick", "frames 20", "send GameScene/UI Root/Option/Popup_Option/Button/Button3 OnClick", "frames 100",
+            "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", tab);
+        Assert.Equal("2/2 클리어", Label(mission));
+        Assert.Equal("World_Reword", TestGame.Find(Select + "/ButtonStart").GetComponent<UISprite>().spriteName);
+        TestGame.Run("send " + Select + "/ButtonStart OnClick", "send GameScene/UI Root/PopUpUI/TextPopup21000/TextPopupButton1 OnClick", "frames 20");
+        Assert.Equal(new[] { 511001 }, user.missionRewards);
+        Assert.Contains(user.pieces.Values, p => p.index == 99050001);   // ifollower2
+    }
 }
