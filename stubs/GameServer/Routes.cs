@@ -449,22 +449,39 @@ namespace GameServer
             return new Dictionary<string, object> { { rateName, new[] { 10, 20, 30, 40, 50 } } };
         }
 
-        // 스테이지 승리 기록: BattleResult.openVictory 가 읽는 모양으로 답한다
+        // 스테이지(미션) 승리 기록: BattleResult.openVictory 가 읽는 모양으로 답한다. 미션(m_idx)도 s_idx 로 센다
         static object StageClear(Req r)
         {
             User u = r.u;
             int stage = r.I("s_idx"), time = r.I("time");
+            string sheet = r.f.ContainsKey("m_idx") ? "missionstagesetup" : "kingdomstagesetup", key = r.f.ContainsKey("m_idx") ? "imissionindex" : "istageindex";
             if (!u.stageClears.ContainsKey(stage) && Cell("herodefault", "istage", stage, "istage") != null)
                 AddHero(u);   // 영웅 스테이지(herodefault)를 처음 깨면 영웅이 하나 온다
             u.stageClears[stage] = u.stageClears.GetValueOrDefault(stage) + 1;
             if (time > 0 && (u.stageTimes.GetValueOrDefault(stage) == 0 || time < u.stageTimes[stage]))
                 u.stageTimes[stage] = time;
+            // 이긴 라운드 하나에 경험치 100
+            int exp = 100 * new[] { "icamproundsetup1", "icamproundsetup2", "icamproundsetup3", "icamproundsetup4", "icamproundsetup5", "isiegewarfare" }.Count(c => Num(Cell(sheet, key, stage, c), -1) > 0);
             List<Hero> team = Team(u);
-            team.ForEach(h => h.exp += 10);
+            int statPoint = 0, skillPoint = 0;
+            foreach (Hero h in team)
+            {
+                h.exp += exp;
+                // 로지가 읽는 능력치 시트의 itotalexp 를 넘으면 레벨업: 스탯 포인트는 istatelimit 가 는 만큼, 스킬 포인트 하나
+                string ability = At("abilitybasestate", h.index, "isheetname") ?? string.Empty;
+                while (h.exp >= Num(Cell(ability, "ilevel", h.level, "itotalexp"), int.MaxValue) && Cell(ability, "ilevel", h.level + 1, "ilevel") != null)
+                {
+                    statPoint += Num(Cell(ability, "ilevel", h.level + 1, "istatelimit"), 0) - Num(Cell(ability, "ilevel", h.level, "istatelimit"), 0);
+                    skillPoint++;
+                    h.level++;
+                }
+            }
+            u.res["statePoint"] += statPoint;
+            u.res["skillPoint"] += skillPoint;
             u.res["gold"] += 100;
             u.res["honor"] += 10;
             Piece p = Give(u, Any("arms", 1, 2));
-            return new { gold = 100, honor = 10, statPoint = 0, skillPoint = 0, herosExp = team.Select(h => new { heroIndex = h.index, obtainExp = 10 }).ToList(), rewardIndex = p.index, rewardKey = p.key };
+            return new { gold = 100, honor = 10, statPoint = statPoint, skillPoint = skillPoint, herosExp = team.Select(h => new { heroIndex = h.index, obtainExp = exp }).ToList(), rewardIndex = p.index, rewardKey = p.key };
         }
 
         static object MissionReward(Req r)

@@ -146,6 +146,23 @@ public class HeroTests
     }
 
     [Fact]
+    public void StageClearsLevelTheHeroUpPastItsSheetsTotalExp()
+    {
+        Kingdom("lodge7");
+        GameServer.Hero hero = CLogicClients.Instance.userinfo.heroes[0];
+        string reply = CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST, new System.Collections.Generic.Dictionary<string, string> { { "s_idx", "111101" } });
+        Assert.Contains("\"statPoint\":5,\"skillPoint\":1,\"herosExp\":[{\"heroIndex\":0,\"obtainExp\":100}]", reply);   // 라운드 하나에 100 = 1레벨 itotalexp
+        CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST, new System.Collections.Generic.Dictionary<string, string> { { "s_idx", "111102" } });
+        Assert.Equal(2, hero.level);   // 300 < 2레벨 itotalexp 500
+        UserData.my.restclientApiAllInfoLoad(null, null);
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40", "send " + Lodge + "MenuButton/ON_Button_B OnClick", "frames 10");
+        Assert.Equal("LV.2", Label(Lodge + "UserInfo/Info/LV"));
+        Assert.Equal("200/400", Label(Lodge + "UserInfo/Info/ExpBarLabel"));
+        Assert.Equal("10", Label(Lodge + "2_Status/Serve_Status/InvenMark/ST"));
+        Assert.Equal(6, UserData.userInfo.resourcesGet(ResourcesName.skPoint));
+    }
+
+    [Fact]
     public void LodgeSellsAnUnequippedItemForTheSheetPriceButNotAnEquippedOne()
     {
         Kingdom("lodge3");
