@@ -77,7 +77,7 @@ namespace GameServer
             { "user/defence/plunderState/", r => new { inProgressSufferPlunder = Now() < r.u.sufferUntil } },
             { "user/defence/castleGate/repair/", r => Repair(r.u) },
             { "user/defence/deck/", r => Deck(r) },
-            { "user/defence/buyItem/", r => Deck(r) },
+            { "user/defence/buyItem/", r => BuyTower(r) },
             { "user/plunder/match/", r => Match(r.u, false) },
             { "user/plunder/match/re-search/", r => Match(r.u, true) },
             { "user/plunder/start/", r => PlunderStart(r) },
@@ -196,14 +196,15 @@ namespace GameServer
             };
         }
 
+        // 로지가 보내는 것은 이번에 더한 포인트
         static object Status(Req r)
         {
             Hero h = HeroAt(r, "h_seq");
             int[] stat = { r.I("st_str"), r.I("st_con"), r.I("st_cha"), r.I("st_int") };
-            if (h == null || stat.Any(x => x < 0) || !Pay(r.u, "statePoint", stat.Sum() - h.stat.Sum()))
+            if (h == null || stat.Any(x => x < 0) || !Pay(r.u, "statePoint", stat.Sum()))
                 return No(1041, "스탯 포인트가 부족합니다.");
-            h.stat = stat;
-            return new { addedStat = stat };
+            h.stat = h.stat.Zip(stat, (a, b) => a + b).ToArray();
+            return new { addedStat = h.stat };
         }
 
         static object Learn(Req r)
@@ -421,7 +422,7 @@ namespace GameServer
                         kingdomProgressStage = cleared + 1,
                         kingdomStageList = stages.Select(s => new { stageIndex = s, stageClearCount = u.stageClears.GetValueOrDefault(s), stageClearTime = u.stageTimes.GetValueOrDefault(s) }).ToList(),
                         missionStageList = Enumerable.Range(missionMin, Math.Max(0, missionMax - missionMin + 1))
-                            .Select(m => new { missionIndex = m, missionClearCount = 0, missionClearTime = 0, missionClear = u.missionRewards.Contains(m) ? 2 : 0 }).ToList()
+                            .Select(m => new { missionIndex = m, missionClearCount = u.stageClears.GetValueOrDefault(m), missionClearTime = u.stageTimes.GetValueOrDefault(m), missionClear = u.missionRewards.Contains(m) ? 2 : 0 }).ToList()
                     });
                     open = cleared == stages.Count;
                 }
@@ -448,22 +449,39 @@ namespace GameServer
             return new Dictionary<string, object> { { rateName, new[] { 10, 20, 30, 40, 50 } } };
         }
 
-        // 스테이지 승리 기록: BattleResult.openVictory 가 읽는 모양으로 답한다
+        // 스테이지(미션) 승리 기록: BattleResult.openVictory 가 읽는 모양으로 답한다. 미션(m_idx)도 s_idx 로 센다
         static object StageClear(Req r)
         {
             User u = r.u;
             int stage = r.I("s_idx"), time = r.I("time");
+            string sheet = r.f.ContainsKey("m_idx") ? "missionstagesetup" : "kingdomstagesetup", key = r.f.ContainsKey("m_idx") ? "imissionindex" : "istageindex";
             if (!u.stageClears.ContainsKey(stage) && Cell("herodefault", "istage", stage, "istage") != null)
                 AddHero(u);   // 영웅 스테이지(herodefault)를 처음 깨면 영웅이 하나 온다
             u.stageClears[stage] = u.stageClears.GetValueOrDefault(stage) + 1;
             if (time > 0 && (u.stageTimes.GetValueOrDefault(stage) == 0 || time < u.stageTimes[stage]))
                 u.stageTimes[stage] = time;
+            // 이긴 라운드 하나에 경험치 100
+            int exp = 100 * new[] { "icamproundsetup1", "icamproundsetup2", "icamproundsetup3", "icamproundsetup4", "icamproundsetup5", "isiegewarfare" }.Count(c => Num(Cell(sheet, key, stage, c), -1) > 0);
             List<Hero> team = Team(u);
-            team.ForEach(h => h.exp += 10);
+            int statPoint = 0, skillPoint = 0;
+            foreach (Hero h in team)
+            {
+                h.exp += exp;
+                // 로지가 읽는 능력치 시트의 itotalexp 를 넘으면 레벨업: 스탯 포인트는 istatelimit 가 는 만큼, 스킬 포인트 하나
+                string ability = At("abilitybasestate", h.index, "isheetname") ?? string.Empty;
+                while (h.exp >= Num(Cell(ability, "ilevel", h.level, "itotalexp"), int.MaxValue) && Cell(ability, "ilevel", h.level + 1, "ilevel") != null)
+                {
+                    statPoint += Num(Cell(ability, "ilevel", h.level + 1, "istatelimit"), 0) - Num(Cell(ability, "ilevel", h.level, "istatelimit"), 0);
+                    skillPoint++;
+                    h.level++;
+                }
+            }
+            u.res["statePoint"] += statPoint;
+            u.res["skillPoint"] += skillPoint;
             u.res["gold"] += 100;
             u.res["honor"] += 10;
             Piece p = Give(u, Any("arms", 1, 2));
-            return new { gold = 100, honor = 10, statPoint = 0, skillPoint = 0, herosExp = team.Select(h => new { heroIndex = h.index, obtainExp = 10 }).ToList(), rewardIndex = p.index, rewardKey = p.key };
+            return new { gold = 100, honor = 10, statPoint = statPoint, skillPoint = skillPoint, herosExp = team.Select(h => new { heroIndex = h.index, obtainExp = exp }).ToList(), rewardIndex = p.index, rewardKey = p.key };
         }
 
         static object MissionReward(Req r)
@@ -471,6 +489,8 @@ namespace GameServer
             int mission = r.I("s_idx");
             if (r.u.missionRewards.Contains(mission))
                 return No(1052, "이미 받은 보상입니다.");
+            if (r.u.stageClears.GetValueOrDefault(mission) < Num(Cell("missionstagesetup", "imissionindex", mission, "ipostcondition"), 0))
+                return No(1053, "미션을 아직 완료하지 못했습니다.");
             r.u.missionRewards.Add(mission);
             int index = new[] { "ifollower2", "iweapon2", "parmor2", "passistequip2" }.Select(c => Num(Cell("missionstagesetup", "imissionindex", mission, c), -1)).FirstOrDefault(i => Kind(i) != null);
             Piece p = Give(r.u, index != 0 ? index : Any("arms", 1, 2));
@@ -574,6 +594,23 @@ namespace GameServer
                 return No(1000, "부적절한 인수입니다.");
             r.u.deck = deck;
             return "1";
+        }
+
+        // 수성병기 구매: 덱에 든 i_idx 의 igold 를 치르고, 덱의 수성병기 icost 합은 야전 레벨의 icastleweaponcost 까지
+        static object BuyTower(Req r)
+        {
+            int tower = r.I("i_idx"), price = Num(Cell("ecastleweapon", "idataindex", tower, "igold"), -1);
+            string[] deck = (r.f.GetValueOrDefault("deck") ?? string.Empty).Split(',');
+            if (price < 0 || !deck.Contains(tower.ToString()))
+                return No(1029, "구매한 수성병기가 방어덱에 포함되어 있지 않습니다.");
+            if (deck.Sum(x => Num(Cell("ecastleweapon", "idataindex", x, "icost"), 0)) > Num(Cell("fieldbuild", "idataindex", 99011000 + r.u.lv["fieldLevel"], "icastleweaponcost"), 8))
+                return No(1026, "야전레벨에 따른 최대 COST 범위를 벗어난 요청입니다.");
+            if (r.u.res["gold"] < price)
+                return No(1027, "골드가 부족합니다.");
+            object saved = Deck(r);
+            if (saved is string)
+                r.u.res["gold"] -= price;
+            return saved;
         }
 
         static int League(User u)
