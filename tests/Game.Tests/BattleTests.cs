@@ -110,6 +110,38 @@ public class BattleTests
         Assert.Equal("100", Label("GameScene/UI Root/BattleUI/BattleResult5100/Victory/ResourcesLabel/PointG"));
     }
 
+    // 결과 화면의 터치는 실제 시간 0.45초 안에 다시 오면 버려진다 (BattleResult.isTouchEnable)
+    static void Touch(string path)
+    {
+        System.Threading.Thread.Sleep(500);
+        TestGame.Run("send GameScene/UI Root/BattleUI/BattleResult5100/" + path + " OnClick", "frames 60");
+    }
+
+    [Fact]
+    public void AVictoryIsLeftByItsRewardBoxAndTheNextBattleShowsItsOwnResult()
+    {
+        GameServer.User user = Join("result1", u => CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST,
+            new Dictionary<string, string> { { "s_idx", "111101" } }));
+        string select = "GameScene/UI Root/StageSelectMapUI/StageSelect/";
+        string map = "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", map, "frames 20",
+            "send " + select + "Stage_Scroll/Scroll View/Button_Story111101 OnClick", "send " + select + "ButtonStart OnClick", "frames 3100");
+        Assert.Equal(2, user.stageClears[111101]);
+        Touch("Victory");        // 영웅들이 보이면 보상 상자가 나온다
+        Touch("Victory/Box2");   // 상자를 열면 보상 팝업; 팝업이 다 보이면 다음 터치로 영지에
+        Assert.True(TestGame.Find("GameScene/UI Root/PopUpUI/Item_Popup").activeInHierarchy);
+        Touch("Victory");
+        TestGame.Run("frames 100");
+        Assert.Equal("11010001", Application.loadedLevelName);
+        Assert.False(TestGame.Find("GameScene/UI Root/BattleUI").activeSelf);
+
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", map, "frames 20",
+            "send " + select + "Stage_Scroll/Scroll View/Button_Story111102 OnClick", "send " + select + "ButtonStart OnClick", "frames 7100");
+        bool won = user.stageClears.ContainsKey(111102);
+        Assert.Equal(won, TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/Victory").activeInHierarchy);
+        Assert.Equal(!won, TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/Defeat").activeInHierarchy);
+    }
+
     [Fact]
     public void BattleOptionsPauseRestartTheStageAndGoHome()
     {
