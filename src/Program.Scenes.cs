@@ -213,6 +213,9 @@ public static partial class Program
         Button(smithMix.transform, "TargetItemA", smithMix, "B_PopupMixTargetTouch");
         Button(smithMix.transform, "TargetItemB", smithMix, "B_PopupMixTargetTouch");
         Button(smithMix.transform, "ButtonMix", smithMix, "B_PopupMixEvoButtonTouch");
+        // 처음 열 때 씬이 가진 값 (initSelected가 돌려놓는 값): 빈 합성 버튼, 비용 0
+        Node(smithMix.transform, "ButtonMix").AddComponent<UISprite>().spriteName = "BSButton_A";
+        Node(smithMix.transform, "Gold/GLabel").AddComponent<UILabel>().text = "0";
         for (int i = 1; i <= 5; i++)
         {
             Button(smithMix.transform, "Scroll View/Scroll ItemParent/itemRow1/ItemSlot" + i, smithMix, "B_PopupItemTouch");
@@ -336,6 +339,7 @@ public static partial class Program
         GameObject limited = Off(si, "PopupLimited");
         limited.AddComponent<PopupLimited>();
         Button(si, "PopupLimited/Button_Buy", limited, "onTouch");
+        Button(si, "PopupLimited", limited, "onTouch");   // 창 바깥(창 자신)을 누르면 닫힌다
         GameObject attend = Off(si, "Popup_Attend");
         attend.AddComponent<PopupAttend>();
         foreach (string tab in new[] { "KingOff", "Lord_Off", "Knight_Off", "Famer_Off" })

@@ -215,9 +215,9 @@ public class LoginScene : MonoBehaviour
 
         if (bAlphaChk)
         {
-            for (int i = 0; i < _strNickname.Length; ++i)
+            for (int i = 0; i < _strId.Length; ++i)
             {
-                int iAscii = Convert.ToInt16(_strNickname[i]);
+                int iAscii = Convert.ToInt16(_strId[i]);
 
                 if (i == 0)
                 {

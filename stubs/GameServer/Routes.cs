@@ -58,8 +58,8 @@ namespace GameServer
             { "user/kingdom/mission/clear/", r => MissionReward(r) },
             // 영지와 건물
             { "user/territory/levelUp/", r => TerritoryUp(r.u) },
-            { "user/territory/levelUp/confirm/", r => r.u.territoryUpgradeTime == null || Now() - r.u.territoryUpgradeTime < 60000L * TerritoryCell(r.u.territoryLevel + 1, "iupgrademinute", 0) ? No(1111, "건축이 아직 끝나지 않았습니다.") : LevelTo(r.u, r.u.territoryLevel + 1) },
-            { "user/territory/quickBuild/", r => r.u.territoryUpgradeTime == null || !Pay(r.u, "diamond", TerritoryCell(r.u.territoryLevel + 1, "iquickbuild", 10)) ? No(1112, "빠른 건축에 필요한 다이아가 부족합니다.") : LevelTo(r.u, r.u.territoryLevel + 1) },
+            { "user/territory/levelUp/confirm/", r => r.u.territoryUpgradeTime == null ? No(1110, "진행 중인 건축이 없습니다.") : Now() - r.u.territoryUpgradeTime < 60000L * TerritoryCell(r.u.territoryLevel + 1, "iupgrademinute", 0) ? No(1111, "건축이 아직 끝나지 않았습니다.") : LevelTo(r.u, r.u.territoryLevel + 1) },
+            { "user/territory/quickBuild/", r => r.u.territoryUpgradeTime == null ? No(1110, "진행 중인 건축이 없습니다.") : !Pay(r.u, "diamond", TerritoryCell(r.u.territoryLevel + 1, "iquickbuild", 10)) ? No(1112, "빠른 건축에 필요한 다이아가 부족합니다.") : LevelTo(r.u, r.u.territoryLevel + 1) },
             { "user/territory/levelUp/test/", r => { LevelTo(r.u, r.I("level")); return new { level = r.u.territoryLevel }; } },
             { "user/field/levelUp/", r => Build(r.u, "fieldLevel", "fieldbuild", 99011000, "ifieldlvlimit") },
             { "user/castleGate/levelUp/", r => Build(r.u, "castleGateLevel", "castlegatebuild", 99012300, "icastlegatelvlimit") },

@@ -41,6 +41,8 @@ public class LoginTests
         TestGame.Boot();
         Join("abc", "pass1234", "pass1234");
         Assert.StartsWith("아이디와 패스워드 확인후", Popup());
+        Join("bad!id#1", "pass1234", "pass1234");
+        Assert.Equal("아이디는 영문과 숫자만 가능합니다.", Popup());
         Join("player2", "pass1234", "pass9999");
         Assert.StartsWith("입력된 패스워드가 다릅니다", Popup());
         Join("player2", "pass1234", "pass1234");
