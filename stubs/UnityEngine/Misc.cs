@@ -12,7 +12,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 
         public static void LogError(object message)
         {
@@ -60,7 +59,6 @@ namespace UnityEngine
 
         public static IEnumerable<KeyValuePair<string, string>> All { get { return Values; } }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
@@ -140,13 +138,6 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
     }
 
-    public sealed class WWWForm
-    {
-        internal readonly Dictionary<string, string> fields = new Dictionary<string, string>();
-        public void AddField(string fieldName, string value) { fields[fieldName] = value; }
-        public void AddField(string fieldName, int value) { fields[fieldName] = value.ToString(); }
-    }
-
     // WWW: 실제 HTTP 요청; 만들 때 보내고 답을 받으면 isDone이 된다.
     public sealed class WWW : IDisposable
     {
@@ -157,14 +148,12 @@ namespace UnityEngine
         public byte[] bytes = new byte[0];
         public bool isDone;
 
-        public WWW(string url) : this(url, (WWWForm)null) { }
-
-        public WWW(string url, WWWForm form)
+        public WWW(string url)
         {
             this.url = url;
             try
             {
-                HttpResponseMessage res = form == null ? client.GetAsync(url).Result : client.PostAsync(url, new FormUrlEncodedContent(form.fields)).Result;
+                HttpResponseMessage res = client.GetAsync(url).Result;
                 bytes = res.Content.ReadAsByteArrayAsync().Result;
                 text = Encoding.UTF8.GetString(bytes);
                 if (!res.IsSuccessStatusCode) error = (int)res.StatusCode + " " + res.ReasonPhrase;
@@ -185,7 +174,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
@@ -229,7 +217,6 @@ namespace UnityEngine
         public static bool runInBackground;
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.Korean; } }
-        public static string persistentDataPath { get { return AppContext.BaseDirectory; } }
         public static bool isQuitting;
 
         public static void LoadLevel(string name) { Engine.RequestLevel(name); }

@@ -11,10 +11,6 @@ namespace UnityEngine
         internal bool started;
         internal bool onEnabled;
 
-        public bool useGUILayout = true;
-
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine) { return StartRoutine(routine, null); }
 
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }

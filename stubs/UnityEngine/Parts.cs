@@ -151,13 +151,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1f;
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-
-        public void SetTrigger(string name) { parameters[name] = true; }
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public void Play(string stateName) { parameters["state"] = stateName; }
     }
 
     // 길찾기 에이전트: 내비메시가 없으므로 목적지를 향해 speed로 곧장 움직인다.
@@ -166,7 +159,6 @@ namespace UnityEngine
         public float speed = 3.5f;
         public float stoppingDistance;
         public float radius = 0.5f;
-        public float angularSpeed = 120f;
         public bool updateRotation = true;
         Vector3 destinationValue;
         bool hasDestination;
@@ -205,9 +197,7 @@ namespace UnityEngine
         }
 
         public float remainingDistance { get { Move(); return hasDestination ? Vector3.Distance(transform.position, destinationValue) : 0f; } }
-        public bool hasPath { get { return hasDestination && remainingDistance > stoppingDistance; } }
         public void Stop() { Move(); hasDestination = false; }
-        public void Resume() { lastMove = Time.time; }
     }
 
     public class AudioClip : Object
@@ -221,8 +211,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
         float startedAt = -1f;
 
         public bool isPlaying { get { return startedAt >= 0f && clip != null && (loop || Time.time - startedAt < clip.length); } }
@@ -254,9 +242,6 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D() { }
-        public void ReadPixels(Rect source, int destX, int destY) { }
-        public void Apply() { }
-        public byte[] EncodeToPNG() { return new byte[0]; }
     }
 
     public class Material : Object
@@ -264,7 +249,6 @@ namespace UnityEngine
         public Shader shader;
         public Color color = Color.white;
         public Texture mainTexture;
-        public int renderQueue = 2000;
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
 
         public Material(Shader shader) { this.shader = shader; }
@@ -278,10 +262,8 @@ namespace UnityEngine
         public Material() { }
 
         public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; props[prop] = c; }
-        public Color GetColor(string prop) { return prop == "_Color" ? color : props.ContainsKey(prop) ? (Color)props[prop] : Color.black; }
         public void SetFloat(string prop, float v) { props[prop] = v; }
         public float GetFloat(string prop) { return props.ContainsKey(prop) ? (float)props[prop] : 0f; }
-        public void SetTexture(string prop, Texture t) { if (prop == "_MainTex") mainTexture = t; props[prop] = t; }
     }
 
     public class Renderer : Behaviour
@@ -335,7 +317,6 @@ namespace UnityEngine
         public bool orthographic;
         public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
         public float depth;
-        public int cullingMask = -1;
 
         public static Camera main
         {
@@ -377,8 +358,5 @@ namespace UnityEngine
         }
     }
 
-    public class AssetBundle : Object
-    {
-        public void Unload(bool unloadAllLoadedObjects) { }
-    }
+    public class AssetBundle : Object { }
 }
