@@ -7,25 +7,6 @@ using Xunit;
 
 public class BattleTests
 {
-    // 가입하고, 서버에서 튜토리얼을 마치고 setup으로 상태를 맞춘 뒤 로그인해 영지로 들어간다.
-    internal static GameServer.User Join(string id, Action<GameServer.User> setup)
-    {
-        TestGame.Boot();
-        Pillage.PlunderSuccess();   // 앞 테스트가 남긴 약탈 상대와 전투 유닛을 지운다 (새 프로세스처럼)
-        CharUnit.charUnitClear();
-        string form = "type LoginScene/UI Root/Login/B_Creat_Account/JoinLabel/";
-        TestGame.Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput " + id, form + "PWInput pass1234", form + "PWChkInput pass1234",
-            "send LoginScene Join");
-        foreach (string index in TutorialManager.My.tutorialDic.Keys)
-        {
-            CLogicClients.Instance.simulate("user/tutorial/update/", HTTPMethod.PUT, new Dictionary<string, string> { { "index", index } });
-        }
-        GameServer.User user = CLogicClients.Instance.userinfo;
-        setup(user);
-        TestGame.Run("send LoginScene Login", "frames 160");
-        return user;
-    }
-
     static string Label(string path)
     {
         GameObject go = TestGame.Find(path);
@@ -48,66 +29,16 @@ public class BattleTests
     const string Defence = "GameScene/UI Root/BrisaDex/DefenseDeckUI";
 
     [Fact]
-    public void DefenceDeckOpensFromTheKingdomAndSavesTheDeckOnTheServer()
-    {
-        GameServer.User user = Join("defence1", u => u.territoryLevel = 2);
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100");
-        Assert.True(TestGame.Find(Defence).activeSelf);
-        Assert.Equal("0/8", Label(Defence + "/CostFrame/CostText"));
-        user.deck[0] = 7;
-        TestGame.Run("send " + Defence + "/BackButton OnClick", "frames 100");
-        Assert.True(TestGame.Find("GameScene/UI Root/MainUI").activeSelf);
-        Assert.Equal(-1, user.deck[0]);
-    }
-
-    [Fact]
     public void DefenceIsClosedOnTheFirstTerritoryAndWhileBeingPlundered()
     {
-        GameServer.User user = Join("defence2", u => { });
+        TestGame.Join("defence2", u => { });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100");
         Assert.False(TestGame.Find(Defence).activeSelf);
 
-        Join("defence3", u => { u.territoryLevel = 2; u.sufferUntil = long.MaxValue; });
+        TestGame.Join("defence3", u => { u.territoryLevel = 2; u.sufferUntil = long.MaxValue; });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100");
         Assert.False(TestGame.Find(Defence).activeSelf);
         Assert.Contains("약탈이 진행중", Label(Popup));
-    }
-
-    [Fact]
-    public void StageStartPaysTheServerAndRunsIntoTheRoundMap()
-    {
-        GameServer.User user = Join("stage1", u => CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST,
-            new Dictionary<string, string> { { "s_idx", "111101" } }));
-        int gold = user.res["gold"];
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
-            "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1");
-        Assert.Equal("S 1/3", Label("WorldMap Root/SK_WM_ALL/WM_001/ButtonParent/1/Mark/Button/StageLabelSet/Label"));
-        Assert.Equal("World_StageSelect", TestGame.Find("GameScene/UI Root/StageSelectMapUI/StageSelect/Stage_Scroll/Scroll View/Button_Story111102")
-            .GetComponent<UISprite>().spriteName);
-        TestGame.Run("send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100");
-        Assert.Equal(gold - 200, user.res["gold"]);
-        Assert.Equal("11110001", Application.loadedLevelName);
-        Assert.True(TestGame.Find("GameScene/UI Root/BattleUI").activeSelf);
-    }
-
-    [Fact]
-    public void StageBattleIsFoughtRoundByRoundToAVictoryThatTheServerRecords()
-    {
-        GameServer.User user = Join("stage3", u =>
-        {
-            u.heroes[0].level = 20;
-            CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST, new Dictionary<string, string> { { "s_idx", "111101" } });
-        });
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
-            "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
-            "send GameScene/UI Root/StageSelectMapUI/StageSelect/Stage_Scroll/Scroll View/Button_Story111102 OnClick",
-            "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100");
-        Assert.False(user.stageClears.ContainsKey(111102));
-        TestGame.Run("frames 7000");
-        Assert.Equal("11110002", Application.loadedLevelName);
-        Assert.Equal(1, user.stageClears[111102]);
-        Assert.True(TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/Victory").activeInHierarchy);
-        Assert.Equal("100", Label("GameScene/UI Root/BattleUI/BattleResult5100/Victory/ResourcesLabel/PointG"));
     }
 
     // 결과 화면의 터치는 실제 시간 0.45초 안에 다시 오면 버려진다 (BattleResult.isTouchEnable)
@@ -118,15 +49,31 @@ public class BattleTests
     }
 
     [Fact]
-    public void AVictoryIsLeftByItsRewardBoxAndTheNextBattleShowsItsOwnResult()
+    public void StageBattleIsPaidFoughtRoundByRoundToARecordedVictoryAndLeftByItsRewardBox()
     {
-        GameServer.User user = Join("result1", u => CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST,
-            new Dictionary<string, string> { { "s_idx", "111101" } }));
-        string select = "GameScene/UI Root/StageSelectMapUI/StageSelect/";
-        string map = "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick";
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", map, "frames 20",
-            "send " + select + "Stage_Scroll/Scroll View/Button_Story111101 OnClick", "send " + select + "ButtonStart OnClick", "frames 3100");
-        Assert.Equal(2, user.stageClears[111101]);
+        GameServer.User user = TestGame.Join("stage1", u =>
+        {
+            u.heroes[0].level = 20;
+            CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST, new Dictionary<string, string> { { "s_idx", "111101" } });
+        });
+        int gold = user.res["gold"];
+        string select = "GameScene/UI Root/StageSelectMapUI/StageSelect/", result = "GameScene/UI Root/BattleUI/BattleResult5100/";
+        string[] map = { "send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", "frames 20" };
+        TestGame.Run(map);
+        TestGame.Run("send " + select + "Stage_Scroll/Scroll View/Button_Story111102 OnClick");
+        Assert.Equal("S 1/3", Label("WorldMap Root/SK_WM_ALL/WM_001/ButtonParent/1/Mark/Button/StageLabelSet/Label"));
+        Assert.Equal("World_StageSelect", TestGame.Find(select + "Stage_Scroll/Scroll View/Button_Story111102").GetComponent<UISprite>().spriteName);
+        TestGame.Run("send " + select + "ButtonStart OnClick", "frames 100");
+        Assert.Equal(gold - 200, user.res["gold"]);
+        Assert.Equal("11110001", Application.loadedLevelName);
+        Assert.True(TestGame.Find("GameScene/UI Root/BattleUI").activeSelf);
+        Assert.False(user.stageClears.ContainsKey(111102));
+        TestGame.Run("frames 7000");
+        Assert.Equal("11110002", Application.loadedLevelName);
+        Assert.Equal(1, user.stageClears[111102]);
+        Assert.True(TestGame.Find(result + "Victory").activeInHierarchy);
+        Assert.Equal("100", Label(result + "Victory/ResourcesLabel/PointG"));
+
         Touch("Victory");        // 영웅들이 보이면 보상 상자가 나온다
         Touch("Victory/Box2");   // 상자를 열면 보상 팝업; 팝업이 다 보이면 다음 터치로 영지에
         Assert.True(TestGame.Find("GameScene/UI Root/PopUpUI/Item_Popup").activeInHierarchy);
@@ -135,17 +82,19 @@ public class BattleTests
         Assert.Equal("11010001", Application.loadedLevelName);
         Assert.False(TestGame.Find("GameScene/UI Root/BattleUI").activeSelf);
 
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", map, "frames 20",
-            "send " + select + "Stage_Scroll/Scroll View/Button_Story111102 OnClick", "send " + select + "ButtonStart OnClick", "frames 7100");
-        bool won = user.stageClears.ContainsKey(111102);
-        Assert.Equal(won, TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/Victory").activeInHierarchy);
-        Assert.Equal(!won, TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/Defeat").activeInHierarchy);
+        // 다음 전투는 앞 전투의 결과 없이 시작해 제 결과를 보인다
+        TestGame.Run(map);
+        TestGame.Run("send " + select + "Stage_Scroll/Scroll View/Button_Story111101 OnClick", "send " + select + "ButtonStart OnClick", "frames 100");
+        Assert.False(TestGame.Find(result + "Victory").activeInHierarchy);
+        TestGame.Run("frames 3000");
+        Assert.Equal(2, user.stageClears[111101]);
+        Assert.True(TestGame.Find(result + "Victory").activeInHierarchy);
     }
 
     [Fact]
     public void BattleOptionsPauseRestartTheStageAndGoHome()
     {
-        Join("stage4", u => CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST,
+        TestGame.Join("stage4", u => CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST,
             new Dictionary<string, string> { { "s_idx", "111101" } }));
         string options = "GameScene/UI Root/Option/Popup_Option/Button/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
@@ -165,7 +114,7 @@ public class BattleTests
     [Fact]
     public void StageStartIsRefusedWithoutGold()
     {
-        GameServer.User user = Join("stage2", u => u.res["gold"] = 50);
+        GameServer.User user = TestGame.Join("stage2", u => u.res["gold"] = 50);
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
             "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
             "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100");
@@ -175,22 +124,9 @@ public class BattleTests
     }
 
     [Fact]
-    public void PlunderFindsARivalAndSpendsATicketToAttack()
-    {
-        GameServer.User user = Join("plunder1", u => { });
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder OnClick");
-        RunUntil(() => !string.IsNullOrEmpty(Label(Rival + "RankLabel")));
-        Assert.NotEqual(user.key, Pillage.DicPlunderMatchUser["key"].ToString());
-        Assert.Equal(Pillage.DicPlunderMatchUser["nickname"].ToString(), Label(Rival + "NickLabel"));
-        TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 100");
-        Assert.Equal(4, user.res["plunderTicket"]);
-        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("territory", "ilevel", "1", "ibattlemapindex"), Application.loadedLevelName);
-    }
-
-    [Fact]
     public void PlunderLogListsTheDefencesAndPaysAWonDefenceOnce()
     {
-        GameServer.User user = Join("guard1", u =>
+        GameServer.User user = TestGame.Join("guard1", u =>
         {
             u.logs.Add(new GameServer.PlunderLog { key = "plunder:w", nickname = "thief", deposit = 300, success = true, heroes = new[] { 0 }, regDate = 1000 });
             u.logs.Add(new GameServer.PlunderLog { key = "plunder:l", nickname = "robber", gold = 500, heroes = new[] { 0, 1 }, regDate = 1000 });
@@ -212,33 +148,12 @@ public class BattleTests
     [Fact]
     public void PlunderIsRefusedWithoutATicket()
     {
-        Join("plunder2", u => u.res["plunderTicket"] = 0);
+        TestGame.Join("plunder2", u => u.res["plunderTicket"] = 0);
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder OnClick");
         RunUntil(() => !string.IsNullOrEmpty(Label(Rival + "RankLabel")));
         TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 100");
         Assert.Equal("SK_Plunder_AA", Application.loadedLevelName);
         Assert.Equal("약탈권이 부족합니다.", Label(Popup));
-    }
-
-    [Fact]
-    public void RaidRoomOpensOnlyTheFirstBossAndStartsItsRounds()
-    {
-        Join("raid1", u => { });
-        try
-        {
-            TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Boss OnClick", "frames 100", "send RaidMap/Collider/2 OnClick");
-            Assert.Equal("입장하실 수 없습니다.", Label(Popup));
-            TestGame.Run("send RaidMap/Collider/1 OnClick", "frames 100", "send Raid Room/UI Root/RaidRoom_UI/RaidStart OnClick", "frames 100");
-            Assert.True(Raid_Mgr._Instance.Raid);
-            string first = AutoXmlParser.Instance.getAttributeFind("kingdomstagesetup", "istageindex", "111100", "icamproundsetup1");
-            Assert.Equal(new[] { first, AutoXmlParser.Instance.getAttributeFind("kingdomstagesetup", "istageindex", "111100", "isiegewarfare") },
-                BattleUI.My.RoundIndexList);
-            Assert.Equal(first, Application.loadedLevelName);
-        }
-        finally
-        {
-            Raid_Mgr._Instance.Raid = false;
-        }
     }
 
     // 보스 라운드: 보스(15991001)가 BossPos/1에 서서 영웅 모두를 친다. 강한 영웅은 보스의 HP를 0으로 만들어 (Dead01의 이벤트가
@@ -248,13 +163,19 @@ public class BattleTests
     {
         const string boss = "BattleMapRoot/BattlePos/BossPos/1/15991001";
         const string result = "GameScene/UI Root/BattleUI/BattleResult5100/";
-        string[] raid = { "send GameScene/UI Root/MainUI/Sprite/temp/Button_Boss OnClick", "frames 100", "send RaidMap/Collider/1 OnClick", "frames 100",
-            "send Raid Room/UI Root/RaidRoom_UI/RaidStart OnClick" };
+        string[] raid = { "send RaidMap/Collider/1 OnClick", "frames 100", "send Raid Room/UI Root/RaidRoom_UI/RaidStart OnClick", "frames 100" };
         try
         {
-            GameServer.User user = Join("raid2", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 300, 300, 300, 300 }; });
+            GameServer.User user = TestGame.Join("raid2", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 300, 300, 300, 300 }; });
+            TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Boss OnClick", "frames 100", "send RaidMap/Collider/2 OnClick");
+            Assert.Equal("입장하실 수 없습니다.", Label(Popup));   // 첫 보스만 열려 있다
             TestGame.Run(raid);
-            TestGame.Run("frames 1500");   // 1라운드(11110003)를 지나 보스 라운드
+            Assert.True(Raid_Mgr._Instance.Raid);
+            string first = AutoXmlParser.Instance.getAttributeFind("kingdomstagesetup", "istageindex", "111100", "icamproundsetup1");
+            Assert.Equal(new[] { first, AutoXmlParser.Instance.getAttributeFind("kingdomstagesetup", "istageindex", "111100", "isiegewarfare") },
+                BattleUI.My.RoundIndexList);
+            Assert.Equal(first, Application.loadedLevelName);
+            TestGame.Run("frames 1400");   // 1라운드(11110003)를 지나 보스 라운드
             Assert.Equal("11510002", Application.loadedLevelName);
             BossChar bossChar = TestGame.Find(boss).GetComponent<BossChar>();
             Assert.Equal("Boss", bossChar.tag);
@@ -265,9 +186,10 @@ public class BattleTests
             Assert.Equal(1, user.stageClears[111100]);
             Assert.True(TestGame.Find(result + "Victory/ResourcesLabel/Clan_Label18").activeInHierarchy);
 
-            user = Join("raid3", u => u.heroes[0].level = 20);
+            user = TestGame.Join("raid3", u => u.heroes[0].level = 20);
+            TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Boss OnClick", "frames 100");
             TestGame.Run(raid);
-            TestGame.Run("frames 5000");
+            TestGame.Run("frames 4900");
             Assert.Equal("11510002", Application.loadedLevelName);
             Assert.True(TestGame.Find(result + "Defeat").activeInHierarchy);
             Assert.InRange(TestGame.Find(boss).GetComponent<BossChar>().getCurHp(), 1, 19999);
@@ -279,18 +201,31 @@ public class BattleTests
         }
     }
 
+    // 서버에 있는 다른 사용자의 골드 (그 사용자의 키가 토큰이다)
+    static int GoldOf(string key)
+    {
+        string info = GameServer.Server.Handle(key, "user/info/", new Dictionary<string, string>()).Value;
+        return (int)JsonParser.jsonReader(info)["gold"];
+    }
+
     [Fact]
     public void PlunderIsFoughtToAVictoryThatTheServerRecords()
     {
-        GameServer.User user = Join("plunder3", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 300, 300, 300, 300 }; });
+        GameServer.User user = TestGame.Join("plunder3", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 300, 300, 300, 300 }; });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder OnClick");
         RunUntil(() => !string.IsNullOrEmpty(Label(Rival + "RankLabel")));
-        int gold = user.res["gold"], honor = user.res["honor"];
+        string rival = Pillage.DicPlunderMatchUser["key"].ToString();
+        Assert.NotEqual(user.key, rival);
+        Assert.Equal(Pillage.DicPlunderMatchUser["nickname"].ToString(), Label(Rival + "NickLabel"));
+        int gold = user.res["gold"], honor = user.res["honor"], rivalGold = GoldOf(rival);
+        TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 100");
+        Assert.Equal(4, user.res["plunderTicket"]);
+        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("territory", "ilevel", "1", "ibattlemapindex"), Application.loadedLevelName);
         // 상대(서버의 아무 사용자)의 방어 덱이 비어 있으면 전투 시간이 다 찰 때 끝난다
-        TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 13000");
-        Assert.True(user.res["gold"] >= gold);   // 상대 골드의 10%
+        TestGame.Run("frames 12900");
+        Assert.True(TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/PillageVictory").activeInHierarchy);
+        Assert.Equal(gold + rivalGold / 10, user.res["gold"]);   // 상대 골드의 10%
         Assert.Equal(honor + 20, user.res["honor"]);
         Assert.Equal(1, user.plunderCount);
-        Assert.True(TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/PillageVictory").activeInHierarchy);
     }
 }

@@ -11,8 +11,7 @@ public class DataTests
     [Fact]
     public void IntroReadsItsLinesByIndexAndFollowsTheLanguageSwitch()
     {
-        TestGame.Boot();
-        TestGame.Join("data1", false);
+        TestGame.Join("data1", null);
         string intro = "LoginScene/UI Root/Intro";
         Assert.True(TestGame.Find(intro).activeSelf);
         Assert.Equal("일곱 왕국이 하나였던 시절이 있었다.", Label(intro + "/Intro_TextLabel"));
@@ -38,8 +37,7 @@ public class DataTests
     [Fact]
     public void CastleShowsTheNextLevelsConditionsFromTheTerritorySheet()
     {
-        TestGame.Boot();
-        TestGame.Join("data2", true);
+        TestGame.Join("data2", u => { });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
         Assert.Equal("Castle", Application.loadedLevelName);
         // 1레벨 영지의 다음 행(99010002): 명성 조건 200, 약탈 2회; 광산 2레벨 건설 포인트 2

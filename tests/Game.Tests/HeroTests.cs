@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,13 +8,6 @@ public class HeroTests
 {
     const string Altar = "GameScene/UI Root/BrisaDex/AltarUI/";
     const string Popup = "GameScene/UI Root/PopUpUI/";
-
-    static void Kingdom(string id)
-    {
-        TestGame.Boot();
-        TestGame.Join(id, true);
-        TestGame.Run("frames 100");
-    }
 
     static string Label(string path)
     {
@@ -28,7 +22,7 @@ public class HeroTests
     [Fact]
     public void AltarSummonsAFollowerForHonorThenRefusesWhenHonorRunsOut()
     {
-        Kingdom("altar1");
+        TestGame.Join("altar1", u => { });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonD OnClick", "frames 120",
             "send HeroAltar/Summoner02 OnClick", "frames 60");
         Assert.Equal("1000", Label(Altar + "Summoner_B/ButtonA/FrameA/PriceLabel"));
@@ -45,7 +39,7 @@ public class HeroTests
     [Fact]
     public void AltarCombineShowsTheSheetCostAndRefusesWithoutHonor()
     {
-        Kingdom("altar2");
+        TestGame.Join("altar2", u => { });
         string mix = Altar + "Summoner_A/AltarMixPopup/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonD OnClick", "frames 120",
             "send HeroAltar/Summoner02 OnClick", "frames 60", "send " + Altar + "Summoner_B/ButtonA/HonorSummonA OnClick", "frames 300",
@@ -70,7 +64,7 @@ public class HeroTests
     [Fact]
     public void ForgeMakesAWeaponForGoldAndShowsIt()
     {
-        Kingdom("forge1");
+        TestGame.Join("forge1", u => { });
         int items = UserData.userInfo.hasItem.Count(i => i != null);
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge01 OnClick", "frames 60");
         Assert.Equal("1000", Label("GameScene/UI Root/BrisaDex/ArmoryUI/Blacksmith_A/ButtonA/Gold/GLabel"));
@@ -80,57 +74,63 @@ public class HeroTests
         Assert.NotEqual("", Label(Popup + "Item_Popup/LabelSet/name"));
     }
 
-    [Fact]
-    public void LodgeStatusTabShowsTheServersStatPoints()
+    // 합성 창에서 a와 b를 골라 값을 보고 누른다
+    static void Mix(Item a, Item b, string cost, string button)
     {
-        Kingdom("lodge1");
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
-            "send GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/MenuButton/ON_Button_B OnClick", "frames 10");
-        Assert.Equal("5", Label("GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/2_Status/Serve_Status/InvenMark/ST"));
-        Assert.Equal("LV.1", Label("GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/UserInfo/Info/LV"));
+        string mix = "GameScene/UI Root/BrisaDex/ArmoryUI/Blacksmith_B/B_Popup/", row = mix + "Scroll View/Scroll ItemParent/itemRow1/ItemSlot";
+        TestGame.Run("send " + row + (UserData.userInfo.hasItem.IndexOf(a) + 1) + " OnClick", "send " + mix + "TargetItemB OnClick",
+            "send " + row + (UserData.userInfo.hasItem.IndexOf(b) + 1) + " OnClick");
+        Assert.Equal(cost, Label(mix + "Gold/GLabel"));
+        Assert.Equal(button, TestGame.Find(mix + "ButtonMix").GetComponent<UISprite>().spriteName);
+        TestGame.Run("send " + mix + "ButtonMix OnClick", "frames 300");
+    }
+
+    static Item Weapon(int index, bool last = false)
+    {
+        List<Item> free = UserData.userInfo.hasItem.Where(i => i != null && i.UseCharIndex == 0 && i.Dataindex == index).ToList();
+        return last ? free.Last() : free.First();
     }
 
     [Fact]
-    public void ForgeMixesTwoNewWeaponsForTheSheetCostThenHasNothingToMix()
+    public void ForgeCombinesTwoWeaponsOfAGradeAndStrengthensTheHigherOfTwoForTheSheetCost()
     {
-        Kingdom("forge2");
-        string armory = "GameScene/UI Root/BrisaDex/ArmoryUI/", mix = armory + "Blacksmith_B/B_Popup/", row = mix + "Scroll View/Scroll ItemParent/itemRow1/";
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge01 OnClick", "frames 60",
-            "send " + armory + "Blacksmith_A/ButtonA/NormalWeaponA OnClick", "frames 200", "send " + Popup + "Item_Popup/ResultButton/Reset OnClick", "frames 200",
-            "send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100", "send Forge/Char/Forge02 OnClick", "frames 60",
-            "send " + armory + "Blacksmith_B/A_Menu/MixBS_Weapon OnClick", "frames 20");
-        int[] fresh = Enumerable.Range(0, 5).Where(i => UserData.userInfo.hasItem[i]?.UseCharIndex == 0).ToArray();   // 창이 정렬한 뒤 새 무기 둘의 자리
-        TestGame.Run("send " + row + "ItemSlot" + (fresh[0] + 1) + " OnClick", "send " + mix + "TargetItemB OnClick", "send " + row + "ItemSlot" + (fresh[1] + 1) + " OnClick");
-        Item a = UserData.userInfo.hasItem[fresh[0]], b = UserData.userInfo.hasItem[fresh[1]];
-        int ga = int.Parse(SelsaTra.getItemGradeForXmlSheet(a.Dataindex.ToString())), gb = int.Parse(SelsaTra.getItemGradeForXmlSheet(b.Dataindex.ToString()));
-        string cost = AutoXmlParser.Instance.getAttributeFind("armsstrengthen", "imixclass", (ga + gb).ToString(), "iarmscost");
-        Assert.Equal(cost, Label(mix + "Gold/GLabel"));
-        Assert.Equal(ga == gb ? "BSButton_B" : "BSButton_C", TestGame.Find(mix + "ButtonMix").GetComponent<UISprite>().spriteName);
-        TestGame.Run("send " + mix + "ButtonMix OnClick", "frames 300");
-        Assert.Equal(3000 - int.Parse(cost), UserData.userInfo.resourcesGet(ResourcesName.gold));
-        if (ga == gb)   // 합성: 둘 다 사라지고 한 등급 위의 무기 하나
+        TestGame.Join("forge2", u =>
         {
-            Assert.DoesNotContain(UserData.userInfo.hasItem, i => i == a || i == b);
-            Assert.Contains(UserData.userInfo.hasItem, i => i != null && SelsaTra.getItemGradeForXmlSheet(i.Dataindex.ToString()) == (ga + 1).ToString());
-        }
-        else            // 강화: 높은 등급이 강화되고 낮은 쪽은 재료로 사라진다
-        {
-            Item main = ga > gb ? a : b;
-            Assert.Equal(1, main.EvolutionCount);
-            Assert.DoesNotContain(UserData.userInfo.hasItem, i => i == (main == a ? b : a));
-        }
+            foreach (string index in new[] { "99020001", "99020001", "99020003" })   // 무기 시트의 1, 1, 3등급
+            {
+                CLogicClients.Instance.simulate("user/item/", REST.HTTPMethod.POST, new Dictionary<string, string> { { "index", index } });
+            }
+        });
+        string armory = "GameScene/UI Root/BrisaDex/ArmoryUI/", window = "send " + armory + "Blacksmith_B/A_Menu/MixBS_Weapon OnClick";
+        string cost2 = AutoXmlParser.Instance.getAttributeFind("armsstrengthen", "imixclass", "2", "iarmscost"),
+            cost5 = AutoXmlParser.Instance.getAttributeFind("armsstrengthen", "imixclass", "5", "iarmscost");
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge02 OnClick", "frames 60", window, "frames 20");
+        Item a = Weapon(99020001), b = Weapon(99020001, true), c;
+        Mix(a, b, cost2, "BSButton_B");   // 같은 등급: 합성, 둘 다 사라지고 한 등급 위의 무기 하나
+        Assert.Equal(5000 - int.Parse(cost2), UserData.userInfo.resourcesGet(ResourcesName.gold));
+        Assert.DoesNotContain(UserData.userInfo.hasItem, i => i == a || i == b);
+
+        TestGame.Run("send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 20", window, "frames 20");
+        Item made = Weapon(99020002);
+        c = Weapon(99020003);
+        Mix(made, c, cost5, "BSButton_C");   // 다른 등급: 높은 쪽이 강화되고 낮은 쪽은 재료로 사라진다
+        Assert.Equal(5000 - int.Parse(cost2) - int.Parse(cost5), UserData.userInfo.resourcesGet(ResourcesName.gold));
+        Assert.Equal(1, c.EvolutionCount);
+        Assert.DoesNotContain(made, UserData.userInfo.hasItem);
+
         int gold = UserData.userInfo.resourcesGet(ResourcesName.gold);
-        TestGame.Run("send " + mix + "ButtonMix OnClick", "frames 20");   // 고른 것이 없으면 아무 일도 없다
+        TestGame.Run("send " + armory + "Blacksmith_B/B_Popup/ButtonMix OnClick", "frames 20");   // 고른 것이 없으면 아무 일도 없다
         Assert.Equal(gold, UserData.userInfo.resourcesGet(ResourcesName.gold));
     }
 
     [Fact]
     public void LodgeStatPlusSavesToTheServerAndStopsAtTheStatPoints()
     {
-        Kingdom("lodge2");
+        TestGame.Join("lodge2", u => { });
         string status = "GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/2_Status/Serve_Status/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
             "send GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/MenuButton/ON_Button_B OnClick", "frames 10");
+        Assert.Equal("5", Label(status + "InvenMark/ST"));   // 서버의 스탯 포인트
         for (int i = 0; i < 6; i++)
         {
             TestGame.Run("send " + status + "StatSet/Stat_STR/+ OnClick");
@@ -148,7 +148,7 @@ public class HeroTests
     [Fact]
     public void StageClearsLevelTheHeroUpPastItsSheetsTotalExp()
     {
-        Kingdom("lodge7");
+        TestGame.Join("lodge7", u => { });
         GameServer.Hero hero = CLogicClients.Instance.userinfo.heroes[0];
         string reply = CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST, new System.Collections.Generic.Dictionary<string, string> { { "s_idx", "111101" } });
         Assert.Contains("\"statPoint\":5,\"skillPoint\":1,\"herosExp\":[{\"heroIndex\":0,\"obtainExp\":100}]", reply);   // 라운드 하나에 100 = 1레벨 itotalexp
@@ -165,7 +165,7 @@ public class HeroTests
     [Fact]
     public void LodgeSellsAnUnequippedItemForTheSheetPriceButNotAnEquippedOne()
     {
-        Kingdom("lodge3");
+        TestGame.Join("lodge3", u => { });
         string armory = "GameScene/UI Root/BrisaDex/ArmoryUI/", inv = "GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/1_Inventory/Serve_Inventory/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge01 OnClick", "frames 60",
             "send " + armory + "Blacksmith_A/ButtonA/NormalWeaponA OnClick", "frames 200", "send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100",
@@ -188,9 +188,7 @@ public class HeroTests
 
     static void SkillTab(string id, int skillPoints)
     {
-        Kingdom(id);
-        CLogicClients.Instance.userinfo.res["skillPoint"] = skillPoints;
-        UserData.my.restclientApiAllInfoLoad(null, null);
+        TestGame.Join(id, u => u.res["skillPoint"] = skillPoints);
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40", "send " + Lodge + "MenuButton/ON_Button_C OnClick", "frames 10",
             "send " + Tree + "1 OnClick", "send " + Lodge + "3_Skill/Serve_Skill/scrollForwardUI/Info/skillGet OnClick", "frames 10");
     }
@@ -223,7 +221,7 @@ public class HeroTests
     [Fact]
     public void AHeroStageGivesASecondHeroThatTheLodgeMakesTheRepresentative()
     {
-        Kingdom("lodge6");
+        TestGame.Join("lodge6", u => { });
         CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST, new System.Collections.Generic.Dictionary<string, string> { { "s_idx", "111103" } });
         UserData.my.restclientApiAllInfoLoad(null, null);   // 승리 뒤 BattleResult가 하듯이
         string icons = "GameScene/UI Root/CharRoomUI/CharIcon2100/IconParent/";

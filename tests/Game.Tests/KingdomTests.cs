@@ -12,21 +12,6 @@ public class KingdomTests
     const string Castle = "Castle UI Root/Castle/";
     const string Line = "GoldMine/Production Mine_AA_1/";
 
-    // 가입하고, 로그인 전에 서버의 사용자 상태를 setup으로 바꾼 뒤(튜토리얼은 모두 마침) 영지로 들어간다.
-    static void Enter(string id, Action<GameServer.User> setup)
-    {
-        TestGame.Boot();
-        string form = "type LoginScene/UI Root/Login/B_Creat_Account/JoinLabel/";
-        TestGame.Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput " + id, form + "PWInput pass1234", form + "PWChkInput pass1234",
-            "send LoginScene Join");
-        foreach (string index in TutorialManager.My.tutorialDic.Keys)
-        {
-            CLogicClients.Instance.simulate("user/tutorial/update/", HTTPMethod.PUT, new Dictionary<string, string> { { "index", index } });
-        }
-        setup(CLogicClients.Instance.userinfo);
-        TestGame.Run("send LoginScene Login", "frames 160");
-    }
-
     // 버튼을 누르고 서버의 HTTP 응답이 메인 루프에 올 때까지 프레임을 돌린다.
     static void Press(string path)
     {
@@ -46,7 +31,7 @@ public class KingdomTests
     [Fact]
     public void KingdomScreenShowsTheServersResources()
     {
-        Enter("kingdom3", u => { u.res["gold"] = 12345; u.res["diamond"] = 0; u.fameRatings = 77; });
+        TestGame.Join("kingdom3", u => { u.res["gold"] = 12345; u.res["diamond"] = 0; u.fameRatings = 77; });
         string res = "GameScene/UI Root/MainUI/Sprite/ResourceTap/";
         Assert.Equal("12,345", Text(res + "gold"));
         Assert.Equal("1,000", Text(res + "famePoind"));
@@ -58,7 +43,7 @@ public class KingdomTests
     [Fact]
     public void CastleBuildsWithBuildPointsUntilTheCapAndRefusesWithoutThem()
     {
-        Enter("kingdom4", u => { });
+        TestGame.Join("kingdom4", u => { });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
         Assert.Equal("x4", Text(Castle + "BuildPoint/PointLabel"));
 
@@ -84,7 +69,7 @@ public class KingdomTests
     [Fact]
     public void TerritoryLevelUpStartsAndQuickBuildFinishesItForDiamonds()
     {
-        Enter("kingdom5", u => { u.territoryLevel = 3; u.fameRatings = 5000; u.plunderCount = 10; u.res["gold"] = 20000; });
+        TestGame.Join("kingdom5", u => { u.territoryLevel = 3; u.fameRatings = 5000; u.plunderCount = 10; u.res["gold"] = 20000; });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
         Assert.Equal("LV1 영지", Text("Castle UI Root/Title/Label"));
 
@@ -104,7 +89,7 @@ public class KingdomTests
     [Fact]
     public void GoldMineGathersWhatTheMinersDugAndExtendsTheStorage()
     {
-        Enter("kingdom6", u =>
+        TestGame.Join("kingdom6", u =>
         {
             CLogicClients.Instance.simulate("user/mine/follower/default/", HTTPMethod.POST, null);
             CLogicClients.Instance.simulate("user/follower/", HTTPMethod.POST, new Dictionary<string, string> { { "index", "99050004" } });

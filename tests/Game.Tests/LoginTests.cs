@@ -18,9 +18,8 @@ public class LoginTests
     [Fact]
     public void LogoIntroAndNicknameLeadANewUserToTheQuestion()
     {
-        TestGame.Boot();
+        TestGame.Join("newcomer", null);
         Assert.Equal("LoginScene", Application.loadedLevelName);
-        TestGame.Join("newcomer", false);
         Assert.Equal("일곱 왕국이 하나였던 시절이 있었다.", TestGame.Find("LoginScene/UI Root/Intro/Intro_TextLabel").GetComponent<UILabel>().text);
         TestGame.Run("send LoginScene/UI Root/Intro touch", "send LoginScene/UI Root/Intro touch", "send LoginScene/UI Root/Intro touch", "frames 100");
         Assert.True(TestGame.Find("LoginScene/UI Root/NickName").activeSelf);

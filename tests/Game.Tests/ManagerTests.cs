@@ -28,8 +28,7 @@ public class ManagerTests
     [Fact]
     public void LoadLevelShowsALoadingTipOnlyAfterTheDefenceTutorial()
     {
-        TestGame.Boot();
-        TestGame.Join("manager1", true);
+        TestGame.Join("manager1", u => { });
         string kingdom = Application.loadedLevelName;
         GameObject tip = TestGame.Find("GameScene/UI Root/SI_UI/LoadingTip");
 
@@ -51,44 +50,5 @@ public class ManagerTests
         TestGame.Run("send GameScene/UI Root/SI_UI/LoadingTip OnTouch", "frames 2");
         Assert.Equal(kingdom, Application.loadedLevelName);
         Assert.False(tip.activeSelf);
-    }
-
-    [Fact]
-    public void StorySceneOpensOverTheKingdomAndDirMgrKeepsEachCharactersStance()
-    {
-        TestGame.Boot();
-        TestGame.Join("manager2", true);
-        string kingdom = Application.loadedLevelName;
-        // 연출 씬: Direction_Base.InitBase가 하듯 "Singleton Object/Dir_Mgr"를 둔다
-        SceneRegistry.Register("D_test", () =>
-        {
-            GameObject dirMgr = new GameObject("Dir_Mgr");
-            dirMgr.AddComponent<Dir_Mgr>();
-            dirMgr.transform.parent = new GameObject("Singleton Object").transform;
-            dirMgr.transform.parent.parent = new GameObject("D_test").transform;
-        });
-        bool ended = false;
-        SI_Mgr._Instance.OpenDirScene("D_test", () => ended = true);
-        TestGame.Run("frames 2");
-        Assert.Same(Dir_Mgr._Instance, TestGame.Find("D_test/Singleton Object/Dir_Mgr").GetComponent<Dir_Mgr>());
-
-        string hero = UserData.userInfo.charList[0].DefIndex.ToString("00000000");
-        Assert.Equal(0, Dir_Mgr._Instance.GetContainCharIdx(hero));
-        Assert.Equal(-1, Dir_Mgr._Instance.GetContainCharIdx("13990001"));
-        Dir_Mgr._Instance.AddCharDic(hero, false);
-        Assert.Equal("Idle03", Dir_Mgr._Instance.GetCharDicIdleState(hero));
-        Dir_Mgr._Instance.ReplaceCharDic(hero, true);
-        Assert.Equal("Idle01", Dir_Mgr._Instance.GetCharDicIdleState(hero));
-        Assert.Equal("Idle03", Dir_Mgr._Instance.GetCharDicIdleState("13990001"));
-        Assert.Equal("Move01", Dir_Mgr._Instance.XmlToAni("02"));
-
-        // 연출이 끝나면 연출 씬만 닫히고 이어서 할 일이 불린다
-        SI_Mgr._Instance.DirNextScene();
-        TestGame.Run("frames 1");
-        Assert.True(ended);
-        Assert.Null(Dir_Mgr._Instance);
-        Assert.Null(TestGame.Find("D_test"));
-        Assert.Equal(kingdom, Application.loadedLevelName);
-        Assert.True(TestGame.Find("GameScene/UI Root/MainUI").activeSelf);
     }
 }

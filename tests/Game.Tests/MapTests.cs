@@ -16,7 +16,7 @@ public class MapTests
     [Fact]
     public void WorldMapButtonOpensAnOpenDominionAndRefusesLockedOnes()
     {
-        BattleTests.Join("map1", u => { });
+        TestGame.Join("map1", u => { });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
             "send WorldMap Root/SK_WM_ALL/WM_001/Collider/2 OnClick");
         Assert.Equal("이전 지역을 클리어해야 진행이 가능합니다.", Label(Popup));
@@ -33,7 +33,7 @@ public class MapTests
     [Fact]
     public void DefenceDeckPlacesAHeroAndKeepsOnlyTheSavedTowers()
     {
-        GameServer.User user = BattleTests.Join("deck1", u => { u.territoryLevel = 2; u.deck[40] = 99090001; });
+        GameServer.User user = TestGame.Join("deck1", u => { u.territoryLevel = 2; u.deck[40] = 99090001; });
         string open = "send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", back = "send " + Deck + "/BackButton OnClick";
         TestGame.Run(open, "frames 100", "send " + Deck + "/HeroIcon/Hero1 OnClick", "send Territory/Arrangement/Arrangement/Pos/My/3/003 OnClick",
             back, "frames 100", open, "frames 100", back, "frames 100");
@@ -42,12 +42,13 @@ public class MapTests
         Assert.NotNull(TestGame.Find("Territory/Arrangement/SelectBox/Weapon/041/Tower_Obj"));
         Assert.Equal(99090001, user.deck[40]);
         Assert.All(user.deck.Skip(41), x => Assert.Equal(-1, x));
+        Assert.True(TestGame.Find("GameScene/UI Root/MainUI").activeSelf);
     }
 
     [Fact]
     public void DefenceDeckBuildsATowerFromItsPopupOnAChosenPad()
     {
-        GameServer.User user = BattleTests.Join("deck2", u => u.territoryLevel = 2);
+        GameServer.User user = TestGame.Join("deck2", u => u.territoryLevel = 2);
         int gold = user.res["gold"];
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100",
             "send Territory/Arrangement/SelectBox/Weapon/045 OnClick", "send Territory/Arrangement/SelectBox/Weapon/045/BuildIcon(Clone)/Button OnClick");
@@ -64,7 +65,7 @@ public class MapTests
     [Fact]
     public void DefenceDeckTowerPastTheFieldsCostIsRefusedUnpaid()
     {
-        GameServer.User user = BattleTests.Join("deck3", u => { u.territoryLevel = 2; u.lv["fieldLevel"] = 2; u.deck[40] = 99090004; });
+        GameServer.User user = TestGame.Join("deck3", u => { u.territoryLevel = 2; u.lv["fieldLevel"] = 2; u.deck[40] = 99090004; });
         user.lv["fieldLevel"] = 1;
         int gold = user.res["gold"];
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100",
@@ -79,7 +80,7 @@ public class MapTests
     [Fact]
     public void AMissionIsCountedByItsWonBattlesUpToItsReward()
     {
-        GameServer.User user = BattleTests.Join("mission1", u => { });
+        GameServer.User user = TestGame.Join("mission1", u => { });
         string mission = Select + "/Stage_Scroll/Scroll View/Button_Mission511001/ClearCountLabel", tab = "send " + Select + "/SelectTap/Mission OnClick";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", tab);
         Assert.Equal("0/2 클리어", Label(mission));

@@ -9,25 +9,6 @@ public class MenuTests
     const string UI = "GameScene/UI Root/";
     const string Menu = UI + "MainUI/Sprite/temp/";
 
-    // 가입하고, 서버에 튜토리얼을 마치고 닉네임을 정하고 setup을 부른 뒤 로그인해 영지로 간다.
-    static void Kingdom(string nick, System.Action setup)
-    {
-        TestGame.Boot();
-        string form = "type LoginScene/UI Root/Login/B_Creat_Account/JoinLabel/";
-        TestGame.Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput " + nick, form + "PWInput pass1234", form + "PWChkInput pass1234",
-            "send LoginScene Join");
-        foreach (string index in TutorialManager.My.tutorialDic.Keys)
-        {
-            Call("user/tutorial/update/", "index", index);
-        }
-        Call("user/info/nickname/", "nickname", nick);
-        if (setup != null)
-        {
-            setup();
-        }
-        TestGame.Run("send LoginScene Login", "frames 60", "frames 100");
-    }
-
     // 네트워크 응답을 기다리며 프레임을 돌린다.
     static void Until(System.Func<bool> done)
     {
@@ -58,7 +39,7 @@ public class MenuTests
     public void ProfileShowsTheLeaderboardsOfTheServer()
     {
         // 순위는 서버의 모든 사용자(다른 테스트의 사용자 포함)에서 나오므로, 목록에서의 자리와 맞춰 본다
-        Kingdom("ranker", () => { for (int i = 0; i < 6; i++) Call("user/plunder/result/", "isSuccess", "0"); });
+        TestGame.Join("ranker", u => { Call("user/info/nickname/", "nickname", "ranker"); for (int i = 0; i < 6; i++) Call("user/plunder/result/", "isSuccess", "0"); });
         TestGame.Run("send " + UI + "MainUI/Sprite/User_Info OnClick", "frames 20");
         string profile = UI + "SI_UI/Popup_Profile/";
         Assert.Equal("ranker", Text(profile + "Page1/NameBox/NickLabel"));
@@ -87,7 +68,7 @@ public class MenuTests
     [Fact]
     public void AchievementRewardArrivesInTheMailBox()
     {
-        Kingdom("medal1", () => Call("user/kingdom/stage/clear/", "s_idx", "111103"));
+        TestGame.Join("medal1", u => Call("user/kingdom/stage/clear/", "s_idx", "111103"));
         string rows = UI + "SI_UI/Achievement/Scroll View/Grid/";
         TestGame.Run("send " + Menu + "Button_Record OnClick");
         Assert.Equal("Achievement_Reward", TestGame.Find(rows + "0/Reward").GetComponent<UISprite>().spriteName);
@@ -115,7 +96,7 @@ public class MenuTests
     [Fact]
     public void LimitedEditionIsBoughtIntoTheMailAndRefusedWithoutDiamonds()
     {
-        Kingdom("shopper", () =>
+        TestGame.Join("shopper", u =>
         {
             Call("user/kingdom/stage/clear/", "s_idx", "111103");
             Call("user/achievement/reward/", "index", "1");
@@ -140,7 +121,7 @@ public class MenuTests
     [Fact]
     public void ChargeIsRefusedUnpaidAndTradesDiamonds()
     {
-        Kingdom("charger", null);
+        TestGame.Join("charger", u => { });
         string charge = UI + "PopUpUI/Charge/";
         TestGame.Run("send " + Menu + "Button_Charge OnClick", "send " + charge + "1 OnClick");
         Assert.Equal("과금 요청에 오류가 발생하였습니다.\\n 잠시 후 다시 시도해 주십시오.", Popup());
@@ -156,7 +137,7 @@ public class MenuTests
     [Fact]
     public void NoticePublishedToTheTopicShowsOnTheNoticeLabel()
     {
-        Kingdom("listener", null);
+        TestGame.Join("listener", u => { });
         Assert.NotNull(NoticeManager.listMqttMsg);
         NoticeManager.MQTTSend("서버 점검 안내");
         Until(() => Text(UI + "MainUI/Sprite/Chat/ChatA/Clipping/view/UserName") == "서버 점검 안내");
@@ -166,7 +147,7 @@ public class MenuTests
     [Fact]
     public void OptionsSwitchLanguageAndSound()
     {
-        Kingdom("options", null);
+        TestGame.Join("options", u => Call("user/info/nickname/", "nickname", "options"));
         string buttons = UI + "Option/Popup_OptionMain/Button/";
         TestGame.Run("send " + Menu + "OptionL OnClick");
         Assert.Equal("options", Text(UI + "Option/Popup_OptionMain/LabelSet/NickName"));
@@ -185,7 +166,7 @@ public class MenuTests
     [Fact]
     public void AttendanceTabsShowOneGradeAtATime()
     {
-        Kingdom("attender", null);
+        TestGame.Join("attender", u => { });
         string attend = UI + "SI_UI/Popup_Attend/";
         TestGame.Run("send " + UI + "MainUI/Sprite/temp/Button_Attend OnClick");
         Assert.True(TestGame.Find(attend + "1_King").activeSelf);

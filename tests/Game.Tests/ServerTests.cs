@@ -22,8 +22,7 @@ public class ServerTests
     [Fact]
     public void LevelUpSpendsGoldThenIsRefusedWithTheServersMessage()
     {
-        TestGame.Boot();
-        TestGame.Join("server1", true);
+        TestGame.Join("server1", u => { });
         Dictionary<string, object> reply = null;
         CyvotorRequests.RequestTerritoryLevelup(json => reply = json);
         Until(() => reply != null);
@@ -50,8 +49,7 @@ public class ServerTests
     [Fact]
     public void UnknownTokenLeadsBackToTheLogin()
     {
-        TestGame.Boot();
-        TestGame.Join("server2", true);
+        TestGame.Join("server2", u => { });
         UserData.LoginDateInit("unknown", "server2", "pass1234", "unknown");
         bool called = false;
         CyvotorRequests.RequestGoldGet(0, (line, json) => called = true);

@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using REST;
 using UnityEngine;
+using Xunit;
 
 // 테스트에서 게임을 시작으로부터 돌린다: 이 프로세스만의 포트에 서버와 브로커를 두고, Program의 명령으로 움직인다.
 static class TestGame
@@ -22,6 +24,8 @@ static class TestGame
     // 새로 시작한 게임: LoginScene에서 로고가 끝나고 로그인 창이 뜰 때까지.
     public static void Boot()
     {
+        Pillage.PlunderSuccess();   // 앞 테스트가 남긴 약탈 상대와 전투 유닛을 지운다 (새 프로세스처럼)
+        CharUnit.charUnitClear();
         if (!ports)
         {
             ports = true;
@@ -43,20 +47,29 @@ static class TestGame
         }
     }
 
-    // 가입하고 로그인한다; skipTutorials면 가입 뒤 서버에 튜토리얼을 모두 마친 것으로 올린다.
-    public static void Join(string id, bool skipTutorials)
+    // 새 게임에서 가입하고 로그인한다. setup이 없으면 새 사용자(인트로부터); 있으면 로그인 전에 서버에서 튜토리얼을 모두 마치고
+    // setup으로 사용자 상태를 맞춘 뒤 게임의 씬들을 지나 영지로 들어간다.
+    public static GameServer.User Join(string id, Action<GameServer.User> setup)
     {
+        Boot();
         string form = "type LoginScene/UI Root/Login/B_Creat_Account/JoinLabel/";
         Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput " + id, form + "PWInput pass1234", form + "PWChkInput pass1234",
             "send LoginScene Join");
-        if (skipTutorials)
+        GameServer.User user = CLogicClients.Instance.userinfo;
+        if (setup == null)
         {
-            foreach (string index in TutorialManager.My.tutorialDic.Keys)
-            {
-                CLogicClients.Instance.simulate("user/tutorial/update/", HTTPMethod.PUT, new Dictionary<string, string> { { "index", index } });
-            }
+            Run("send LoginScene Login", "frames 60");
+            return user;
         }
-        Run("send LoginScene Login", "frames 60");
+        foreach (string index in TutorialManager.My.tutorialDic.Keys)
+        {
+            CLogicClients.Instance.simulate("user/tutorial/update/", HTTPMethod.PUT, new Dictionary<string, string> { { "index", index } });
+        }
+        setup(user);
+        Run("send LoginScene Login", "frames 160");
+        Assert.Equal(AutoXmlParser.Instance.getXmlAttributeIndexItem("territory", "iterritoryindex", 0), Application.loadedLevelName);
+        Assert.True(Find("GameScene/UI Root/MainUI").activeSelf);
+        return user;
     }
 
     public static GameObject Find(string path)

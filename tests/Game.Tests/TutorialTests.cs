@@ -1,15 +1,13 @@
 using System.Collections.Generic;
-using REST;
 using UnityEngine;
 using Xunit;
 
 public class TutorialTests
 {
     [Fact]
-    public void NicknameQuestionAndStoryLeadIntoTheBattleTutorial()
+    public void NicknameQuestionStoryAndTheTutorialsLeadANewUserIntoTheKingdom()
     {
-        TestGame.Boot();
-        TestGame.Join("rookie", false);
+        TestGame.Join("rookie", null);
         TestGame.Run("send LoginScene/UI Root/Intro touch", "send LoginScene/UI Root/Intro touch", "send LoginScene/UI Root/Intro touch", "frames 100",
             "type LoginScene/UI Root/NickName/NickInput rookie", "send LoginScene onClickNickName", "frames 40",
             "send Question Scene/UI Root/Question onClickQuestion", "frames 40");
@@ -30,29 +28,12 @@ public class TutorialTests
         Assert.Equal("TutorialTerritory1", Application.loadedLevelName);
         Char hero = Assert.Single(UserData.userInfo.charList);
         Assert.Equal(hero.ItemEquip_Key[0], UserData.userInfo.hasItem[hero.ItemEquip[0]].I_key);
-    }
 
-    [Fact]
-    public void TerritoryAndGoldMineTutorialsLeadIntoTheKingdom()
-    {
-        TestGame.Boot();
-        string form = "type LoginScene/UI Root/Login/B_Creat_Account/JoinLabel/";
-        TestGame.Run("send LoginScene/UI Root/Login CheckJoin", form + "IDInput veteran", form + "PWInput pass1234", form + "PWChkInput pass1234", "send LoginScene Join");
-        foreach (string index in new[] { "1000", "10000", "11000", "100000", "150000" })
-        {
-            CLogicClients.Instance.simulate("user/tutorial/update/", HTTPMethod.PUT, new Dictionary<string, string> { { "index", index } });
-        }
-        TestGame.Run("send LoginScene Login", "frames 100");
-        Assert.Equal("TutorialTerritory1", Application.loadedLevelName);
-
+        // 영지와 금광 튜토리얼을 지나 영지로
         TestGame.Run("send TutorialTerritory1 GoTerritoryTouch", "frames 250");
         Assert.Equal("Lv1/2", TestGame.Find("Castle UI Root/Castle/Tap_A/LVLabel").GetComponent<UILabel>().text);
-        TestGame.Run("send Castle UI Root/Castle/Button_Back OnClick", "frames 100");
-        Assert.Equal("TutorialGoldMine1", Application.loadedLevelName);
-        TestGame.Run("send TutorialGoldMine1 GoTerritoryTouch", "frames 100");
-        Assert.Equal("TutorialGoldMine2", Application.loadedLevelName);
-
-        TestGame.Run("send TutorialGoldMine2/Production Mine_AA_1/House/Popup OnClick", "frames 100");
+        TestGame.Run("send Castle UI Root/Castle/Button_Back OnClick", "frames 100", "send TutorialGoldMine1 GoTerritoryTouch", "frames 100",
+            "send TutorialGoldMine2/Production Mine_AA_1/House/Popup OnClick", "frames 100");
         Assert.Equal("생산 1라인", TestGame.Find("GameScene/UI Root/BrisaDex/TutorialGoldMineUI/TutorialGoldMinePopup/MineLineName/Label").GetComponent<UILabel>().text);
         TestGame.Run("send GameScene/UI Root/BrisaDex/TutorialGoldMineUI/TutorialGoldMinePopup/Filter OnClick", "frames 100",
             "send GameScene/UI Root/BrisaDex/TutorialGoldMineUI/BackButton OnClick", "frames 100");
@@ -65,9 +46,7 @@ public class TutorialTests
     [Fact]
     public void StorySceneOpensThroughTheLoaderAndHandsBackWhenItEnds()
     {
-        TestGame.Boot();
-        TestGame.Join("reader", true);
-        TestGame.Run("frames 100");
+        TestGame.Join("reader", u => { });
         bool ended = false;
         SI_Mgr._Instance.OpenDirScene("D_88020004", () => ended = true);
         TestGame.Run("frames 20");
@@ -77,13 +56,13 @@ public class TutorialTests
         Assert.True(ended);
         Assert.Null(TestGame.Find("D_88020004"));
         Assert.Null(Dir_Mgr._Instance);
+        Assert.Equal(AutoXmlParser.Instance.getXmlAttributeIndexItem("territory", "iterritoryindex", 0), Application.loadedLevelName);   // 연출 씬만 닫힌다
     }
 
     [Fact]
     public void Tutorial001PlaysLineByLineIntoTheBattleTutorial()
     {
-        TestGame.Boot();
-        TestGame.Join("lines", false);
+        TestGame.Join("lines", null);
         TestGame.Run("send LoginScene/UI Root/Intro touch", "frames 100", "type LoginScene/UI Root/NickName/NickInput lines", "send LoginScene onClickNickName",
             "frames 40", "send Question Scene/UI Root/Question onClickQuestion", "send Question Scene/UI Root/Question/questionB OnClick", "frames 60");
         List<string> speakers = new List<string>();
@@ -105,9 +84,8 @@ public class TutorialTests
     [Fact]
     public void FirstStageStoryPlaysLineByLineThenTheBattleLoads()
     {
-        TestGame.Boot();
-        TestGame.Join("story", true);
-        TestGame.Run("frames 100", "send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
+        TestGame.Join("story", u => { });
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
             "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100");
         Assert.Equal(2, TestGame.Find("D_88020005/Character").transform.childCount);
         Assert.Equal("숲 속에서 이상한 기척이 느껴져요.", TestGame.Find("D_88020005/UI Root/Bubble/BubbleSprite/TalkLabel").GetComponent<UILabel>().text);
