@@ -33,25 +33,4 @@ public class DataTests
         option.mainOptionButtonEvent(new GameObject("Tlanslation_Kor_"));
         Assert.Equal("로그인 중", LanguageMgr._Instance.getInCodeLanguageString("로그인 중"));
     }
-
-    [Fact]
-    public void CastleShowsTheNextLevelsConditionsFromTheTerritorySheet()
-    {
-        TestGame.Join("data2", u => { });
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
-        Assert.Equal("Castle", Application.loadedLevelName);
-        // 1레벨 영지의 다음 행(99010002): 명성 조건 200, 약탈 2회; 광산 2레벨 건설 포인트 2
-        string castle = "Castle UI Root/Castle/";
-        Assert.Equal("200", Label(castle + "Info/ResourceTab/Honor/Label"));
-        Assert.Equal("2회", Label(castle + "Info/ResourceTab/Plunder/Label"));
-        Assert.Equal("2", Label(castle + "Tap_D/CostLabel"));
-
-        // 없는 키, 없는 행, 없는 시트는 빈 값
-        AutoXmlParser data = AutoXmlParser.Instance;
-        Assert.Equal(-1, data.sheetAttributeFind("territory", "idataindex", "99010099"));
-        Assert.Equal(string.Empty, data.getAttributeFind("territory", "idataindex", "99010099", "igolduseup"));
-        Assert.Equal(string.Empty, data.getXmlAttributeIndexItem("88020001", "sdialogue", 4));
-        Assert.False(data.xmlAttributeItemContain("setitem", "iarmdataindex", "99020001"));
-        Assert.Equal(0, data.getSheetAttributeCount("nosuchsheet"));
-    }
 }

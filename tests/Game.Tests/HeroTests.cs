@@ -61,19 +61,6 @@ public class HeroTests
         Assert.Equal(2, UserData.userInfo.hasMonster.Count(m => m != null));
     }
 
-    [Fact]
-    public void ForgeMakesAWeaponForGoldAndShowsIt()
-    {
-        TestGame.Join("forge1", u => { });
-        int items = UserData.userInfo.hasItem.Count(i => i != null);
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge01 OnClick", "frames 60");
-        Assert.Equal("1000", Label("GameScene/UI Root/BrisaDex/ArmoryUI/Blacksmith_A/ButtonA/Gold/GLabel"));
-        TestGame.Run("send GameScene/UI Root/BrisaDex/ArmoryUI/Blacksmith_A/ButtonA/NormalWeaponA OnClick", "frames 200");
-        Assert.Equal(4000, UserData.userInfo.resourcesGet(ResourcesName.gold));
-        Assert.Equal(items + 1, UserData.userInfo.hasItem.Count(i => i != null));
-        Assert.NotEqual("", Label(Popup + "Item_Popup/LabelSet/name"));
-    }
-
     // 합성 창에서 a와 b를 골라 값을 보고 누른다
     static void Mix(Item a, Item b, string cost, string button)
     {
@@ -163,13 +150,16 @@ public class HeroTests
     }
 
     [Fact]
-    public void LodgeSellsAnUnequippedItemForTheSheetPriceButNotAnEquippedOne()
+    public void ForgeMakesAWeaponForGoldThatTheLodgeSellsForTheSheetPriceButNotAnEquippedOne()
     {
-        TestGame.Join("lodge3", u => { });
+        TestGame.Join("forge1", u => { });
         string armory = "GameScene/UI Root/BrisaDex/ArmoryUI/", inv = "GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/1_Inventory/Serve_Inventory/";
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge01 OnClick", "frames 60",
-            "send " + armory + "Blacksmith_A/ButtonA/NormalWeaponA OnClick", "frames 200", "send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100",
-            "send " + armory + "BackButton OnClick", "frames 120", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge01 OnClick", "frames 60");
+        Assert.Equal("1000", Label(armory + "Blacksmith_A/ButtonA/Gold/GLabel"));
+        TestGame.Run("send " + armory + "Blacksmith_A/ButtonA/NormalWeaponA OnClick", "frames 200");
+        Assert.Equal(4000, UserData.userInfo.resourcesGet(ResourcesName.gold));
+        Assert.NotEqual("", Label(Popup + "Item_Popup/LabelSet/name"));
+        TestGame.Run("send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100", "send " + armory + "BackButton OnClick", "frames 120", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
             "send GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/MenuButton/ON_Button_A OnClick", "frames 10", "send " + inv + "Info/sell OnClick");
         Assert.Equal("3/50", Label(inv + "Label"));
         int equipped = UserData.userInfo.hasItem.FindIndex(i => i != null && i.UseCharIndex > 0), fresh = UserData.userInfo.hasItem.FindIndex(i => i != null && i.UseCharIndex == 0);

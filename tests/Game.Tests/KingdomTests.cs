@@ -46,6 +46,10 @@ public class KingdomTests
         TestGame.Join("kingdom4", u => { });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
         Assert.Equal("x4", Text(Castle + "BuildPoint/PointLabel"));
+        // 1레벨 영지의 다음 행(99010002): 명성 조건 200, 약탈 2회; 광산 2레벨 건설 포인트 2
+        Assert.Equal("200", Text(Castle + "Info/ResourceTab/Honor/Label"));
+        Assert.Equal("2회", Text(Castle + "Info/ResourceTab/Plunder/Label"));
+        Assert.Equal("2", Text(Castle + "Tap_D/CostLabel"));
 
         Press(Castle + "Tap_A/Tap_A_Button_ON");
         Assert.Equal("Lv2/2", Text(Castle + "Tap_A/LVLabel"));

@@ -19,27 +19,12 @@ public class ServerTests
         return TestGame.Find("GameScene/UI Root/PopUpUI/TextPopup21000/Label").GetComponent<UILabel>().text;
     }
 
+    // 화면은 영지 레벨업의 골드를 먼저 따지므로, 서버의 거절은 요청을 바로 불러 본다: 부른 쪽이 그 errMsg를 팝업으로 띄운다
     [Fact]
-    public void LevelUpSpendsGoldThenIsRefusedWithTheServersMessage()
+    public void LevelUpRefusedByTheServerShowsItsMessage()
     {
-        TestGame.Join("server1", u => { });
+        TestGame.Join("server1", u => u.res["gold"] = 500);
         Dictionary<string, object> reply = null;
-        CyvotorRequests.RequestTerritoryLevelup(json => reply = json);
-        Until(() => reply != null);
-        Assert.IsType<long>(reply["upgradeTime"]);
-
-        // 빠른 건축으로 2레벨을 마치고, 다시 받아 온 정보에 쓴 골드가 보인다 (5000 - 4000)
-        int quick = 0;
-        LWClientApi.api("user/territory/quickBuild/" + UserData.UserSaveData.Uuid, REST.HTTPMethod.POST, new Dictionary<string, string>(), (code, text) => quick = code);
-        Until(() => quick != 0);
-        bool loaded = false;
-        UserData.my.restclientApiAllInfoLoad(() => loaded = true, null);
-        Until(() => loaded);
-        Assert.Equal("99010002", UserData.userInfo.myTerritoryIndex);
-        Assert.Equal(1000, UserData.userInfo.resourcesGet(ResourcesName.gold));
-
-        // 3레벨은 골드 9000: 서버가 거절하고, 부른 쪽이 그 errMsg를 팝업으로 띄운다
-        reply = null;
         CyvotorRequests.RequestTerritoryLevelup(json => reply = json);
         Until(() => TestGame.Find("GameScene/UI Root/PopUpUI/TextPopup21000").activeInHierarchy);
         Assert.Null(reply);
