@@ -13,9 +13,15 @@ public class BattleCharIcon : MonoBehaviour
         unit.Char.setCharIcon(this);
         hpSet(1f);
         // 이번 전투의 영웅 수(nCharCnt)보다 뒤의 아이콘은 끈다
-        foreach (Transform icon in transform.parent)
+        hideAfter(transform.parent, "CharIcon", nCharCnt);
+    }
+
+    // parent 아래 prefix+번호 아이콘 가운데 번호가 last보다 큰 것을 끈다 (스킬 아이콘도 쓴다)
+    public static void hideAfter(Transform parent, string prefix, int last)
+    {
+        foreach (Transform icon in parent)
         {
-            if (icon.name.StartsWith("CharIcon") && int.Parse(icon.name.Substring("CharIcon".Length)) > nCharCnt)
+            if (icon.name.StartsWith(prefix) && int.Parse(icon.name.Substring(prefix.Length)) > last)
                 icon.gameObject.SetActive(false);
         }
     }

@@ -17,11 +17,7 @@ public class BattleSkillIcon : MonoBehaviour
         this.nSkillSlot = nSkillSlot;
         gameObject.SetActive(nSkillSlot > 0);
         // 영웅마다 두 칸: 이번 전투의 영웅 수(nCharCnt)보다 뒤의 칸은 끈다
-        foreach (Transform icon in transform.parent)
-        {
-            if (icon.name.StartsWith("SkillIcon") && int.Parse(icon.name.Substring("SkillIcon".Length)) > nCharCnt * 2)
-                icon.gameObject.SetActive(false);
-        }
+        BattleCharIcon.hideAfter(transform.parent, "SkillIcon", nCharCnt * 2);
     }
 
     void OnClick()

@@ -454,7 +454,8 @@ namespace GameServer
         {
             User u = r.u;
             int stage = r.I("s_idx"), time = r.I("time");
-            string sheet = r.f.ContainsKey("m_idx") ? "missionstagesetup" : "kingdomstagesetup", key = r.f.ContainsKey("m_idx") ? "imissionindex" : "istageindex";
+            bool mission = r.f.ContainsKey("m_idx");
+            string sheet = mission ? "missionstagesetup" : "kingdomstagesetup", key = mission ? "imissionindex" : "istageindex";
             if (!u.stageClears.ContainsKey(stage) && Cell("herodefault", "istage", stage, "istage") != null)
                 AddHero(u);   // 영웅 스테이지(herodefault)를 처음 깨면 영웅이 하나 온다
             u.stageClears[stage] = u.stageClears.GetValueOrDefault(stage) + 1;
