@@ -7,12 +7,6 @@ using Xunit;
 
 public class BattleTests
 {
-    static string Label(string path)
-    {
-        GameObject go = TestGame.Find(path);
-        return go == null ? null : go.GetComponent<UILabel>().text;
-    }
-
     const string Rival = "SK_Plunder_AA/UI Root/PlunderInfo/InfoBack/";
 
     // WWW(순위 조회)의 답은 실제 시간이 지나야 오므로, 화면이 바뀔 때까지 프레임을 돌리며 기다린다.
@@ -38,7 +32,7 @@ public class BattleTests
         TestGame.Join("defence3", u => { u.territoryLevel = 2; u.sufferUntil = long.MaxValue; });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", "frames 100");
         Assert.False(TestGame.Find(Defence).activeSelf);
-        Assert.Contains("약탈이 진행중", Label(Popup));
+        Assert.Contains("약탈이 진행중", TestGame.Label(Popup));
     }
 
     // 결과 화면의 터치는 실제 시간 0.45초 안에 다시 오면 버려진다 (BattleResult.isTouchEnable)
@@ -61,7 +55,7 @@ public class BattleTests
         string[] map = { "send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", "frames 20" };
         TestGame.Run(map);
         TestGame.Run("send " + select + "Stage_Scroll/Scroll View/Button_Story111102 OnClick");
-        Assert.Equal("S 1/3", Label("WorldMap Root/SK_WM_ALL/WM_001/ButtonParent/1/Mark/Button/StageLabelSet/Label"));
+        Assert.Equal("S 1/3", TestGame.Label("WorldMap Root/SK_WM_ALL/WM_001/ButtonParent/1/Mark/Button/StageLabelSet/Label"));
         Assert.Equal("World_StageSelect", TestGame.Find(select + "Stage_Scroll/Scroll View/Button_Story111102").GetComponent<UISprite>().spriteName);
         TestGame.Run("send " + select + "ButtonStart OnClick", "frames 100");
         Assert.Equal(gold - 200, user.res["gold"]);
@@ -72,7 +66,7 @@ public class BattleTests
         Assert.Equal("11110002", Application.loadedLevelName);
         Assert.Equal(1, user.stageClears[111102]);
         Assert.True(TestGame.Find(result + "Victory").activeInHierarchy);
-        Assert.Equal("100", Label(result + "Victory/ResourcesLabel/PointG"));
+        Assert.Equal("100", TestGame.Label(result + "Victory/ResourcesLabel/PointG"));
 
         Touch("Victory");        // 영웅들이 보이면 보상 상자가 나온다
         Touch("Victory/Box2");   // 상자를 열면 보상 팝업; 팝업이 다 보이면 다음 터치로 영지에
@@ -119,7 +113,7 @@ public class BattleTests
             "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
             "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100");
         Assert.Equal("World Map_Re", Application.loadedLevelName);
-        Assert.Equal("통신 실패", Label(Popup));
+        Assert.Equal("통신 실패", TestGame.Label(Popup));
         Assert.Equal(50, user.res["gold"]);
     }
 
@@ -134,13 +128,13 @@ public class BattleTests
         int gold = user.res["gold"];
         string log = "GameScene/UI Root/SI_UI/PlunderLog/Scroll View/Grid/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Quest OnClick");
-        Assert.Equal("thief", Label(log + "0/Nickname"));
-        Assert.Equal("-500", Label(log + "1/Coin/Label"));
+        Assert.Equal("thief", TestGame.Label(log + "0/Nickname"));
+        Assert.Equal("-500", TestGame.Label(log + "1/Coin/Label"));
         Assert.Equal("DFLog_Defeat", TestGame.Find(log + "1/Frame").GetComponent<UISprite>().spriteName);
         Assert.False(TestGame.Find(log + "1/Reward").activeSelf);
         TestGame.Run("send " + log + "0/Reward OnClick", "frames 20");
         Assert.Equal(gold + 300, user.res["gold"]);
-        Assert.Equal("+300", Label(log + "0/Coin/Label"));
+        Assert.Equal("+300", TestGame.Label(log + "0/Coin/Label"));
         TestGame.Run("send " + log + "0/Reward OnClick", "frames 20");   // 두 번째 보상은 서버가 거절한다
         Assert.Equal(gold + 300, user.res["gold"]);
     }
@@ -150,10 +144,10 @@ public class BattleTests
     {
         TestGame.Join("plunder2", u => u.res["plunderTicket"] = 0);
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder OnClick");
-        RunUntil(() => !string.IsNullOrEmpty(Label(Rival + "RankLabel")));
+        RunUntil(() => !string.IsNullOrEmpty(TestGame.Label(Rival + "RankLabel")));
         TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 100");
         Assert.Equal("SK_Plunder_AA", Application.loadedLevelName);
-        Assert.Equal("약탈권이 부족합니다.", Label(Popup));
+        Assert.Equal("약탈권이 부족합니다.", TestGame.Label(Popup));
     }
 
     // 보스 라운드: 보스(15991001)가 BossPos/1에 서서 영웅 모두를 친다. 강한 영웅은 보스의 HP를 0으로 만들어 (Dead01의 이벤트가
@@ -168,7 +162,7 @@ public class BattleTests
         {
             GameServer.User user = TestGame.Join("raid2", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 300, 300, 300, 300 }; });
             TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Boss OnClick", "frames 100", "send RaidMap/Collider/2 OnClick");
-            Assert.Equal("입장하실 수 없습니다.", Label(Popup));   // 첫 보스만 열려 있다
+            Assert.Equal("입장하실 수 없습니다.", TestGame.Label(Popup));   // 첫 보스만 열려 있다
             TestGame.Run(raid);
             Assert.True(Raid_Mgr._Instance.Raid);
             string first = AutoXmlParser.Instance.getAttributeFind("kingdomstagesetup", "istageindex", "111100", "icamproundsetup1");
@@ -213,10 +207,10 @@ public class BattleTests
     {
         GameServer.User user = TestGame.Join("plunder3", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 300, 300, 300, 300 }; });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder OnClick");
-        RunUntil(() => !string.IsNullOrEmpty(Label(Rival + "RankLabel")));
+        RunUntil(() => !string.IsNullOrEmpty(TestGame.Label(Rival + "RankLabel")));
         string rival = Pillage.DicPlunderMatchUser["key"].ToString();
         Assert.NotEqual(user.key, rival);
-        Assert.Equal(Pillage.DicPlunderMatchUser["nickname"].ToString(), Label(Rival + "NickLabel"));
+        Assert.Equal(Pillage.DicPlunderMatchUser["nickname"].ToString(), TestGame.Label(Rival + "NickLabel"));
         int gold = user.res["gold"], honor = user.res["honor"], rivalGold = GoldOf(rival);
         TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 100");
         Assert.Equal(4, user.res["plunderTicket"]);

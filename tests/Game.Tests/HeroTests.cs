@@ -9,11 +9,6 @@ public class HeroTests
     const string Altar = "GameScene/UI Root/BrisaDex/AltarUI/";
     const string Popup = "GameScene/UI Root/PopUpUI/";
 
-    static string Label(string path)
-    {
-        return TestGame.Find(path).GetComponent<UILabel>().text;
-    }
-
     static string Refusal(string text)
     {
         return LanguageMgr._Instance.getInCodeLanguageString(text);
@@ -25,14 +20,14 @@ public class HeroTests
         TestGame.Join("altar1", u => { });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonD OnClick", "frames 120",
             "send HeroAltar/Summoner02 OnClick", "frames 60");
-        Assert.Equal("1000", Label(Altar + "Summoner_B/ButtonA/FrameA/PriceLabel"));
+        Assert.Equal("1000", TestGame.Label(Altar + "Summoner_B/ButtonA/FrameA/PriceLabel"));
         TestGame.Run("send " + Altar + "Summoner_B/ButtonA/HonorSummonA OnClick", "frames 300");
         Assert.Equal(0, UserData.userInfo.resourcesGet(ResourcesName.famePoind));
         Assert.Single(UserData.userInfo.hasMonster, m => m != null);
-        Assert.NotEqual("", Label(Popup + "Fallower_Popup_Cha/Main/LabelSet/Name"));
+        Assert.NotEqual("", TestGame.Label(Popup + "Fallower_Popup_Cha/Main/LabelSet/Name"));
 
         TestGame.Run("send " + Popup + "Fallower_Popup_Cha/ResultButton/Reset OnClick");
-        Assert.Equal(Refusal("명성포인트가 부족합니다."), Label(Popup + "TextPopup21000/Label"));
+        Assert.Equal(Refusal("명성포인트가 부족합니다."), TestGame.Label(Popup + "TextPopup21000/Label"));
         Assert.Single(UserData.userInfo.hasMonster, m => m != null);
     }
 
@@ -55,9 +50,9 @@ public class HeroTests
             "send " + mix + "Scroll View/Scroll ItemParent/itemRow1/itemSlot2 OnClick");
         int grades = UserData.userInfo.hasMonster.Where(m => m != null)
             .Sum(m => int.Parse(AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", m.Dataindex.ToString(), "iclass")));
-        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("followerstrengthen", "imixclass", grades.ToString(), "imixcost"), Label(mix + "Gold/GLabel"));
+        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("followerstrengthen", "imixclass", grades.ToString(), "imixcost"), TestGame.Label(mix + "Gold/GLabel"));
         TestGame.Run("send " + mix + "ButtonMix OnClick", "frames 20");
-        Assert.Equal(Refusal("명예포인트가 부족합니다."), Label(Popup + "TextPopup21000/Label"));
+        Assert.Equal(Refusal("명예포인트가 부족합니다."), TestGame.Label(Popup + "TextPopup21000/Label"));
         Assert.Equal(2, UserData.userInfo.hasMonster.Count(m => m != null));
     }
 
@@ -67,7 +62,7 @@ public class HeroTests
         string mix = "GameScene/UI Root/BrisaDex/ArmoryUI/Blacksmith_B/B_Popup/", row = mix + "Scroll View/Scroll ItemParent/itemRow1/ItemSlot";
         TestGame.Run("send " + row + (UserData.userInfo.hasItem.IndexOf(a) + 1) + " OnClick", "send " + mix + "TargetItemB OnClick",
             "send " + row + (UserData.userInfo.hasItem.IndexOf(b) + 1) + " OnClick");
-        Assert.Equal(cost, Label(mix + "Gold/GLabel"));
+        Assert.Equal(cost, TestGame.Label(mix + "Gold/GLabel"));
         Assert.Equal(button, TestGame.Find(mix + "ButtonMix").GetComponent<UISprite>().spriteName);
         TestGame.Run("send " + mix + "ButtonMix OnClick", "frames 300");
     }
@@ -117,19 +112,19 @@ public class HeroTests
         string status = "GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/2_Status/Serve_Status/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
             "send GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/MenuButton/ON_Button_B OnClick", "frames 10");
-        Assert.Equal("5", Label(status + "InvenMark/ST"));   // 서버의 스탯 포인트
+        Assert.Equal("5", TestGame.Label(status + "InvenMark/ST"));   // 서버의 스탯 포인트
         for (int i = 0; i < 6; i++)
         {
             TestGame.Run("send " + status + "StatSet/Stat_STR/+ OnClick");
         }
-        Assert.Equal("5", Label(status + "StatSet/Stat_STR/add"));   // 여섯 번째는 스탯 포인트가 모자라 거절
+        Assert.Equal("5", TestGame.Label(status + "StatSet/Stat_STR/add"));   // 여섯 번째는 스탯 포인트가 모자라 거절
         TestGame.Run("send " + status + "StatSet/Stat_STR/- OnClick", "send " + status + "InvenMark/saveButton OnClick", "frames 40");
         Assert.Equal(1, UserData.userInfo.resourcesGet(ResourcesName.stPoint));
-        Assert.Equal("1", Label(status + "InvenMark/ST"));
+        Assert.Equal("1", TestGame.Label(status + "InvenMark/ST"));
         TestGame.Run("send " + status + "StatSet/Stat_CON/+ OnClick", "send " + status + "InvenMark/saveButton OnClick", "frames 40");   // 두 번째 저장은 더한 만큼
         Assert.Equal(new[] { 4, 1, 0, 0 }, CLogicClients.Instance.userinfo.heroes[0].stat);
         Assert.Equal(0, CLogicClients.Instance.userinfo.res["statePoint"]);
-        Assert.Equal("0", Label(status + "InvenMark/ST"));
+        Assert.Equal("0", TestGame.Label(status + "InvenMark/ST"));
     }
 
     [Fact]
@@ -143,9 +138,9 @@ public class HeroTests
         Assert.Equal(2, hero.level);   // 300 < 2레벨 itotalexp 500
         UserData.my.restclientApiAllInfoLoad(null, null);
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40", "send " + Lodge + "MenuButton/ON_Button_B OnClick", "frames 10");
-        Assert.Equal("LV.2", Label(Lodge + "UserInfo/Info/LV"));
-        Assert.Equal("200/400", Label(Lodge + "UserInfo/Info/ExpBarLabel"));
-        Assert.Equal("10", Label(Lodge + "2_Status/Serve_Status/InvenMark/ST"));
+        Assert.Equal("LV.2", TestGame.Label(Lodge + "UserInfo/Info/LV"));
+        Assert.Equal("200/400", TestGame.Label(Lodge + "UserInfo/Info/ExpBarLabel"));
+        Assert.Equal("10", TestGame.Label(Lodge + "2_Status/Serve_Status/InvenMark/ST"));
         Assert.Equal(6, UserData.userInfo.resourcesGet(ResourcesName.skPoint));
     }
 
@@ -155,13 +150,13 @@ public class HeroTests
         TestGame.Join("forge1", u => { });
         string armory = "GameScene/UI Root/BrisaDex/ArmoryUI/", inv = "GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/1_Inventory/Serve_Inventory/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge01 OnClick", "frames 60");
-        Assert.Equal("1000", Label(armory + "Blacksmith_A/ButtonA/Gold/GLabel"));
+        Assert.Equal("1000", TestGame.Label(armory + "Blacksmith_A/ButtonA/Gold/GLabel"));
         TestGame.Run("send " + armory + "Blacksmith_A/ButtonA/NormalWeaponA OnClick", "frames 200");
         Assert.Equal(4000, UserData.userInfo.resourcesGet(ResourcesName.gold));
-        Assert.NotEqual("", Label(Popup + "Item_Popup/LabelSet/name"));
+        Assert.NotEqual("", TestGame.Label(Popup + "Item_Popup/LabelSet/name"));
         TestGame.Run("send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100", "send " + armory + "BackButton OnClick", "frames 120", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
             "send GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/MenuButton/ON_Button_A OnClick", "frames 10", "send " + inv + "Info/sell OnClick");
-        Assert.Equal("3/50", Label(inv + "Label"));
+        Assert.Equal("3/50", TestGame.Label(inv + "Label"));
         int equipped = UserData.userInfo.hasItem.FindIndex(i => i != null && i.UseCharIndex > 0), fresh = UserData.userInfo.hasItem.FindIndex(i => i != null && i.UseCharIndex == 0);
         Item item = UserData.userInfo.hasItem[fresh];
         TestGame.Run("send " + inv + "Scroll View/Scroll ItemParent/itemRow1/None_Fllower" + (equipped + 1) + " OnClick");
@@ -170,7 +165,7 @@ public class HeroTests
         string grade = AutoXmlParser.Instance.getAttributeFind("arms", "iitemdataindex", item.Dataindex.ToString(), "iclass");
         Assert.Equal(4000 + int.Parse(AutoXmlParser.Instance.getAttributeFind("price", "iclass", grade, "iarms")), UserData.userInfo.resourcesGet(ResourcesName.gold));
         Assert.DoesNotContain(item, UserData.userInfo.hasItem);
-        Assert.Equal("2/50", Label(inv + "Label"));
+        Assert.Equal("2/50", TestGame.Label(inv + "Label"));
     }
 
     const string Lodge = "GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/";
@@ -192,7 +187,7 @@ public class HeroTests
         Assert.Equal(4, CLogicClients.Instance.userinfo.res["skillPoint"]);
         Assert.Equal(4, UserData.userInfo.resourcesGet(ResourcesName.skPoint));
         TestGame.Run("send " + Tree + "1 OnClick", "send " + Lodge + "UserInfo/BottomSlot/Type2/Skill2 OnClick");
-        Assert.Equal(Refusal("액티브 스킬은 패시브 스킬 슬롯에 장착할수 없습니다"), Label(Popup + "TextPopup21000/Label"));
+        Assert.Equal(Refusal("액티브 스킬은 패시브 스킬 슬롯에 장착할수 없습니다"), TestGame.Label(Popup + "TextPopup21000/Label"));
         TestGame.Run("send " + Lodge + "UserInfo/BottomSlot/Type2/Skill0 OnClick", "frames 10");
         Assert.Equal(99060101, hero.skills[0]);
         Assert.Equal("Skill_0101", TestGame.Find(Lodge + "UserInfo/BottomSlot/Type2/Skill0").GetComponent<UISprite>().spriteName);
@@ -203,7 +198,7 @@ public class HeroTests
     public void LodgeRefusesASkillWithoutSkillPoints()
     {
         SkillTab("lodge5", 0);
-        Assert.Equal(Refusal("스킬 포인트가 부족합니다"), Label(Popup + "TextPopup21000/Label"));
+        Assert.Equal(Refusal("스킬 포인트가 부족합니다"), TestGame.Label(Popup + "TextPopup21000/Label"));
         Assert.Empty(CLogicClients.Instance.userinfo.heroes[0].learned);
         Assert.True(TestGame.Find(Tree + "1/skPointLabel").activeSelf);
     }
@@ -218,7 +213,7 @@ public class HeroTests
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40");
         System.Threading.Thread.Sleep(600);   // RoomCharIcon은 0.5초 안의 두 번째 누름을 무시한다
         TestGame.Run("send " + icons + "RoomCharIcon2 OnClick");
-        Assert.Equal("바이올렛", Label(Lodge + "UserInfo/Name"));
+        Assert.Equal("바이올렛", TestGame.Label(Lodge + "UserInfo/Name"));
         Assert.Equal("LeaderMark_Off", TestGame.Find(Lodge + "UserInfo/LeadButton").GetComponent<UISprite>().spriteName);
         TestGame.Run("send " + Lodge + "UserInfo/LeadButton OnClick", "frames 10");
         Assert.Equal(1, CLogicClients.Instance.userinfo.selectedHero);

@@ -23,21 +23,16 @@ public class KingdomTests
         }
     }
 
-    static string Text(string path)
-    {
-        return TestGame.Find(path).GetComponent<UILabel>().text;
-    }
-
     [Fact]
     public void KingdomScreenShowsTheServersResources()
     {
         TestGame.Join("kingdom3", u => { u.res["gold"] = 12345; u.res["diamond"] = 0; u.fameRatings = 77; });
         string res = "GameScene/UI Root/MainUI/Sprite/ResourceTap/";
-        Assert.Equal("12,345", Text(res + "gold"));
-        Assert.Equal("1,000", Text(res + "famePoind"));
-        Assert.Equal("0", Text(res + "diamond"));
-        Assert.Equal("5", Text(res + "plunderTicket"));
-        Assert.Equal("77", Text("GameScene/UI Root/MainUI/Sprite/User_Info/Anchor_TopLeft/UserInfo/Fame"));
+        Assert.Equal("12,345", TestGame.Label(res + "gold"));
+        Assert.Equal("1,000", TestGame.Label(res + "famePoind"));
+        Assert.Equal("0", TestGame.Label(res + "diamond"));
+        Assert.Equal("5", TestGame.Label(res + "plunderTicket"));
+        Assert.Equal("77", TestGame.Label("GameScene/UI Root/MainUI/Sprite/User_Info/Anchor_TopLeft/UserInfo/Fame"));
     }
 
     [Fact]
@@ -45,28 +40,28 @@ public class KingdomTests
     {
         TestGame.Join("kingdom4", u => { });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
-        Assert.Equal("x4", Text(Castle + "BuildPoint/PointLabel"));
+        Assert.Equal("x4", TestGame.Label(Castle + "BuildPoint/PointLabel"));
         // 1레벨 영지의 다음 행(99010002): 명성 조건 200, 약탈 2회; 광산 2레벨 건설 포인트 2
-        Assert.Equal("200", Text(Castle + "Info/ResourceTab/Honor/Label"));
-        Assert.Equal("2회", Text(Castle + "Info/ResourceTab/Plunder/Label"));
-        Assert.Equal("2", Text(Castle + "Tap_D/CostLabel"));
+        Assert.Equal("200", TestGame.Label(Castle + "Info/ResourceTab/Honor/Label"));
+        Assert.Equal("2회", TestGame.Label(Castle + "Info/ResourceTab/Plunder/Label"));
+        Assert.Equal("2", TestGame.Label(Castle + "Tap_D/CostLabel"));
 
         Press(Castle + "Tap_A/Tap_A_Button_ON");
-        Assert.Equal("Lv2/2", Text(Castle + "Tap_A/LVLabel"));
+        Assert.Equal("Lv2/2", TestGame.Label(Castle + "Tap_A/LVLabel"));
         Assert.False(TestGame.Find(Castle + "Tap_A/Tap_A_Button_ON").activeSelf);
         Press(Castle + "Tap_D/Tap_D_Button_ON");
-        Assert.Equal("x0", Text(Castle + "BuildPoint/PointLabel"));
+        Assert.Equal("x0", TestGame.Label(Castle + "BuildPoint/PointLabel"));
         Assert.Equal(2, CLogicClients.Instance.userinfo.lv["mineLevel"]);
 
         Press(Castle + "Tap_B/Tap_B_Button_ON");
-        Assert.Equal("건설 포인트가 부족합니다.", Text(Popup + "/Label"));
-        Assert.Equal("Lv1/2", Text(Castle + "Tap_B/LVLabel"));
+        Assert.Equal("건설 포인트가 부족합니다.", TestGame.Label(Popup + "/Label"));
+        Assert.Equal("Lv1/2", TestGame.Label(Castle + "Tap_B/LVLabel"));
         Assert.Equal(1, CLogicClients.Instance.userinfo.lv["castleGateLevel"]);
 
         Press(Castle + "Bar_Back/Button_Repair");
-        Assert.Contains("MAX", Text(Popup + "/Label"));
+        Assert.Contains("MAX", TestGame.Label(Popup + "/Label"));
         Press(Castle + "Info/Button_Up_ON");
-        Assert.Equal("영지레벨업이 가능한 진행단계가 아닙니다.", Text(Popup + "/Label"));
+        Assert.Equal("영지레벨업이 가능한 진행단계가 아닙니다.", TestGame.Label(Popup + "/Label"));
         Assert.Equal(1, CLogicClients.Instance.userinfo.territoryLevel);
     }
 
@@ -75,18 +70,18 @@ public class KingdomTests
     {
         TestGame.Join("kingdom5", u => { u.territoryLevel = 3; u.fameRatings = 5000; u.plunderCount = 10; u.res["gold"] = 20000; });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
-        Assert.Equal("LV1 영지", Text("Castle UI Root/Title/Label"));
+        Assert.Equal("LV1 영지", TestGame.Label("Castle UI Root/Title/Label"));
 
         Press(Castle + "Info/Button_Up_ON");
         Assert.Equal(4000, CLogicClients.Instance.userinfo.res["gold"]);
         Assert.True(TestGame.Find(Castle + "Castle_InfoFrame").activeSelf);
-        Assert.Equal("20", Text(Castle + "Castle_InfoFrame/QuickBuildDia/DLabel"));
+        Assert.Equal("20", TestGame.Label(Castle + "Castle_InfoFrame/QuickBuildDia/DLabel"));
 
         Press(Castle + "Castle_InfoFrame/QuickBuildDia");
         TestGame.Run("frames 60");
         Assert.Equal(4, CLogicClients.Instance.userinfo.territoryLevel);
         Assert.Equal(30, CLogicClients.Instance.userinfo.res["diamond"]);
-        Assert.Equal("LV2 영지", Text("Castle UI Root/Title/Label"));
+        Assert.Equal("LV2 영지", TestGame.Label("Castle UI Root/Title/Label"));
         Assert.Equal("99010004", UserData.userInfo.myTerritoryIndex);
     }
 
@@ -99,7 +94,7 @@ public class KingdomTests
             CLogicClients.Instance.simulate("user/follower/", HTTPMethod.POST, new Dictionary<string, string> { { "index", "99050004" } });
         });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonB OnClick", "frames 40");
-        Assert.Equal("0/2000", Text(Line + "GoldGuage/Label"));
+        Assert.Equal("0/2000", TestGame.Label(Line + "GoldGuage/Label"));
 
         // 집을 눌러 광부 팝업: 두더지(광부)를 고르고 첫 자리에 둔다
         string popup = "GameScene/UI Root/BrisaDex/GoldMineUI/GoldMinePopup/";
@@ -113,19 +108,19 @@ public class KingdomTests
 
         CLogicClients.Instance.userinfo.mines[0].gatherTime -= 10 * 60000;
         Press(Line + "Cart");
-        Assert.Equal("+50", Text(Line + "GoldGuage/GoldFontEffect"));
-        Assert.Equal("5,050", Text("GameScene/UI Root/BrisaDex/ResourceTap/ResourceTap/Gold/GLabel"));
+        Assert.Equal("+50", TestGame.Label(Line + "GoldGuage/GoldFontEffect"));
+        Assert.Equal("5,050", TestGame.Label("GameScene/UI Root/BrisaDex/ResourceTap/ResourceTap/Gold/GLabel"));
 
         Press(Line + "Cart/Extention");
         Press(Popup + "/TextPopupButton1");
         TestGame.Run("frames 50");
-        Assert.Equal("0/4000", Text(Line + "GoldGuage/Label"));
-        Assert.Equal("4,050", Text("GameScene/UI Root/BrisaDex/ResourceTap/ResourceTap/Gold/GLabel"));
+        Assert.Equal("0/4000", TestGame.Label(Line + "GoldGuage/Label"));
+        Assert.Equal("4,050", TestGame.Label("GameScene/UI Root/BrisaDex/ResourceTap/ResourceTap/Gold/GLabel"));
 
         CLogicClients.Instance.userinfo.res["gold"] = 100;
         Press(Line + "Cart/Extention");
         Press(Popup + "/TextPopupButton1");
-        Assert.Equal("저장고 확장에 필요한 골드가 부족합니다.", Text(Popup + "/Label"));
+        Assert.Equal("저장고 확장에 필요한 골드가 부족합니다.", TestGame.Label(Popup + "/Label"));
         Assert.Equal(2, CLogicClients.Instance.userinfo.mines[0].storageLevel);
     }
 }

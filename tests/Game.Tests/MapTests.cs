@@ -4,12 +4,6 @@ using Xunit;
 
 public class MapTests
 {
-    static string Label(string path)
-    {
-        GameObject go = TestGame.Find(path);
-        return go == null ? null : go.GetComponent<UILabel>().text;
-    }
-
     const string Popup = "GameScene/UI Root/PopUpUI/TextPopup21000/Label";
     const string Select = "GameScene/UI Root/StageSelectMapUI/StageSelect";
 
@@ -19,13 +13,13 @@ public class MapTests
         TestGame.Join("map1", u => { });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
             "send WorldMap Root/SK_WM_ALL/WM_001/Collider/2 OnClick");
-        Assert.Equal("이전 지역을 클리어해야 진행이 가능합니다.", Label(Popup));
+        Assert.Equal("이전 지역을 클리어해야 진행이 가능합니다.", TestGame.Label(Popup));
         Assert.False(TestGame.Find(Select).activeSelf);
         TestGame.Run("send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick");
         Assert.True(TestGame.Find(Select).activeSelf);
         Assert.NotNull(TestGame.Find(Select + "/Stage_Scroll/Scroll View/Button_Story111101"));
         TestGame.Run("send GameScene/UI Root/StageSelectMapUI/right OnClick", "frames 40", "send WorldMap Root/SK_WM_ALL/WM_002/Collider/1 OnClick");
-        Assert.Equal("업데이트 예정중 입니다.", Label(Popup));
+        Assert.Equal("업데이트 예정중 입니다.", TestGame.Label(Popup));
     }
 
     const string Deck = "GameScene/UI Root/BrisaDex/DefenseDeckUI";
@@ -56,7 +50,7 @@ public class MapTests
         TestGame.Run("send " + Deck + "/Tower_Popup/Tower_Icon/Tower_Icon2 OnClick", "send " + Deck + "/Tower_Popup/BuildButton OnClick",
             "send " + Deck + "/BuildConfirmButton OnClick", "frames 40");
         Assert.Equal(99090002, user.deck[44]);
-        Assert.Equal("3/8", Label(Deck + "/CostFrame/CostText"));
+        Assert.Equal("3/8", TestGame.Label(Deck + "/CostFrame/CostText"));
         Assert.Equal(gold - 1000, user.res["gold"]);   // 투석기 igold
         Assert.Equal(gold - 1000, UserData.userInfo.resourcesGet(ResourcesName.gold));
     }
@@ -72,7 +66,7 @@ public class MapTests
             "send Territory/Arrangement/SelectBox/Weapon/045 OnClick", "send Territory/Arrangement/SelectBox/Weapon/045/BuildIcon(Clone)/Button OnClick",
             "send " + Deck + "/Tower_Popup/Tower_Icon/Tower_Icon4 OnClick", "send " + Deck + "/Tower_Popup/BuildButton OnClick",
             "send " + Deck + "/BuildConfirmButton OnClick", "frames 40");
-        Assert.Equal(LanguageMgr._Instance.getInCodeLanguageString("야전레벨에 따른 최대 COST 범위를\\n 벗어난 요청입니다."), Label(Popup));
+        Assert.Equal(LanguageMgr._Instance.getInCodeLanguageString("야전레벨에 따른 최대 COST 범위를\\n 벗어난 요청입니다."), TestGame.Label(Popup));
         Assert.Equal(-1, user.deck[44]);
         Assert.Equal(gold, user.res["gold"]);
     }
@@ -83,7 +77,7 @@ public class MapTests
         GameServer.User user = TestGame.Join("mission1", u => { });
         string mission = Select + "/Stage_Scroll/Scroll View/Button_Mission511001/ClearCountLabel", tab = "send " + Select + "/SelectTap/Mission OnClick";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", tab);
-        Assert.Equal("0/2 클리어", Label(mission));
+        Assert.Equal("0/2 클리어", TestGame.Label(mission));
         TestGame.Run("send " + Select + "/ButtonStart OnClick", "frames 1600", "send D_88020004/UI Root/Skip OnClick", "frames 100");   // 511001 의 첫 승리는 끝 이야기를 연다
         Assert.Equal(1, user.stageClears[511001]);
         Assert.Equal(string.Empty, CLogicClients.Instance.simulate("user/kingdom/mission/clear/", REST.HTTPMethod.POST,
@@ -92,7 +86,7 @@ public class MapTests
             new System.Collections.Generic.Dictionary<string, string> { { "m_idx", "12011001" }, { "s_idx", "511001" } });
         TestGame.Run("send GameScene/UI Root/BattleUI/Option OnClick", "frames 20", "send GameScene/UI Root/Option/Popup_Option/Button/Button3 OnClick", "frames 100",
             "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", tab);
-        Assert.Equal("2/2 클리어", Label(mission));
+        Assert.Equal("2/2 클리어", TestGame.Label(mission));
         Assert.Equal("World_Reword", TestGame.Find(Select + "/ButtonStart").GetComponent<UISprite>().spriteName);
         TestGame.Run("send " + Select + "/ButtonStart OnClick", "send GameScene/UI Root/PopUpUI/TextPopup21000/TextPopupButton1 OnClick", "frames 20");
         Assert.Equal(new[] { 511001 }, user.missionRewards);

@@ -24,15 +24,9 @@ public class MenuTests
         return CLogicClients.Instance.simulate(route, HTTPMethod.POST, new Dictionary<string, string> { { key, value } });
     }
 
-    static string Text(string path)
-    {
-        UILabel label = TestGame.Find(path).GetComponent<UILabel>();
-        return label == null ? null : label.text;
-    }
-
     static string Popup()
     {
-        return Text(UI + "PopUpUI/TextPopup21000/Label");
+        return TestGame.Label(UI + "PopUpUI/TextPopup21000/Label");
     }
 
     [Fact]
@@ -42,10 +36,10 @@ public class MenuTests
         TestGame.Join("ranker", u => { Call("user/info/nickname/", "nickname", "ranker"); for (int i = 0; i < 6; i++) Call("user/plunder/result/", "isSuccess", "0"); });
         TestGame.Run("send " + UI + "MainUI/Sprite/User_Info OnClick", "frames 20");
         string profile = UI + "SI_UI/Popup_Profile/";
-        Assert.Equal("ranker", Text(profile + "Page1/NameBox/NickLabel"));
-        Assert.Equal("120", Text(profile + "Page1/Label/UserRankingLabel_1"));
-        string rank = Text(profile + "Page1/Label/UserRankingLabel_2");
-        string plunderRank = Text(profile + "Page1/Label/PlunderRankingLabel_2");
+        Assert.Equal("ranker", TestGame.Label(profile + "Page1/NameBox/NickLabel"));
+        Assert.Equal("120", TestGame.Label(profile + "Page1/Label/UserRankingLabel_1"));
+        string rank = TestGame.Label(profile + "Page1/Label/UserRankingLabel_2");
+        string plunderRank = TestGame.Label(profile + "Page1/Label/PlunderRankingLabel_2");
 
         TestGame.Run("send " + profile + "Left_Menu/Button3 OnClick");
         Transform grid = TestGame.Find(profile + "Page3/Scroll View/Grid").transform;
@@ -56,11 +50,11 @@ public class MenuTests
         }
         Assert.Contains("Guard", names);
         Assert.Equal((names.IndexOf("ranker") + 1) + " 위", rank);
-        Assert.Equal(rank, Text(profile + "Page3/UserTap/RankLabel"));
+        Assert.Equal(rank, TestGame.Label(profile + "Page3/UserTap/RankLabel"));
 
         TestGame.Run("send " + profile + "Left_Menu/Button4 OnClick");
         Assert.EndsWith(" 위", plunderRank);
-        Assert.Equal(plunderRank, Text(profile + "Page4/UserTap/RankLabel"));
+        Assert.Equal(plunderRank, TestGame.Label(profile + "Page4/UserTap/RankLabel"));
         TestGame.Run("send " + profile + "OK OnClick");
         Assert.False(TestGame.Find(profile).activeSelf);
     }
@@ -82,9 +76,9 @@ public class MenuTests
 
         string mail = UI + "SI_UI/MailBox/Popup/Scroll View/Grid/";
         TestGame.Run("send " + UI + "SI_UI/Achievement/Close OnClick", "send " + Menu + "Button_Mail OnClick");
-        Assert.Equal("업적 보상", Text(mail + "0/TextLabel"));
-        Assert.Equal("x50", Text(mail + "0/CntLabel"));
-        Assert.Equal("6일 남음", Text(mail + "0/TimeLabel"));
+        Assert.Equal("업적 보상", TestGame.Label(mail + "0/TextLabel"));
+        Assert.Equal("x50", TestGame.Label(mail + "0/CntLabel"));
+        Assert.Equal("6일 남음", TestGame.Label(mail + "0/TimeLabel"));
         TestGame.Run("send " + mail + "0 OnTouch", "frames 1");
         Assert.Equal(100, UserData.userInfo.resourcesGet(ResourcesName.diamond));
         Assert.Equal("아이템을 수령하였습니다.", Popup());
@@ -140,8 +134,8 @@ public class MenuTests
         TestGame.Join("listener", u => { });
         Assert.NotNull(NoticeManager.listMqttMsg);
         NoticeManager.MQTTSend("서버 점검 안내");
-        Until(() => Text(UI + "MainUI/Sprite/Chat/ChatA/Clipping/view/UserName") == "서버 점검 안내");
-        Assert.Equal("서버 점검 안내", Text(UI + "MainUI/Sprite/Chat/ChatA/Clipping/view/UserName"));
+        Until(() => TestGame.Label(UI + "MainUI/Sprite/Chat/ChatA/Clipping/view/UserName") == "서버 점검 안내");
+        Assert.Equal("서버 점검 안내", TestGame.Label(UI + "MainUI/Sprite/Chat/ChatA/Clipping/view/UserName"));
     }
 
     [Fact]
@@ -150,7 +144,7 @@ public class MenuTests
         TestGame.Join("options", u => Call("user/info/nickname/", "nickname", "options"));
         string buttons = UI + "Option/Popup_OptionMain/Button/";
         TestGame.Run("send " + Menu + "OptionL OnClick");
-        Assert.Equal("options", Text(UI + "Option/Popup_OptionMain/LabelSet/NickName"));
+        Assert.Equal("options", TestGame.Label(UI + "Option/Popup_OptionMain/LabelSet/NickName"));
         Assert.True(TestGame.Find(buttons + "Tlanslation_Kor").activeSelf);
         TestGame.Run("send " + buttons + "Tlanslation_Eng_ OnClick", "send " + buttons + "BgmButton OnClick");
         Assert.True(TestGame.Find(buttons + "Tlanslation_Eng").activeSelf);

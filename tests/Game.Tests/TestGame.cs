@@ -72,6 +72,14 @@ static class TestGame
         return user;
     }
 
+    // PATH의 라벨 글자; 오브젝트나 라벨이 없으면 null
+    public static string Label(string path)
+    {
+        GameObject go = Find(path);
+        UILabel label = go == null ? null : go.GetComponent<UILabel>();
+        return label == null ? null : label.text;
+    }
+
     public static GameObject Find(string path)
     {
         return Engine.Lookup(path);
