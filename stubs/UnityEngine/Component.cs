@@ -20,7 +20,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public bool CompareTag(string t) { return owner.CompareTag(t); }
 
         public void SendMessage(string methodName) { owner.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
@@ -34,7 +33,6 @@ namespace UnityEngine
         public Animation animation { get { return owner.animation; } }
         public Renderer renderer { get { return owner.renderer; } }
         public Collider collider { get { return owner.collider; } }
-        public AudioSource audio { get { return owner.audio; } }
         public Camera camera { get { return owner.camera; } }
     }
 

@@ -66,14 +66,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { int v; return int.TryParse(GetString(key, null), out v) ? v : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            float v;
-            return float.TryParse(GetString(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : defaultValue;
-        }
     }
 
     public class TextAsset : Object
@@ -139,7 +131,7 @@ namespace UnityEngine
     }
 
     // WWW: 실제 HTTP 요청; 만들 때 보내고 답을 받으면 isDone이 된다.
-    public sealed class WWW : IDisposable
+    public sealed class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         public readonly string url;
@@ -166,8 +158,6 @@ namespace UnityEngine
         }
 
         public float progress { get { return isDone ? 1f : 0f; } }
-
-        public void Dispose() { }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

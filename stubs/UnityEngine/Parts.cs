@@ -8,10 +8,6 @@ namespace UnityEngine
 {
     public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-    public enum QueueMode { CompleteOthers, PlayNow }
-
-    public enum PlayMode { StopSameLayer, StopAll }
-
     public class AnimationClip : Object
     {
         public float length = 1f;
@@ -116,16 +112,12 @@ namespace UnityEngine
             return true;
         }
 
-        public bool Play(string name, PlayMode mode) { return Play(name); }
-
         public AnimationState PlayQueued(string name)
         {
             if (!isPlaying) Play(name);
             else queued.Enqueue(name);
             return this[name];
         }
-
-        public AnimationState PlayQueued(string name, QueueMode mode) { return mode == QueueMode.PlayNow ? (Play(name) ? this[name] : null) : PlayQueued(name); }
 
         void Advance()
         {
@@ -148,10 +140,7 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
     }
 
-    public class Animator : Behaviour
-    {
-        public float speed = 1f;
-    }
+    public class Animator : Behaviour { }
 
     // 길찾기 에이전트: 내비메시가 없으므로 목적지를 향해 speed로 곧장 움직인다.
     public class NavMeshAgent : Behaviour
@@ -164,7 +153,6 @@ namespace UnityEngine
         bool hasDestination;
         float lastMove;
 
-        public Vector3 destination { get { return destinationValue; } set { SetDestination(value); } }
 
         static readonly List<NavMeshAgent> agents = new List<NavMeshAgent>();
 
@@ -196,7 +184,6 @@ namespace UnityEngine
             if (updateRotation && (target - transform.position).sqrMagnitude > 0f) transform.LookAt(target);
         }
 
-        public float remainingDistance { get { Move(); return hasDestination ? Vector3.Distance(transform.position, destinationValue) : 0f; } }
         public void Stop() { Move(); hasDestination = false; }
     }
 
@@ -216,7 +203,6 @@ namespace UnityEngine
         public bool isPlaying { get { return startedAt >= 0f && clip != null && (loop || Time.time - startedAt < clip.length); } }
         public void Play() { startedAt = Time.time; }
         public void Stop() { startedAt = -1f; }
-        public void Pause() { startedAt = -1f; }
         public void PlayOneShot(AudioClip c) { }
         public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
@@ -224,7 +210,6 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume = 1f;
-        public static bool pause;
     }
 
     public class Shader : Object
@@ -248,22 +233,17 @@ namespace UnityEngine
     {
         public Shader shader;
         public Color color = Color.white;
-        public Texture mainTexture;
-        readonly Dictionary<string, object> props = new Dictionary<string, object>();
 
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source)
         {
             shader = source.shader;
             color = source.color;
-            mainTexture = source.mainTexture;
             name = source.name;
         }
         public Material() { }
 
-        public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; props[prop] = c; }
-        public void SetFloat(string prop, float v) { props[prop] = v; }
-        public float GetFloat(string prop) { return props.ContainsKey(prop) ? (float)props[prop] : 0f; }
+        public void SetColor(string prop, Color c) { if (prop == "_Color") color = c; }
     }
 
     public class Renderer : Behaviour
