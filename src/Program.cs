@@ -32,10 +32,11 @@ public static partial class Program
         Engine.Frame();
     }
 
-    // 명령 한 줄을 실행한다; quit이면 false.
+    // 명령 한 줄을 실행한다; quit이면 false. " #" 뒤와 '#'로 시작하는 줄은 설명이라 읽지 않는다.
     public static bool Command(string line)
     {
-        string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+        int comment = line.TrimStart().StartsWith("#") ? 0 : line.IndexOf(" #");
+        string[] words = (comment < 0 ? line : line.Remove(comment)).Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
         {
             return true;
