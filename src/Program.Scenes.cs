@@ -30,7 +30,7 @@ public static partial class Program
         SceneRegistry.Register("TutorialTerritory2", BuildTutorialTerritory2);
         SceneRegistry.Register("TutorialGoldMine1", () => new GameObject("TutorialGoldMine1").AddComponent<TutorialGoldMine1>());
         SceneRegistry.Register("TutorialGoldMine2", BuildTutorialGoldMine2);
-        SceneRegistry.Register("TutorialDefence", () => new GameObject("TutorialDefence").AddComponent<TutorialDefence>());
+        SceneRegistry.Register("TutorialDefence", BuildTutorialDefence);
         SceneRegistry.Register("Castle", BuildCastle);
         SceneRegistry.Register("Gold", BuildGold);
         SceneRegistry.Register("Forge", BuildForge);
@@ -701,6 +701,46 @@ public static partial class Program
         Node(root, "Production Mine_Side_All/Side/LineExtention");
         Button(root, "Production Mine_AA_1/House/Popup", root.gameObject, "TutorialTouch");
         root.gameObject.AddComponent<TutorialGoldMine2>();
+    }
+
+    // 방어 튜토리얼: 튜토리얼 UI 루트(방어 버튼과 그 잠금, 잠금 효과, 안내 화살표, 방어 덱 창)와 영지와 같은 영웅 발판, 걷는 자리.
+    // 방어 버튼과 안내 문구(TutorialLabel/TutorialFilter)는 TutorialTouch, 영웅 아이콘은 HeroIconTouch, 발판은 HeroTileTouch, Back은 BackButtonTouch.
+    static void BuildTutorialDefence()
+    {
+        Transform ui = new GameObject("TutorialUIRoot").transform;
+        GameObject root = new GameObject("TutorialDefence");
+        Off(ui, "TutorialMainUI");
+        Button(ui, "TutorialMainUI/Sprite/temp/Tutorial_Button_Defence", root, "TutorialTouch");
+        Node(ui, "TutorialMainUI/Sprite/temp/Tutorial_Button_Defence/Lock");
+        // 영지 화면처럼 자원 표시(ResLabel): 방어 덱의 UpdateUI가 ResLabel.labelUpdate를 부른다
+        foreach (ResourcesName res in new[] { ResourcesName.gold, ResourcesName.famePoind, ResourcesName.diamond, ResourcesName.plunderTicket })
+        {
+            Node(ui, "TutorialMainUI/Sprite/ResourceTap/" + res).AddComponent<ResLabel>().type = res;
+        }
+        Off(ui, "Lock Effect1");
+        Off(ui, "Arrow1");
+        Node(ui, "DefenseDeckUI/HeroIcon/Hero1/Icon");
+        Node(ui, "DefenseDeckUI/HeroIcon/Hero1/Name");
+        Button(ui, "DefenseDeckUI/HeroIcon/Hero1", root, "HeroIconTouch");
+        Button(ui, "DefenseDeckUI/Back", root, "BackButtonTouch");
+        Node(ui, "DefenseDeckUI/CostFrame/CostText");
+        Node(ui, "DefenseDeckUI/PopupButton");
+        // 발판 1..9 (001..009): 안내 화살표(Arrow1)가 놓인 발판만 받는다
+        for (int i = 1; i <= 9; i++)
+        {
+            Button(root.transform, "Arrangement/Arrangement/Pos/My/" + i + "/00" + i, root, "HeroTileTouch");
+            Node(root.transform, "Arrangement/Arrangement/Pos/My/" + i + "/00" + i).transform.complete = true;
+        }
+        Node(root.transform, "Arrangement/CameraPos");
+        for (int i = 1; i <= 5; i++)
+        {
+            Node(root.transform, "Char Pos/CPos001/" + i);
+        }
+        // 방어 모드로 들어가는 카메라 이동(DC_001): 영지처럼 이름은 "<영지 씬>_" 뒤에 번호
+        Node(root.transform, "Main Camera").GetComponent<Animation>().AddClip(new AnimationClip(),
+            AutoXmlParser.Instance.getXmlAttributeIndexItem("territory", "iterritoryindex", 0) + "_DC_001");
+        Node(root.transform, "HeroStatue");
+        root.AddComponent<TutorialDefence>();
     }
 
     // 첫 연출: Pos/MyPos 아래 네 영웅(프리팹 이름)을 세운다.

@@ -94,10 +94,11 @@ namespace GameServer
             { "user/shop/goods/charge/", r => No(1000, "결제를 확인할 수 없습니다.") },
         }.OrderByDescending(kv => kv.Key.Length).ToList();
 
-        // 약탈 상대가 있도록 컴퓨터가 맡는 수비 사용자 하나
-        static Server()
+        // 약탈 상대가 있도록 컴퓨터가 맡는 수비 사용자 하나 (가입한 사용자로 치지 않는다)
+        static void AddGuard()
         {
             User npc = Join(null, null);
+            Last = null;
             npc.nickname = "Guard";
             npc.fameRatings = 100;
             for (int i = 0; i < 4; i++)

@@ -1,4 +1,5 @@
 // Stand-in for the game's server: an HTTP server on 127.0.0.1 that answers the game's routes from users kept in memory
+// and in a file beside the program between runs
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,11 +38,26 @@ namespace GameServer
         static HttpListener listener;
         static int serial;
 
-        // 두 번 불러도 한 번만 연다
+        // 서버 상태를 두는 파일 (엔진의 PlayerPrefs.txt처럼 프로그램 옆): 시작할 때 읽고, 바뀔 때마다 쓴다
+        public static string FilePath = Path.Combine(AppContext.BaseDirectory, "GameServer.json");
+        // 마지막에 가입한 사용자: 아이디 없는 로그인(CLogicClients.auth)이 이 사용자로 들어간다
+        public static User Last;
+
+        // 파일에 두는 상태: 사용자, 토큰(토큰 → 사용자 키), 마지막 가입 사용자, 번호
+        class Saved
+        {
+            public List<User> users;
+            public Dictionary<string, string> tokens;
+            public string last;
+            public int serial;
+        }
+
+        // 상태를 파일에서 읽고(없으면 새 서버) 듣기 시작한다; 두 번 불러도 한 번만 연다
         public static void Start(string prefix)
         {
             lock (gate)
             {
+                Load();
                 if (listener != null)
                     return;
                 HttpListener l = new HttpListener();
@@ -118,7 +134,11 @@ namespace GameServer
             foreach (KeyValuePair<string, Func<Req, object>> route in routes)
             {
                 if (path.StartsWith(route.Key))
-                    return Reply(route.Value(new Req { u = u, arg = path.Substring(route.Key.Length), f = f }));
+                {
+                    KeyValuePair<int, string> reply = Reply(route.Value(new Req { u = u, arg = path.Substring(route.Key.Length), f = f }));
+                    Save();
+                    return reply;
+                }
             }
             return new KeyValuePair<int, string>(404, Json(new Refusal { errCode = 404, errMsg = "없는 경로입니다: " + path }));
         }
@@ -153,6 +173,8 @@ namespace GameServer
                 AddHero(u);
                 users.Add(u);
                 tokens[u.key] = u;
+                Last = u;
+                Save();
                 return u;
             }
         }
@@ -161,8 +183,38 @@ namespace GameServer
         {
             string token = "{\"access_token\":\"" + u.key + "\",\"token_type\":\"bearer\",\"expires_in\":86400}";
             lock (gate)
+            {
                 tokens[token] = u;
+                Save();
+            }
             return token;
+        }
+
+        // 파일의 상태를 읽는다; 파일이 없으면 약탈 상대(Guard)만 있는 새 서버
+        static void Load()
+        {
+            users.Clear();
+            tokens.Clear();
+            Last = null;
+            serial = 0;
+            if (!File.Exists(FilePath))
+            {
+                AddGuard();
+                Save();
+                return;
+            }
+            Saved saved = JsonSerializer.Deserialize<Saved>(File.ReadAllText(FilePath), options);
+            users.AddRange(saved.users);
+            foreach (KeyValuePair<string, string> token in saved.tokens)
+                tokens[token.Key] = users.Find(x => x.key == token.Value);
+            Last = users.Find(x => x.key == saved.last);
+            serial = saved.serial;
+        }
+
+        // 지금 상태를 파일에 쓴다 (요청, 가입, 로그인마다)
+        static void Save()
+        {
+            File.WriteAllText(FilePath, Json(new Saved { users = users, tokens = tokens.ToDictionary(t => t.Key, t => t.Value.key), last = Last == null ? null : Last.key, serial = serial }));
         }
 
         static void AddHero(User u)

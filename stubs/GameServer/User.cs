@@ -1,4 +1,4 @@
-// Stand-in for the game server's stored data: one user's state, kept in memory
+// Stand-in for the game server's stored data: one user's state, kept in memory and in the server's file (System.Text.Json)
 using System.Collections.Generic;
 
 namespace GameServer

@@ -21,8 +21,8 @@ static class TestGame
         return port;
     }
 
-    // 새로 시작한 게임: LoginScene에서 로고가 끝나고 로그인 창이 뜰 때까지.
-    public static void Boot()
+    // 새로 시작한 게임: LoginScene에서 로고가 끝나고 로그인 창이 뜰 때까지. keepUsers면 서버는 앞 실행의 사용자를 읽는다(다음 로그인).
+    public static void Boot(bool keepUsers = false)
     {
         Pillage.PlunderSuccess();   // 앞 테스트가 남긴 약탈 상대와 전투 유닛을 지운다 (새 프로세스처럼)
         CharUnit.charUnitClear();
@@ -32,9 +32,14 @@ static class TestGame
             Settings.Instance.Host = "http://127.0.0.1:" + FreePort() + "/";
             Settings.Instance.MqttPort = FreePort();
             PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Settings.Instance.MqttPort + ".txt");
+            GameServer.Server.FilePath = Path.Combine(Path.GetTempPath(), "server-" + Settings.Instance.MqttPort + ".json");
         }
         Engine.Reset();
         PlayerPrefs.DeleteAll();
+        if (!keepUsers)
+        {
+            File.Delete(GameServer.Server.FilePath);   // 저장된 사용자 없이 시작한다
+        }
         Program.Start();
         Run("frames 120");
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -92,5 +93,44 @@ public class TutorialTests
         TestGame.Run("send D_88020005/UI Root/TouchCollider OnClick", "frames 40", "send D_88020005/UI Root/TouchCollider OnClick", "frames 100");
         Assert.Null(TestGame.Find("D_88020005"));
         Assert.Equal(AutoXmlParser.Instance.getAttributeFind("kingdomstagesetup", "istageindex", "111101", "icamproundsetup1"), Application.loadedLevelName);
+    }
+
+    // 다음 로그인: 230000까지 마친 사용자의 첫 방문은 210001만 쓰고 영지로 간다; 다시 시작해 로그인하면 방어 튜토리얼이 돌아
+    // 영웅을 화살표의 발판으로 옮기고 덱을 저장한다(210000)
+    [Fact]
+    public void DefenceTutorialRunsAtTheLoginAfterItsFirstVisitAndSavesTheDeck()
+    {
+        TestGame.Join("keeper", u => u.tutorials.Remove(210000));
+        Assert.Contains(210001, CLogicClients.Instance.userinfo.tutorials);
+        TestGame.Boot(true);
+        TestGame.Run("type LoginScene/UI Root/Login/A_Login/LoginLabel/IDInput keeper", "type LoginScene/UI Root/Login/A_Login/LoginLabel/PWInput pass1234",
+            "send LoginScene Login", "frames 160");
+        Assert.Equal("TutorialDefence", Application.loadedLevelName);
+        const string Filter = "send TutorialUIRoot/TutorialLabel(Clone)/TutorialFilter OnClick", Deck = "TutorialUIRoot/DefenseDeckUI/",
+            My = "TutorialDefence/Arrangement/Arrangement/Pos/My/";
+        TestGame.Run(Filter, "frames 20", "send TutorialUIRoot/TutorialMainUI/Sprite/temp/Tutorial_Button_Defence OnClick", "frames 20",
+            Filter, Filter, Filter, Filter, Filter, Filter, "send " + Deck + "HeroIcon/Hero1 OnClick", "frames 10",
+            "send " + My + "1/MoveHeroIcon(Clone)/Sprite OnClick", "frames 10", "send " + My + "3/003 OnClick", "send " + My + "2/002 OnClick", "frames 40");
+        Assert.Equal(1, TestGame.Find(My + "3").transform.childCount);   // 화살표가 없는 발판은 받지 않는다
+        Assert.Equal(2, TestGame.Find(My + "2").transform.childCount);
+        TestGame.Run(Filter, Filter, "send " + Deck + "Back OnClick", "frames 160");
+        Assert.Equal(AutoXmlParser.Instance.getXmlAttributeIndexItem("territory", "iterritoryindex", 0), Application.loadedLevelName);
+        Assert.Contains(210000, CLogicClients.Instance.userinfo.tutorials);
+        Assert.Equal(new[] { -1, -1, -1, -1, 1, 1, 1, 1 }, CLogicClients.Instance.userinfo.deck.Take(8));
+    }
+
+    // 방어 튜토리얼을 마친 사용자의 영지: 약탈 튜토리얼이 약탈 버튼을 풀고, 약탈 탐색이 끝난 뒤의 안내로 끝난다(36000)
+    [Fact]
+    public void PlunderTutorialUnlocksThePlunderButtonAndEndsAfterTheSearch()
+    {
+        TestGame.Join("looter", u => { });
+        const string Tuto = "GameScene/UI Root/SI_UI/Tuto_Plunder";
+        TestGame.Run("send " + Tuto + " Touch", "frames 40");
+        Assert.False(TestGame.Find("GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder/Tutorial_IconLock").activeSelf);
+        Assert.DoesNotContain(36000, CLogicClients.Instance.userinfo.tutorials);
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder OnClick", "frames 300", "send " + Tuto + " Touch", "frames 5",
+            "send " + Tuto + " Touch", "frames 5", "send " + Tuto + " Touch", "frames 100");
+        Assert.Contains(36000, CLogicClients.Instance.userinfo.tutorials);
+        Assert.False(TestGame.Find(Tuto).activeSelf);
     }
 }
