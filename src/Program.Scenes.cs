@@ -192,6 +192,11 @@ public static partial class Program
         {
             Node(popup.transform, "Fallower_Popup_Cha/Main/Star/" + star);
         }
+        // 카드는 바탕(Sprite)을 누르면 닫힌다; 뽑기 결과의 카드는 바탕을 끈다(itemResultItem, monResultItem)
+        foreach (string card in new[] { "Item_Popup", "Fallower_Popup_Cha", "Mon_Popup_Cha" })
+        {
+            Button(popup.transform, card + "/Sprite", popup, "close");
+        }
 
         Transform dex = Node(ui, "BrisaDex").transform;
         dex.gameObject.AddComponent<BrisaDex>();
@@ -207,6 +212,14 @@ public static partial class Program
         {
             Button(armory.transform, path, armory, "ArmoryButton");
         }
+        // 다섯 개 뽑기의 결과 창: 아이콘 다섯(누르면 그 아이템의 카드), 돌아가기·다시 뽑기
+        for (int i = 1; i <= 5; i++)
+        {
+            Button(dex, "ResultPopup/PopUpUI/Item5/Icon0" + i, dex.gameObject, "ResultIconTouch");
+            Node(dex, "ResultPopup/PopUpUI/Item5/Icon0" + i + "/IconInfo").AddComponent<IconInfo>();
+        }
+        Button(dex, "ResultPopup/PopUpUI/ResultButton/Back", dex.gameObject, "ForgeResultTouch");
+        Button(dex, "ResultPopup/PopUpUI/ResultButton/Reset", dex.gameObject, "ForgeResultTouch");
         Button(popup.transform, "Item_Popup/ResultButton/Back", armory, "ResultBackTouch");
         Button(popup.transform, "Item_Popup/ResultButton/Reset", armory, "ResultRetryTouch");
         GameObject smithMix = Off(dex, "ArmoryUI/Blacksmith_B/B_Popup");
@@ -259,7 +272,9 @@ public static partial class Program
         tutoMinePopup.AddComponent<TutorialGoldMinePopup>();
         Button(tutoMinePopup.transform, "Filter", tutoMinePopup, "ButtonTouch");
         Node(tutoMinePopup.transform, "Scroll View/Scroll ItemParent/itemRow1");
-        Off(dex, "SlavelyUI").AddComponent<SlavelyUI>();
+        GameObject bar = Off(dex, "SlavelyUI");
+        bar.AddComponent<SlavelyUI>();
+        Button(bar.transform, "BackButton", bar, "BackButtonTouch");
 
         Off(ui, "CharRoomUI").AddComponent<CharRoomUI>();
         BuildLodge(Off(ui, "CharRoomUI/Lodge"));
@@ -334,7 +349,20 @@ public static partial class Program
         Off(si, "Popup_Profile/Page3/RankTap").AddComponent<RankingParts>();
         Off(si, "Popup_Profile/Page4").AddComponent<PlunderRanking>();
         Off(si, "Popup_Profile/Page4/PlunderRankTap").AddComponent<PlunderRankingParts>();
-        Off(si, "Popup_Profile/Result_Popup").AddComponent<PopupRankingResult>();
+        // 순위 보상 창: 명성·약탈 순위 쪽의 결과 버튼이 연다; 계급 탭 다섯, 보상 아이콘 넷, 닫기
+        Button(profile.transform, "Page3/ResultButton", profile, "TouchResult");
+        Button(profile.transform, "Page4/ResultButton", profile, "TouchResult");
+        GameObject rankResult = Off(si, "Popup_Profile/Result_Popup");
+        rankResult.AddComponent<PopupRankingResult>();
+        for (int i = 1; i <= 5; i++)
+        {
+            Button(rankResult.transform, "Tap" + i, rankResult, "OnTouch");
+        }
+        for (int i = 1; i <= 4; i++)
+        {
+            Button(rankResult.transform, "Icon" + i, rankResult, "OnTouchItem");
+        }
+        Button(rankResult.transform, "Close", rankResult, "OnTouchClose");
         Off(si, "Popup_PlunderRanking").AddComponent<PlunderRanking>();
         GameObject limited = Off(si, "PopupLimited");
         limited.AddComponent<PopupLimited>();
@@ -371,6 +399,17 @@ public static partial class Program
         {
             Button(sprite, path, mainUI, "iconTouch");
         }
+        // 이벤트 가챠: 열린 이벤트가 있으면 MainUI가 켜는 상자 버튼, 받은 상자(Item/1..3)와 다 보면 닫는 Filter2
+        Off(sprite, "temp/Button_EventGacha");
+        Button(sprite, "temp/Button_EventGacha", mainUI, "CreateEventGachaPopup");
+        Transform gachaBox = Off(mainUI.transform, "GachaBox").transform;
+        for (int i = 1; i <= 3; i++)
+        {
+            Off(gachaBox, "Item/" + i);
+        }
+        Node(gachaBox, "Filter");
+        Off(gachaBox, "Filter2");
+        Button(gachaBox, "Filter2", mainUI, "CloseGachaBox");
         Node(sprite, "Chat").AddComponent<Notice>();
         Off(sprite, "Chat/ChatB");
         Node(sprite, "LimitedEdition/Limited_1").AddComponent<LimitedParts>();
@@ -472,6 +511,9 @@ public static partial class Program
         Button(line, "Cart/Extention", mine, "ExtendButtonTouch");
         Button(line, "House/Popup", mine, "PopupButtonTouch");
         Button(mine.transform, "Addition", mine, "touchLineExtentionIcon");
+        // 수확 연출: 자원 탭의 골드로 날아가는 코인(Gold가 캔 만큼 복제한다)과 떠올랐다 사라지는 "+N"
+        Off(line, "Coin01").AddComponent<GoldMineCoin>();
+        Off(line, "GoldGuage/GoldFontEffect").AddComponent<UILabel>().gameObject.AddComponent<GoldFontEffect>();
         Mine(mine.AddComponent<Gold>());
     }
 
@@ -525,6 +567,8 @@ public static partial class Program
         Button(mix.transform, "TargetItemA", mix, "AltarMixTargetTouch");
         Button(mix.transform, "TargetItemB", mix, "AltarMixTargetTouch");
         Button(mix.transform, "ButtonMix", mix, "AltarPopupMixEvoButtonTouch");
+        // 처음 열 때 씬이 가진 값 (initSelected가 돌려놓는 값): 빈 합성 버튼
+        Node(mix.transform, "ButtonMix").AddComponent<UISprite>().spriteName = "FButton_A";
         for (int i = 1; i <= 5; i++)
         {
             Button(mix.transform, "Scroll View/Scroll ItemParent/itemRow1/itemSlot" + i, mix, "MixPopupItemTouch");

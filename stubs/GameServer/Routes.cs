@@ -67,7 +67,8 @@ namespace GameServer
             { "user/mine/levelup/", r => Build(r.u, "mineLevel", "minebuild", 99012000, "iminelvlimit") },
             // 광산
             { "user/mine/", r => r.u.mines.Select((m, i) => new { sequence = i, storageLevel = m.storageLevel, gatherTime = m.gatherTime, equipFollowerList = m.followers, equipFollowerIndexs = m.followers.Select(k => r.u.pieces.ContainsKey(k) ? r.u.pieces[k].index : -1).ToArray() }).ToList() },
-            { "user/mine/follower/default/", r => Done(() => { if (r.u.mines.Count == 0) r.u.mines.Add(new Mine { gatherTime = Now() }); }) },
+            // 첫 광산에는 기본 일꾼: 시트의 광부(itype 4) 추종자 하나가 1라인 첫 자리에 선다
+            { "user/mine/follower/default/", r => Done(() => { if (r.u.mines.Count == 0) r.u.mines.Add(new Mine { gatherTime = Now(), followers = new[] { Give(r.u, Num(Cell("follower", "itype", 4, "idataindex"), 99050004)).key, "", "", "", "" } }); }) },
             { "user/mine/follower/equip/", r => MineWear(r, r.arg) },
             { "user/mine/follower/equipOff/", r => MineWear(r, string.Empty) },
             { "user/mine/addLine/", r => r.u.mines.Count >= Num(Cell("minebuild", "idataindex", 99012000 + r.u.lv["mineLevel"], "imineex"), r.u.lv["mineLevel"]) ? No(1061, "광산 레벨이 부족합니다.") : Done(() => r.u.mines.Add(new Mine { gatherTime = Now() })) },
@@ -743,7 +744,7 @@ namespace GameServer
         static object Present(User u, int index)
         {
             u.presents.Add(index);
-            u.res["gold"] += 1000;
+            Send(u, "이벤트 가챠", 5, 0, 1000);   // 상자를 닫으면 "우편함으로 보상이 지급되었습니다."
             return new { itemType = 5, itemIndex = 0, itemCount = 1000 };
         }
 

@@ -43,6 +43,7 @@ public class HeroTests
             "send " + Popup + "Fallower_Popup_Cha/ResultButton/Back OnClick", "frames 60",
             "send " + Altar + "Button_SummonerA OnClick", "frames 60");
         Assert.Equal(20, UserData.userInfo.resourcesGet(ResourcesName.diamond));
+        Assert.Equal("FButton_A", TestGame.Find(mix + "ButtonMix").GetComponent<UISprite>().spriteName);
         TestGame.Run("send " + mix + "ButtonMix OnClick");
         Assert.False(TestGame.Find(Popup + "TextPopup21000").activeInHierarchy);   // 아무것도 고르지 않으면 버튼은 잠겨 있다
 
@@ -166,6 +167,37 @@ public class HeroTests
         Assert.Equal(4000 + int.Parse(AutoXmlParser.Instance.getAttributeFind("price", "iclass", grade, "iarms")), UserData.userInfo.resourcesGet(ResourcesName.gold));
         Assert.DoesNotContain(item, UserData.userInfo.hasItem);
         Assert.Equal("2/50", TestGame.Label(inv + "Label"));
+    }
+
+    [Fact]
+    public void ForgeFiveItemGachaShowsItsItemsRunsAgainAndGoesBackToTheKingdom()
+    {
+        TestGame.Join("forge5", u => u.res["gold"] = 18000);
+        string armory = "GameScene/UI Root/BrisaDex/ArmoryUI/", result = "GameScene/UI Root/BrisaDex/ResultPopup/PopUpUI/";
+        int items = UserData.userInfo.hasItem.Count(i => i != null);
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge01 OnClick", "frames 60",
+            "send " + armory + "Blacksmith_A/ButtonC/NormalWeaponC OnClick", "frames 200");
+        Assert.Equal(9000, UserData.userInfo.resourcesGet(ResourcesName.gold));
+        Assert.Equal(items + 5, UserData.userInfo.hasItem.Count(i => i != null));
+        Assert.False(TestGame.Find(armory + "BackButton").activeSelf);
+
+        // 아이콘을 누르면 그 아이템의 카드, 바탕을 누르면 닫힌다
+        Item third = TestGame.Find(result + "Item5/Icon03/IconInfo").GetComponent<IconInfo>().TargetItem;
+        TestGame.Run("send " + result + "Item5/Icon03 OnClick");
+        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("arms", "iitemdataindex", third.Dataindex.ToString(), LanguageMgr._Instance.getSheetLanguageString("sitemname")), TestGame.Label(Popup + "Item_Popup/LabelSet/name"));
+        TestGame.Run("send " + Popup + "Item_Popup/Sprite OnClick");
+        Assert.False(TestGame.Find(Popup + "Item_Popup").activeSelf);
+
+        TestGame.Run("send " + result + "ResultButton/Reset OnClick", "frames 200");
+        Assert.Equal(0, UserData.userInfo.resourcesGet(ResourcesName.gold));
+        Assert.Equal(items + 10, UserData.userInfo.hasItem.Count(i => i != null));
+        Assert.NotSame(third, TestGame.Find(result + "Item5/Icon03/IconInfo").GetComponent<IconInfo>().TargetItem);
+
+        TestGame.Run("send " + result + "ResultButton/Back OnClick", "frames 60");
+        Assert.False(TestGame.Find(result).activeInHierarchy);
+        Assert.True(TestGame.Find(armory + "BackButton").activeSelf);
+        TestGame.Run("send " + armory + "BackButton OnClick", "frames 120", "send " + armory + "BackButton OnClick", "frames 120");
+        Assert.True(TestGame.Find("GameScene/UI Root/MainUI").activeSelf);
     }
 
     const string Lodge = "GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/";

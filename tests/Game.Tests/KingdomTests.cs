@@ -11,6 +11,7 @@ public class KingdomTests
     const string Popup = "GameScene/UI Root/PopUpUI/TextPopup21000";
     const string Castle = "Castle UI Root/Castle/";
     const string Line = "GoldMine/Production Mine_AA_1/";
+    const string Menu = "GameScene/UI Root/MainUI/Sprite/temp/";
 
     // 버튼을 누르고 서버의 HTTP 응답이 메인 루프에 올 때까지 프레임을 돌린다.
     static void Press(string path)
@@ -33,6 +34,35 @@ public class KingdomTests
         Assert.Equal("0", TestGame.Label(res + "diamond"));
         Assert.Equal("5", TestGame.Label(res + "plunderTicket"));
         Assert.Equal("77", TestGame.Label("GameScene/UI Root/MainUI/Sprite/User_Info/Anchor_TopLeft/UserInfo/Fame"));
+
+        // VIP 바(SK_Bar)와 그 뒤로 가기
+        TestGame.Run("send " + Menu + "Button_VIP OnClick", "frames 60");
+        Assert.True(TestGame.Find("GameScene/UI Root/BrisaDex/SlavelyUI").activeSelf);
+        TestGame.Run("send GameScene/UI Root/BrisaDex/SlavelyUI/BackButton OnClick", "frames 100");
+        Assert.False(TestGame.Find("GameScene/UI Root/BrisaDex/SlavelyUI").activeSelf);
+        Assert.True(TestGame.Find("GameScene/UI Root/MainUI").activeSelf);
+    }
+
+    [Fact]
+    public void EventGachaBoxShowsItsRewardSendsItToTheMailAndIsGoneOnceTaken()
+    {
+        TestGame.Join("kingdom7", u => { });
+        Assert.True(TestGame.Find(Menu + "Button_EventGacha").activeSelf);
+        Press(Menu + "Button_EventGacha");
+        string box = "GameScene/UI Root/MainUI/GachaBox/";
+        Assert.True(TestGame.Find(box + "Item/1").activeSelf);   // 시트의 상자 종류 1
+        TestGame.Run("frames 80");
+        Assert.Equal("골드 x1000", TestGame.Label("GameScene/UI Root/BrisaDex/EventGachaPopup/GoldCard/Charg_1/Title"));
+        TestGame.Run("send " + box + "Filter2 OnClick");
+        Assert.False(TestGame.Find(box).activeSelf);
+        Assert.Equal("우편함으로 보상이 지급되었습니다.", TestGame.Label(Popup + "/Label"));
+        Assert.Equal(1000, Assert.Single(CLogicClients.Instance.userinfo.mails).count);
+
+        // 받은 이벤트 상자는 영지에 다시 와도 나오지 않는다
+        TestGame.Run("send " + Popup + "/TextPopupButton3 OnClick", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40",
+            "send " + Castle + "Button_Back OnClick", "frames 100");
+        Assert.True(TestGame.Find("GameScene/UI Root/MainUI").activeSelf);
+        Assert.False(TestGame.Find(Menu + "Button_EventGacha").activeSelf);
     }
 
     [Fact]
@@ -86,19 +116,20 @@ public class KingdomTests
     }
 
     [Fact]
-    public void GoldMineGathersWhatTheMinersDugAndExtendsTheStorage()
+    public void GoldMineGathersWhatTheDefaultMinerDugAndExtendsTheStorage()
     {
-        TestGame.Join("kingdom6", u =>
-        {
-            CLogicClients.Instance.simulate("user/mine/follower/default/", HTTPMethod.POST, null);
-            CLogicClients.Instance.simulate("user/follower/", HTTPMethod.POST, new Dictionary<string, string> { { "index", "99050004" } });
-        });
+        TestGame.Join("kingdom6", u => CLogicClients.Instance.simulate("user/mine/follower/default/", HTTPMethod.POST, null));   // 금광 튜토리얼이 부르는 것
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonB OnClick", "frames 40");
         Assert.Equal("0/2000", TestGame.Label(Line + "GoldGuage/Label"));
+        Assert.Equal("1/5", TestGame.Label(Line + "MinerGuage/Label"));
 
-        // 집을 눌러 광부 팝업: 두더지(광부)를 고르고 첫 자리에 둔다
+        // 집을 눌러 광부 팝업: 1라인의 기본 광부(두더지)를 빼고 다시 둔다
         string popup = "GameScene/UI Root/BrisaDex/GoldMineUI/GoldMinePopup/";
-        TestGame.Run("send " + Line + "House OnClick", "send " + popup + "Scroll View/Scroll ItemParent/itemRow1/itemSlot1 OnClick");
+        TestGame.Run("send " + Line + "House OnClick");
+        Assert.Equal("Follower_04", TestGame.Find(popup + "PopupBottom/BottomItemSlot1/None_FllowerA").GetComponent<UISprite>().spriteName);
+        Press(popup + "PopupBottom/BottomItemSlot1");
+        Assert.Equal("", CLogicClients.Instance.userinfo.mines[0].followers[0]);
+        TestGame.Run("send " + popup + "Scroll View/Scroll ItemParent/itemRow1/itemSlot1 OnClick");
         Press(popup + "PopupBottom/BottomItemSlot1");
         TestGame.Run("send " + popup + "BackButton OnClick");
         Assert.NotEqual("", CLogicClients.Instance.userinfo.mines[0].followers[0]);
@@ -106,10 +137,16 @@ public class KingdomTests
         Press(Line + "Cart");
         Assert.True(TestGame.Find("GameScene/UI Root/BrisaDex/GoldMineUI/Toast").activeSelf);
 
+        // 10분 전에 둔 것으로: 두더지는 분당 5골드, 캔 만큼 코인이 날고 "+50"이 떠올랐다 사라진다
         CLogicClients.Instance.userinfo.mines[0].gatherTime -= 10 * 60000;
         Press(Line + "Cart");
         Assert.Equal("+50", TestGame.Label(Line + "GoldGuage/GoldFontEffect"));
+        Assert.True(TestGame.Find(Line + "GoldGuage/GoldFontEffect").activeSelf);
+        Assert.True(TestGame.Find(Line + "Coin03").activeSelf);
         Assert.Equal("5,050", TestGame.Label("GameScene/UI Root/BrisaDex/ResourceTap/ResourceTap/Gold/GLabel"));
+        TestGame.Run("frames 120");
+        Assert.False(TestGame.Find(Line + "GoldGuage/GoldFontEffect").activeSelf);
+        Assert.False(TestGame.Find(Line + "Coin50").activeSelf);
 
         Press(Line + "Cart/Extention");
         Press(Popup + "/TextPopupButton1");

@@ -60,6 +60,33 @@ public class MenuTests
     }
 
     [Fact]
+    public void RankingResultShowsTheRewardsOfEachGradeFromItsSheet()
+    {
+        TestGame.Join("rankless", u => { });
+        string profile = UI + "SI_UI/Popup_Profile/", result = profile + "Result_Popup/";
+        TestGame.Run("send " + UI + "MainUI/Sprite/User_Info OnClick", "frames 20", "send " + profile + "Left_Menu/Button3 OnClick", "send " + profile + "Page3/ResultButton OnClick");
+        Assert.Equal(LanguageMgr._Instance.getInCodeLanguageString("나의 순위 : 없음"), TestGame.Label(result + "RankLabel"));   // 순위가 없으면 첫 계급(1위)의 보상
+        Assert.True(TestGame.Find(result + "Tap1/Select").activeSelf);
+        Assert.Equal("100", TestGame.Label(result + "Dia/Label"));
+        Assert.True(TestGame.Find(result + "Icon2").activeSelf);
+
+        // 4~10위: 추종자 99050006과 다이아 60; 그 카드는 바탕을 누르면 닫힌다
+        TestGame.Run("send " + result + "Tap3 OnClick");
+        Assert.False(TestGame.Find(result + "Tap1/Select").activeSelf);
+        Assert.Equal("60", TestGame.Label(result + "Dia/Label"));
+        TestGame.Run("send " + result + "Icon1 OnClick");
+        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", "99050006", LanguageMgr._Instance.getSheetLanguageString("sname")),
+            TestGame.Label(UI + "PopUpUI/Fallower_Popup_Cha/Main/LabelSet/Name"));
+        TestGame.Run("send " + UI + "PopUpUI/Fallower_Popup_Cha/Sprite OnClick", "send " + result + "Close OnClick");
+        Assert.False(TestGame.Find(UI + "PopUpUI/Fallower_Popup_Cha").activeSelf);
+        Assert.False(TestGame.Find(result).activeSelf);
+
+        // 약탈 순위 쪽은 plunderranking 시트
+        TestGame.Run("send " + profile + "Left_Menu/Button4 OnClick", "send " + profile + "Page4/ResultButton OnClick");
+        Assert.Equal("200", TestGame.Label(result + "Dia/Label"));
+    }
+
+    [Fact]
     public void AchievementRewardArrivesInTheMailBox()
     {
         TestGame.Join("medal1", u => Call("user/kingdom/stage/clear/", "s_idx", "111103"));

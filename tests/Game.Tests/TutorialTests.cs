@@ -35,6 +35,7 @@ public class TutorialTests
         TestGame.Run("send Castle UI Root/Castle/Button_Back OnClick", "frames 100", "send TutorialGoldMine1 GoTerritoryTouch", "frames 100",
             "send TutorialGoldMine2/Production Mine_AA_1/House/Popup OnClick", "frames 100");
         Assert.Equal("생산 1라인", TestGame.Find("GameScene/UI Root/BrisaDex/TutorialGoldMineUI/TutorialGoldMinePopup/MineLineName/Label").GetComponent<UILabel>().text);
+        Assert.Equal("Follower_04", TestGame.Find("GameScene/UI Root/BrisaDex/TutorialGoldMineUI/TutorialGoldMinePopup/PopupBottom/BottomItemSlot1/None_FllowerA").GetComponent<UISprite>().spriteName);   // 첫 광산의 기본 광부
         TestGame.Run("send GameScene/UI Root/BrisaDex/TutorialGoldMineUI/TutorialGoldMinePopup/Filter OnClick", "frames 100",
             "send GameScene/UI Root/BrisaDex/TutorialGoldMineUI/BackButton OnClick", "frames 100");
         Assert.Equal(AutoXmlParser.Instance.getXmlAttributeIndexItem("territory", "iterritoryindex", 0), Application.loadedLevelName);
