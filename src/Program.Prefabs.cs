@@ -102,7 +102,12 @@ public static partial class Program
                 go.AddComponent<WeaponSupport>().Type = WeaponType.Monster_99;
                 if (mob.charType == SevenChar.Type.weapon)
                 {
-                    go.AddComponent<CastleWeapon>();
+                    // 쏘는 성 무기(ishootindex)는 도는 포대(rotTra)가 있어 CastleWeapon.setRot이 AI를 돌린다; 방벽은 서 있기만 한다
+                    CastleWeapon weapon = go.AddComponent<CastleWeapon>();
+                    if (AutoXmlParser.Instance.getAttributeFind("ecastleweapon", "iimageindex", go.name, "ishootindex") != "-1")
+                    {
+                        Inspect(weapon, "rotTra", Part(t, "Rot"));
+                    }
                 }
                 if (mob.charType == SevenChar.Type.Boss)
                 {

@@ -613,6 +613,8 @@ public static partial class Program
         }
     }
 
+    // 레이드 방: 파티 자리 1..5의 영웅 아이콘(빈 자리 Raid_Label01, 영웅 Char), 스킬 아이콘 둘, 방의 자리(Collider/Char N)를 누르면
+    // 초대 창: 리더 말고 다른 영웅 한 줄씩(Clan_Person을 본떠), 초대(InviteButton)·취소(CancelButton), 닫기(Close)
     static void BuildRaidRoom()
     {
         Transform root = new GameObject("Raid Room").transform;
@@ -620,7 +622,23 @@ public static partial class Program
         Button(root, "UI Root/RaidRoom_UI/RaidStart", root.gameObject, "RaidStartBtn");
         Button(root, "UI Root/RaidRoom_UI/Town", root.gameObject, "TownBtn");
         Node(root, "UI Root/RaidRoom_UI").AddComponent<RaidRoom_UI>();
-        Off(root, "UI Root/RaidRoom_UI/Invite_Popup").AddComponent<PopupRaidInvite>();
+        for (int i = 1; i <= 5; i++)
+        {
+            Button(root, "UI Root/RaidRoom_UI/CharInfoIcon1100/CharIcon" + i + "/Icon/Raid_Label01", root.gameObject, "TouchCharBtn");
+            Button(root, "UI Root/RaidRoom_UI/CharInfoIcon1100/CharIcon" + i + "/Icon/Char", root.gameObject, "TouchCharBtn");
+            Off(root, "UI Root/RaidRoom_UI/CharInfoIcon1100/CharIcon" + i + "/Icon/Char");
+            Off(root, "UI Root/RaidRoom_UI/CharInfoIcon1100/CharIcon" + i + "/ID_Label");
+            Button(root, "UI Root/RaidRoom_UI/SkillInfoIcon1300/SkillIcon" + (i * 2 - 1) + "/Skill", root.gameObject, "TouchSkillBtn");
+            Button(root, "UI Root/RaidRoom_UI/SkillInfoIcon1300/SkillIcon" + i * 2 + "/Skill", root.gameObject, "TouchSkillBtn");
+            Button(root, "Collider/Char" + i, root.gameObject, "TouchCharCollider");
+        }
+        GameObject invite = Off(root, "UI Root/RaidRoom_UI/Invite_Popup");
+        invite.AddComponent<PopupRaidInvite>();
+        Button(invite.transform, "Close", invite, "closeBtn");
+        GameObject row = Off(invite.transform, "Clan_Person");
+        row.AddComponent<RaidInviteParts>();
+        Button(row.transform, "Button/InviteButton", row, "inviteBtn");
+        Button(row.transform, "Button/CancelButton", row, "cancelBtn");
     }
 
     // 월드 맵: 왕국 WM_001, WM_002(kingdominfo 두 줄)의 영토 버튼 일곱 개 (StageMap이 이름, 진행, 잠금을 붙인다).
@@ -655,6 +673,8 @@ public static partial class Program
                 Node(stage.transform, "BattlePos/" + pos + "/Enumy/" + i).transform.position = new Vector3(x, 0f, i);
             }
         }
+        // 성 무기 자리(라운드의 WP/1..5, 약탈의 WP/041..096)는 적 진영 뒤에
+        Node(stage.transform, "BattlePos/WeaponPos/WP").transform.position = new Vector3(10f, 0f, 5f);
         // 보스 자리 둘과 그 앞의 피격 영역(BossChar.bossPosMove가 켠다; 영웅은 이 영역을 친다)
         for (int i = 1; boss && i <= 2; i++)
         {

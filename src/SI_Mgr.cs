@@ -75,8 +75,11 @@ public class SI_Mgr
     }
 
     // 연출 씬을 지금 씬 위에 겹쳐 연다. 끝나면 delEnd를 부른다.
+    // 전투 위의 연출이면 전투(BattleStage)를 꺼 두었다가 연출이 끝나면 켠다: BattleStage.OnEnable이 BattleUI를 다시 연다.
     public void OpenDirScene(string strSceneName, DirEnd delEnd)
     {
+        if (BattleStage.battleStage != null)
+            BattleStage.battleStage.enabled = false;
         SceneName = strSceneName;
         _dirEnd = delEnd;
         Application.LoadLevelAdditive(strSceneName);
@@ -89,6 +92,8 @@ public class SI_Mgr
         if (objDir != null)
             Object.Destroy(objDir);
 
+        if (BattleStage.battleStage != null)
+            BattleStage.battleStage.enabled = true;
         DirEnd delEnd = _dirEnd;
         _dirEnd = null;
         if (delEnd != null)

@@ -102,6 +102,9 @@ namespace GameServer
             npc.fameRatings = 100;
             for (int i = 0; i < 4; i++)
                 npc.deck[i] = 1;
+            // 산 성 무기가 놓인 덱처럼: 045 마법탑(버프), 046 투석기(너프)
+            npc.deck[44] = 99090003;
+            npc.deck[45] = 99090002;
         }
 
         static object Done(Action a)

@@ -35,7 +35,7 @@ namespace StateMachine
 
         // 전투 그래프: 전투 중(isBattle)이면 TargetTag의 가장 가까운 상대를 Target으로 잡아 AttackRange까지 다가가고,
         // attackCool(보스는 attCoolTime)마다 공격 동작(aniAttack)과 타격(sendDamage)을 보낸다.
-        // 걷지 않는 유닛(NavMeshAgent가 없는 레이드 보스)은 선 자리에서 친다.
+        // 걷지 않는 유닛(NavMeshAgent가 없는 레이드 보스)은 선 자리에서 친다. 성 무기(포대 rotTra)는 걷지 않고 사거리 안의 상대만 쏜다.
         void Update()
         {
             if (isPaused || !Get("isBattle", false)) return;
@@ -48,9 +48,10 @@ namespace StateMachine
             if (target == null) return;
             executingStateMachine.SetParameter("Target", target);
             NavMeshAgent agent = GetComponent<NavMeshAgent>();
-            if (agent != null && Distance(target) > Get("AttackRange", 2f))
+            bool turret = Get<GameObject>("rotTra", null) != null;
+            if ((agent != null || turret) && Distance(target) > Get("AttackRange", 2f))
             {
-                if (agent.enabled)
+                if (agent != null && agent.enabled && !turret)
                 {
                     agent.speed = Get("MoveSpeed", 3.5f);
                     agent.SetDestination(target.transform.position);

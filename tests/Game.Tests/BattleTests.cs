@@ -35,13 +35,6 @@ public class BattleTests
         Assert.Contains("약탈이 진행중", TestGame.Label(Popup));
     }
 
-    // 결과 화면의 터치는 실제 시간 0.45초 안에 다시 오면 버려진다 (BattleResult.isTouchEnable)
-    static void Touch(string path)
-    {
-        System.Threading.Thread.Sleep(500);
-        TestGame.Run("send GameScene/UI Root/BattleUI/BattleResult5100/" + path + " OnClick", "frames 60");
-    }
-
     [Fact]
     public void StageBattleIsPaidFoughtRoundByRoundToARecordedVictoryAndLeftByItsRewardBox()
     {
@@ -68,10 +61,10 @@ public class BattleTests
         Assert.True(TestGame.Find(result + "Victory").activeInHierarchy);
         Assert.Equal("100", TestGame.Label(result + "Victory/ResourcesLabel/PointG"));
 
-        Touch("Victory");        // 영웅들이 보이면 보상 상자가 나온다
-        Touch("Victory/Box2");   // 상자를 열면 보상 팝업; 팝업이 다 보이면 다음 터치로 영지에
+        TestGame.ResultTouch("Victory");        // 영웅들이 보이면 보상 상자가 나온다
+        TestGame.ResultTouch("Victory/Box2");   // 상자를 열면 보상 팝업; 팝업이 다 보이면 다음 터치로 영지에
         Assert.True(TestGame.Find("GameScene/UI Root/PopUpUI/Item_Popup").activeInHierarchy);
-        Touch("Victory");
+        TestGame.ResultTouch("Victory");
         TestGame.Run("frames 100");
         Assert.Equal("11010001", Application.loadedLevelName);
         Assert.False(TestGame.Find("GameScene/UI Root/BattleUI").activeSelf);
@@ -195,6 +188,29 @@ public class BattleTests
         }
     }
 
+    // 레이드 방: 빈 자리(CharIcon2)를 누르면 초대 창에 리더 말고 다른 영웅이 한 줄; 초대하면 그 영웅이 방의 2번 자리에 서고
+    // 아이콘과 이름이 붙는다. 방의 자리(Collider/Char2)를 다시 누르면 그 줄은 취소 버튼이고, 취소하면 자리가 빈다.
+    [Fact]
+    public void RaidRoomInvitesTheOtherHeroIntoThePartyAndCancelsIt()
+    {
+        TestGame.Join("raid4", u => CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST, new Dictionary<string, string> { { "s_idx", "111103" } }));
+        const string room = "Raid Room/UI Root/RaidRoom_UI/", row = room + "Invite_Popup/Scroll View/Grid/Clan_Person0/";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Boss OnClick", "frames 100", "send RaidMap/Collider/1 OnClick", "frames 100",
+            "send " + room + "CharInfoIcon1100/CharIcon2/Icon/Raid_Label01 OnClick", "frames 5");
+        Assert.True(TestGame.Find(room + "Invite_Popup").activeSelf);
+        Assert.Equal("Rookie", TestGame.Label(row + "ID"));
+        TestGame.Run("send " + row + "Button/InviteButton OnClick", "frames 10");
+        Assert.False(TestGame.Find(room + "Invite_Popup").activeSelf);
+        Assert.Equal("Rookie", TestGame.Label(room + "CharInfoIcon1100/CharIcon2/ID_Label"));
+        Assert.Equal("17090201", TestGame.Find(room + "CharInfoIcon1100/CharIcon2/Icon/Char").GetComponent<UISprite>().spriteName);
+        Assert.NotNull(TestGame.Find("Raid Room/BattlePos/StartPos/My/2/Char/13021004"));
+        TestGame.Run("send Raid Room/Collider/Char2 OnClick");
+        Assert.False(TestGame.Find(row + "Button/InviteButton").activeSelf);
+        TestGame.Run("send " + row + "Button/CancelButton OnClick", "frames 10");
+        Assert.True(TestGame.Find(room + "CharInfoIcon1100/CharIcon2/Icon/Raid_Label01").activeSelf);
+        Assert.Null(TestGame.Find("Raid Room/BattlePos/StartPos/My/2/Char/13021004"));
+    }
+
     // 서버에 있는 다른 사용자의 골드 (그 사용자의 키가 토큰이다)
     static int GoldOf(string key)
     {
@@ -202,21 +218,44 @@ public class BattleTests
         return (int)JsonParser.jsonReader(info)["gold"];
     }
 
+    // 상대는 다시 찾기로 Guard(방어 덱에 영웅과 성 무기 둘: 045 마법탑, 046 투석기)를 고른다. 성 무기는 적 진영 뒤에 서서 쏘고 맞으며,
+    // 곁에 선 영웅에게 마법탑의 버프(91001, 시트의 대상 2: My)가 그 주기(10.4초)마다 걸린다.
     [Fact]
-    public void PlunderIsFoughtToAVictoryThatTheServerRecords()
+    public void PlunderFightsTheRivalsHeroAndTowersToAVictoryThatTheServerRecords()
     {
-        GameServer.User user = TestGame.Join("plunder3", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 300, 300, 300, 300 }; });
+        GameServer.User user = TestGame.Join("plunder3", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 30, 30, 30, 30 }; u.res["gold"] = 1000000; });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder OnClick");
         RunUntil(() => !string.IsNullOrEmpty(TestGame.Label(Rival + "RankLabel")));
+        for (int i = 0; i < 500 && TestGame.Label(Rival + "NickLabel") != "Guard"; i++)
+        {
+            TestGame.Run("send SK_Plunder_AA/UI Root/Pillage/reSearch OnClick", "frames 1");
+            RunUntil(() => TestGame.Find("SK_Plunder_AA/UI Root/PlunderInfo").activeSelf);
+        }
         string rival = Pillage.DicPlunderMatchUser["key"].ToString();
         Assert.NotEqual(user.key, rival);
         Assert.Equal(Pillage.DicPlunderMatchUser["nickname"].ToString(), TestGame.Label(Rival + "NickLabel"));
         int gold = user.res["gold"], honor = user.res["honor"], rivalGold = GoldOf(rival);
-        TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 100");
+        TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 20");
         Assert.Equal(4, user.res["plunderTicket"]);
         Assert.Equal(AutoXmlParser.Instance.getAttributeFind("territory", "ilevel", "1", "ibattlemapindex"), Application.loadedLevelName);
-        // 상대(서버의 아무 사용자)의 방어 덱이 비어 있으면 전투 시간이 다 찰 때 끝난다
-        TestGame.Run("frames 12900");
+        const string pads = "BattleMapRoot/BattlePos/WeaponPos/WP/";
+        CharBattle[] towers = { TestGame.Find(pads + "045/castleweapon45").GetComponent<CharBattle>(), TestGame.Find(pads + "046/castleweapon46").GetComponent<CharBattle>() };
+        CharBattle hero = SevenBehaviourScript.sevenScriptList.OfType<CharBattle>().Single(c => c.tag == "My");
+        CharBattle guard = SevenBehaviourScript.sevenScriptList.OfType<CharBattle>().Single(c => c != hero && !towers.Contains(c));
+        Vector3 pad = towers[0].transform.position;
+        bool buffed = false, shot = false;
+        for (int i = 0; i < 150 && towers.Any(t => t.tag == "Enumy"); i++)
+        {
+            int hp = hero.getCurHp();
+            bool towersOnly = guard.tag == "Untagged";
+            TestGame.Run("frames 20");
+            shot |= towersOnly && hero.getCurHp() < hp;   // 남은 것이 성 무기뿐일 때 영웅이 맞는다
+            buffed |= hero.buffKeyList.Any(k => k.StartsWith("91001_"));
+        }
+        Assert.True(shot);
+        Assert.True(buffed);
+        Assert.Equal(pad, towers[1].transform.position);   // 성 무기는 걷지 않는다
+        TestGame.Run("frames 200");
         Assert.True(TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/PillageVictory").activeInHierarchy);
         Assert.Equal(gold + rivalGold / 10, user.res["gold"]);   // 상대 골드의 10%
         Assert.Equal(honor + 20, user.res["honor"]);

@@ -71,21 +71,39 @@ public class MapTests
         Assert.Equal(gold, user.res["gold"]);
     }
 
+    // 511001 의 첫 승리는 끝 이야기(D_88020004)를 연다: 이야기가 끝나면 전투가 다시 켜져(BattleStage.OnEnable) 제 승리 화면이 뜨고,
+    // 그 화면의 누름으로 떠난다. 다음 전투는 앞 결과 없이 시작한다.
     [Fact]
-    public void AMissionIsCountedByItsWonBattlesUpToItsReward()
+    public void AMissionsFirstClearShowsItsResultAfterItsClosingStoryAndIsCountedUpToItsReward()
     {
         GameServer.User user = TestGame.Join("mission1", u => { });
-        string mission = Select + "/Stage_Scroll/Scroll View/Button_Mission511001/ClearCountLabel", tab = "send " + Select + "/SelectTap/Mission OnClick";
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", tab);
+        string mission = Select + "/Stage_Scroll/Scroll View/Button_Mission511001/ClearCountLabel", victory = "GameScene/UI Root/BattleUI/BattleResult5100/Victory";
+        string[] missions = { "send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick",
+            "send " + Select + "/SelectTap/Mission OnClick" };
+        TestGame.Run(missions);
         Assert.Equal("0/2 클리어", TestGame.Label(mission));
-        TestGame.Run("send " + Select + "/ButtonStart OnClick", "frames 1600", "send D_88020004/UI Root/Skip OnClick", "frames 100");   // 511001 의 첫 승리는 끝 이야기를 연다
+        TestGame.Run("send " + Select + "/ButtonStart OnClick", "frames 1600");
+        Assert.NotNull(TestGame.Find("D_88020004"));
+        Assert.False(TestGame.Find("GameScene/UI Root/BattleUI").activeSelf);
+        TestGame.Run("send D_88020004/UI Root/Skip OnClick", "frames 100");
         Assert.Equal(1, user.stageClears[511001]);
-        Assert.Equal(string.Empty, CLogicClients.Instance.simulate("user/kingdom/mission/clear/", REST.HTTPMethod.POST,
-            new System.Collections.Generic.Dictionary<string, string> { { "s_idx", "511001" } }));   // 1/2: 아직 보상이 없다
-        CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST,
-            new System.Collections.Generic.Dictionary<string, string> { { "m_idx", "12011001" }, { "s_idx", "511001" } });
-        TestGame.Run("send GameScene/UI Root/BattleUI/Option OnClick", "frames 20", "send GameScene/UI Root/Option/Popup_Option/Button/Button3 OnClick", "frames 100",
-            "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", tab);
+        Assert.True(TestGame.Find(victory).activeInHierarchy);
+        Assert.Equal("100", TestGame.Label(victory + "/ResourcesLabel/PointG"));
+        TestGame.ResultTouch("Victory");
+        TestGame.ResultTouch("Victory/Box2");
+        TestGame.ResultTouch("Victory");
+        TestGame.Run("frames 100");
+        Assert.Equal("11010001", Application.loadedLevelName);
+
+        TestGame.Run(missions);
+        Assert.Equal("1/2 클리어", TestGame.Label(mission));
+        TestGame.Run("send " + Select + "/ButtonStart OnClick", "frames 100");
+        Assert.False(TestGame.Find(victory).activeInHierarchy);
+        TestGame.Run("frames 1500");
+        Assert.Equal(2, user.stageClears[511001]);
+        Assert.True(TestGame.Find(victory).activeInHierarchy);
+        TestGame.Run("send GameScene/UI Root/BattleUI/Option OnClick", "frames 20", "send GameScene/UI Root/Option/Popup_Option/Button/Button1 OnClick", "frames 100");
+        TestGame.Run(missions);
         Assert.Equal("2/2 클리어", TestGame.Label(mission));
         Assert.Equal("World_Reword", TestGame.Find(Select + "/ButtonStart").GetComponent<UISprite>().spriteName);
         TestGame.Run("send " + Select + "/ButtonStart OnClick", "send GameScene/UI Root/PopUpUI/TextPopup21000/TextPopupButton1 OnClick", "frames 20");

@@ -72,6 +72,13 @@ static class TestGame
         return user;
     }
 
+    // 결과 화면의 터치는 실제 시간 0.45초 안에 다시 오면 버려진다 (BattleResult.isTouchEnable)
+    public static void ResultTouch(string path)
+    {
+        System.Threading.Thread.Sleep(500);
+        Run("send GameScene/UI Root/BattleUI/BattleResult5100/" + path + " OnClick", "frames 60");
+    }
+
     // PATH의 라벨 글자; 오브젝트나 라벨이 없으면 null
     public static string Label(string path)
     {
