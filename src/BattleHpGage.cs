@@ -15,7 +15,6 @@ public class BattleHpGage : MonoBehaviour
     }
 
     private int nEnumyMaxHp;
-    public int EnumyMaxHp { get { return nEnumyMaxHp; } }
     public int AddEnumyMaxHp { set { nEnumyMaxHp += value; } }
 
     void hpGageStart()

@@ -299,6 +299,7 @@ public static partial class Program
         mapUI.AddComponent<StageSelectMapUI>();
         Button(mapUI.transform, "right", mapUI, "rightMove");
         Button(mapUI.transform, "left", mapUI, "leftMove");
+        Button(mapUI.transform, "Button_Town", mapUI, "iconTouch");   // 영지로 돌아간다
         GameObject stageSelect = Off(ui, "StageSelectMapUI/StageSelect");
         stageSelect.AddComponent<StageSelect>();
         Node(stageSelect.transform, "SelectTap/Story").AddComponent<UISprite>().spriteName = "Button_StoryOff";
@@ -579,7 +580,7 @@ public static partial class Program
     static void BuildLodge(GameObject lodge)
     {
         lodge.AddComponent<Lodge>();
-        foreach (string tab in new[] { "A", "B", "C", "D" })
+        foreach (string tab in new[] { "A", "B", "C", "D", "E" })
         {
             Button(lodge.transform, "Lodge_Menu/MenuButton/ON_Button_" + tab, lodge, "LodgeButton");
             Node(lodge.transform, "Lodge_Menu/MenuButton/ON_Button_" + tab).AddComponent<UISprite>().spriteName = "LodgeMenu_A";
@@ -615,6 +616,12 @@ public static partial class Program
             Button(lodge.transform, "Lodge_Menu/UserInfo/BottomSlot/Type2/Skill" + i, lodge, "skillsetIconTouch");
         }
         Button(lodge.transform, "Lodge_Menu/BackButton", lodge, "LodgeButton");
+        // 전투 대형(E 탭): 자리 Icon0..8을 누르면 고른 영웅을 그 자리에 세우고, 고른 영웅 자리의 강화 안내(Info)를 누르면 강화
+        for (int i = 0; i < 9; i++)
+        {
+            Button(lodge.transform, "Lodge_Menu/5_BPosition/Serve_BPosition/Icon" + i + "/back" + i, lodge, "bpIconTouch");
+        }
+        Button(lodge.transform, "Lodge_Menu/5_BPosition/Serve_BPosition/Info", lodge, "bpUpgradeButtonTouch");
         // 영웅 아이콘: CharRoomUI.charIconSet이 영웅마다 RoomCharIcon을 본떠 RoomCharIcon1..N을 만든다
         GameObject icon = Off(lodge.transform.parent, "CharIcon2100/RoomCharIcon");
         icon.AddComponent<RoomCharIcon>();

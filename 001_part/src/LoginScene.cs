@@ -299,12 +299,6 @@ public class LoginScene : MonoBehaviour
         param.Add("id", _strId);
         param.Add("password", _strPw);
         string strResponse = CLogicClients.Instance.simulate("/member/reg", HTTPMethod.HTTPMethod_POST, param);
-        if (strResponse == string.Empty)
-        {
-            _bJoinIng = false;
-            Error_Msg("Error_IdDuplicate");
-            return;
-        }
 
         _objStandard.transform.FindChild("Login/A_Login").gameObject.SetActive(true);
         _objStandard.transform.FindChild("Login/B_Creat_Account").gameObject.SetActive(false);

@@ -9,6 +9,11 @@ public class HeroTests
     const string Altar = "GameScene/UI Root/BrisaDex/AltarUI/";
     const string Popup = "GameScene/UI Root/PopUpUI/";
 
+    static void Clear(string stage)
+    {
+        CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST, new Dictionary<string, string> { { "s_idx", stage } });
+    }
+
     static string Refusal(string text)
     {
         return LanguageMgr._Instance.getInCodeLanguageString(text);
@@ -23,8 +28,9 @@ public class HeroTests
         Assert.Equal("1000", TestGame.Label(Altar + "Summoner_B/ButtonA/FrameA/PriceLabel"));
         TestGame.Run("send " + Altar + "Summoner_B/ButtonA/HonorSummonA OnClick", "frames 300");
         Assert.Equal(0, UserData.userInfo.resourcesGet(ResourcesName.famePoind));
-        Assert.Single(UserData.userInfo.hasMonster, m => m != null);
-        Assert.NotEqual("", TestGame.Label(Popup + "Fallower_Popup_Cha/Main/LabelSet/Name"));
+        Monster follower = Assert.Single(UserData.userInfo.hasMonster, m => m != null);
+        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", follower.Dataindex.ToString(), LanguageMgr._Instance.getSheetLanguageString("sname")),
+            TestGame.Label(Popup + "Fallower_Popup_Cha/Main/LabelSet/Name"));
 
         TestGame.Run("send " + Popup + "Fallower_Popup_Cha/ResultButton/Reset OnClick");
         Assert.Equal(Refusal("명성포인트가 부족합니다."), TestGame.Label(Popup + "TextPopup21000/Label"));
@@ -131,13 +137,8 @@ public class HeroTests
     [Fact]
     public void StageClearsLevelTheHeroUpPastItsSheetsTotalExp()
     {
-        TestGame.Join("lodge7", u => { });
-        GameServer.Hero hero = CLogicClients.Instance.userinfo.heroes[0];
-        string reply = CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST, new System.Collections.Generic.Dictionary<string, string> { { "s_idx", "111101" } });
-        Assert.Contains("\"statPoint\":5,\"skillPoint\":1,\"herosExp\":[{\"heroIndex\":0,\"obtainExp\":100}]", reply);   // 라운드 하나에 100 = 1레벨 itotalexp
-        CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST, new System.Collections.Generic.Dictionary<string, string> { { "s_idx", "111102" } });
-        Assert.Equal(2, hero.level);   // 300 < 2레벨 itotalexp 500
-        UserData.my.restclientApiAllInfoLoad(null, null);
+        // 라운드 하나에 100: 111101(1라운드)로 1레벨 itotalexp 100을 넘어 2레벨, 111102(2라운드)로 300 < 2레벨 itotalexp 500
+        TestGame.Join("lodge7", u => { Clear("111101"); Clear("111102"); });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40", "send " + Lodge + "MenuButton/ON_Button_B OnClick", "frames 10");
         Assert.Equal("LV.2", TestGame.Label(Lodge + "UserInfo/Info/LV"));
         Assert.Equal("200/400", TestGame.Label(Lodge + "UserInfo/Info/ExpBarLabel"));
@@ -152,9 +153,11 @@ public class HeroTests
         string armory = "GameScene/UI Root/BrisaDex/ArmoryUI/", inv = "GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/1_Inventory/Serve_Inventory/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonC OnClick", "frames 120", "send Forge/Char/Forge01 OnClick", "frames 60");
         Assert.Equal("1000", TestGame.Label(armory + "Blacksmith_A/ButtonA/Gold/GLabel"));
+        List<Item> before = UserData.userInfo.hasItem.Where(i => i != null).ToList();
         TestGame.Run("send " + armory + "Blacksmith_A/ButtonA/NormalWeaponA OnClick", "frames 200");
         Assert.Equal(4000, UserData.userInfo.resourcesGet(ResourcesName.gold));
-        Assert.NotEqual("", TestGame.Label(Popup + "Item_Popup/LabelSet/name"));
+        Item made = UserData.userInfo.hasItem.Single(i => i != null && !before.Contains(i));
+        Assert.Equal(AutoXmlParser.Instance.getAttributeFind("arms", "iitemdataindex", made.Dataindex.ToString(), LanguageMgr._Instance.getSheetLanguageString("sitemname")), TestGame.Label(Popup + "Item_Popup/LabelSet/name"));
         TestGame.Run("send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100", "send " + armory + "BackButton OnClick", "frames 120", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
             "send GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/MenuButton/ON_Button_A OnClick", "frames 10", "send " + inv + "Info/sell OnClick");
         Assert.Equal("3/50", TestGame.Label(inv + "Label"));
@@ -238,9 +241,7 @@ public class HeroTests
     [Fact]
     public void AHeroStageGivesASecondHeroThatTheLodgeMakesTheRepresentative()
     {
-        TestGame.Join("lodge6", u => { });
-        CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST, new System.Collections.Generic.Dictionary<string, string> { { "s_idx", "111103" } });
-        UserData.my.restclientApiAllInfoLoad(null, null);   // 승리 뒤 BattleResult가 하듯이
+        TestGame.Join("lodge6", u => Clear("111103"));
         string icons = "GameScene/UI Root/CharRoomUI/CharIcon2100/IconParent/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40");
         System.Threading.Thread.Sleep(600);   // RoomCharIcon은 0.5초 안의 두 번째 누름을 무시한다
@@ -251,6 +252,9 @@ public class HeroTests
         Assert.Equal(1, CLogicClients.Instance.userinfo.selectedHero);
         Assert.True(TestGame.Find(icons + "RoomCharIcon2/LeadMark").activeSelf);
         Assert.False(TestGame.Find(icons + "RoomCharIcon1/LeadMark").activeSelf);
+        // 전투 대형(E 탭): 고른 영웅을 2번 자리에 세우면 저장된다
+        TestGame.Run("send " + Lodge + "MenuButton/ON_Button_E OnClick", "send " + Lodge + "5_BPosition/Serve_BPosition/Icon1/back1 OnClick", "frames 10");
+        Assert.Equal(new[] { 0, 1 }, CLogicClients.Instance.userinfo.battlePosition.Take(2));
         TestGame.Run("send " + Lodge + "BackButton OnClick", "frames 10");
         Assert.Equal("17090201", TestGame.Find("GameScene/UI Root/MainUI/Sprite/User_Info/Anchor_TopLeft/UserInfo_L/LeadHero").GetComponent<UISprite>().spriteName);
     }

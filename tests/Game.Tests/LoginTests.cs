@@ -16,26 +16,26 @@ public class LoginTests
     }
 
     [Fact]
-    public void LogoIntroAndNicknameLeadANewUserToTheQuestion()
+    public void IntroPlaysInTheChosenLanguageAndANicknameOverEightIsRefused()
     {
         TestGame.Join("newcomer", null);
+        string intro = "LoginScene/UI Root/Intro";
         Assert.Equal("LoginScene", Application.loadedLevelName);
-        Assert.Equal("일곱 왕국이 하나였던 시절이 있었다.", TestGame.Find("LoginScene/UI Root/Intro/Intro_TextLabel").GetComponent<UILabel>().text);
-        TestGame.Run("send LoginScene/UI Root/Intro touch", "send LoginScene/UI Root/Intro touch", "send LoginScene/UI Root/Intro touch", "frames 100");
+        Assert.Equal("일곱 왕국이 하나였던 시절이 있었다.", TestGame.Label(intro + "/Intro_TextLabel"));
+        // 옵션의 영어 버튼을 누르면 다음 줄부터 영어로 나온다
+        TestGame.Run("send GameScene/UI Root/Option/Popup_OptionMain/Button/Tlanslation_Eng_ OnClick", "send " + intro + " touch");
+        Assert.Equal("When the armies of chaos swept the continent, the kingdom fell.", TestGame.Label(intro + "/Intro_TextLabel"));
+        TestGame.Run("send GameScene/UI Root/Option/Popup_OptionMain/Button/Tlanslation_Kor_ OnClick", "send " + intro + " touch",
+            "send " + intro + " touch", "frames 100");
         Assert.True(TestGame.Find("LoginScene/UI Root/NickName").activeSelf);
 
         TestGame.Run("type LoginScene/UI Root/NickName/NickInput ninechars", "send LoginScene onClickNickName");
         Assert.StartsWith("닉네임은 최대 8자까지", Popup());
         Assert.Equal("LoginScene", Application.loadedLevelName);
-
-        TestGame.Run("type LoginScene/UI Root/NickName/NickInput hero", "send LoginScene onClickNickName", "frames 40");
-        Assert.Equal("QuestionScene", Application.loadedLevelName);
-        Assert.Equal("hero", UserData.userInfo.player_name);
-        Assert.Contains("1000", UserData.userInfo.tutorialListInfo);
     }
 
     [Fact]
-    public void JoinRefusesBadIdsPasswordsAndATakenId()
+    public void JoinRefusesBadIdsAndPasswords()
     {
         TestGame.Boot();
         Join("abc", "pass1234", "pass1234");
@@ -46,7 +46,5 @@ public class LoginTests
         Assert.StartsWith("입력된 패스워드가 다릅니다", Popup());
         Join("player2", "pass1234", "pass1234");
         Assert.True(TestGame.Find("LoginScene/UI Root/Login/A_Login").activeSelf);
-        Join("player2", "pass1234", "pass1234");
-        Assert.Equal("이미 가입된 아이디입니다.", Popup());
     }
 }

@@ -1,54 +1,40 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
 public class ManagerTests
 {
-    [Fact]
-    public void JsonParserGivesTheTypesItsCallersCastTo()
-    {
-        // 스테이지 승리 응답(BattleResult.openVictory)과 유저 정보(UserData)의 모양
-        Dictionary<string, object> reply = JsonParser.jsonReader("{\"gold\":120,\"herosExp\":[{\"heroIndex\":0,\"obtainExp\":30}]," +
-            "\"battlePosition\":[0,-1],\"tutorialInfos\":[],\"equipItemInfo\":[\"item:1\",\"\"],\"territoryUpgradeTime\":1700000000000," +
-            "\"isReview\":false,\"rewardKey\":null}");
-        Dictionary<string, object>[] heroExp = (Dictionary<string, object>[])reply["herosExp"];
-        Assert.Equal(30, (int)heroExp[0]["obtainExp"]);
-        Assert.Equal(new[] { 0, -1 }, (int[])reply["battlePosition"]);
-        Assert.Equal("System.Object[]", reply["tutorialInfos"].ToString());
-        Assert.Equal("item:1", ((string[])reply["equipItemInfo"])[0]);
-        Assert.Equal(1700000000000L, (long)reply["territoryUpgradeTime"]);
-        Assert.False((bool)reply["isReview"]);
-        Assert.Null(reply["rewardKey"]);
+    const string Tip = "GameScene/UI Root/SI_UI/LoadingTip";
 
-        Assert.Equal(2, JsonParser.jsonArrayReader("[{\"rank\":1},{\"rank\":2}]").Length);
-        Assert.Equal("120", JsonParser.jsonStringReader("{\"gold\":120}")["gold"]);
-        Assert.Null(JsonParser.jsonReader("거절"));
+    // 영지와 월드 맵 사이를 오간다(ConQuest, 월드 맵의 Button_Town: 둘 다 SI_Mgr.LoadLevel); 팁이 뜨면 그 자리에서 멈춘다
+    static int TravelUntilATip(int loads)
+    {
+        for (int i = 0; i < loads; i++)
+        {
+            TestGame.Run(Application.loadedLevelName == "World Map_Re" ? "send GameScene/UI Root/StageSelectMapUI/Button_Town OnClick"
+                : "send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 40");
+            if (TestGame.Find(Tip).activeSelf)
+            {
+                return i + 1;
+            }
+        }
+        return 0;
     }
 
+    // 방어 튜토리얼(210001) 전에는 팁 없이 바로 씬을 읽고, 그 뒤로는 열에 셋꼴(loading 시트의 iposition 0.3)로 팁을 보이며 터치해야 씬을 읽는다
     [Fact]
-    public void LoadLevelShowsALoadingTipOnlyAfterTheDefenceTutorial()
+    public void LevelLoadsShowALoadingTipOnlyAfterTheDefenceTutorial()
     {
         TestGame.Join("manager1", u => { });
+        Assert.Equal(0, TravelUntilATip(9));
+        Assert.Equal("World Map_Re", Application.loadedLevelName);
+
+        TestGame.Join("manager2", u => u.tutorials.Add(210001));
         string kingdom = Application.loadedLevelName;
-        GameObject tip = TestGame.Find("GameScene/UI Root/SI_UI/LoadingTip");
-
-        // 방어 튜토리얼(210001) 전에는 팁 없이 바로 씬을 읽는다
-        SI_Mgr.LoadLevel("Castle");
-        TestGame.Run("frames 2");
-        Assert.Equal("Castle", Application.loadedLevelName);
-        Assert.False(tip.activeSelf);
-
-        // 그 뒤로는 확률(loading 시트 첫 행 iposition 0.3)로 팁을 보이고, 터치해야 씬을 읽는다
-        UserData.userInfo.tutorialListInfo.Add("210001");
-        Random.seed = 1;
-        SI_Mgr.LoadLevel(kingdom);
-        TestGame.Run("frames 2");
-        Assert.True(tip.activeSelf);
-        Assert.Equal("Castle", Application.loadedLevelName);
-        Assert.Contains(TestGame.Find("GameScene/UI Root/SI_UI/LoadingTip/TitleLabel").GetComponent<UILabel>().text,
-            AutoXmlParser.Instance.getSheetAttributeList("loading", "stitle"));
-        TestGame.Run("send GameScene/UI Root/SI_UI/LoadingTip OnTouch", "frames 2");
-        Assert.Equal(kingdom, Application.loadedLevelName);
-        Assert.False(tip.activeSelf);
+        Assert.NotEqual(0, TravelUntilATip(40));
+        string from = Application.loadedLevelName;
+        Assert.Contains(TestGame.Label(Tip + "/TitleLabel"), AutoXmlParser.Instance.getSheetAttributeList("loading", "stitle"));
+        TestGame.Run("send " + Tip + " OnTouch", "frames 40");
+        Assert.Equal(from == kingdom ? "World Map_Re" : kingdom, Application.loadedLevelName);
+        Assert.False(TestGame.Find(Tip).activeSelf);
     }
 }

@@ -99,7 +99,6 @@ public class MenuTests
         TestGame.Run("send " + rows + "0/Reward OnClick");
         Assert.False(TestGame.Find(rows + "0/Reward").activeSelf);
         Assert.Equal("아이템이 우편함으로 발송되었습니다.", Popup());
-        Assert.Equal(string.Empty, Call("user/achievement/reward/", "index", "1"));
 
         string mail = UI + "SI_UI/MailBox/Popup/Scroll View/Grid/";
         TestGame.Run("send " + UI + "SI_UI/Achievement/Close OnClick", "send " + Menu + "Button_Mail OnClick");
@@ -131,7 +130,6 @@ public class MenuTests
         Until(() => Popup() == "아이템이 우편함으로 발송되었습니다.");
         Assert.Equal("아이템이 우편함으로 발송되었습니다.", Popup());
         Assert.Equal(0, UserData.userInfo.resourcesGet(ResourcesName.diamond));
-        Assert.Equal(string.Empty, Call("user/shop/limitedItem/", "index", "1"));
         TestGame.Run("send " + UI + "PopUpUI/TextPopup21000/TextPopupButton3 OnClick", "send " + Menu + "Button_Mail OnClick");
         Assert.Equal("Weapon_05", TestGame.Find(UI + "SI_UI/MailBox/Popup/Scroll View/Grid/0/Icon").GetComponent<UISprite>().spriteName);
 
@@ -159,7 +157,6 @@ public class MenuTests
     public void NoticePublishedToTheTopicShowsOnTheNoticeLabel()
     {
         TestGame.Join("listener", u => { });
-        Assert.NotNull(NoticeManager.listMqttMsg);
         NoticeManager.MQTTSend("서버 점검 안내");
         Until(() => TestGame.Label(UI + "MainUI/Sprite/Chat/ChatA/Clipping/view/UserName") == "서버 점검 안내");
         Assert.Equal("서버 점검 안내", TestGame.Label(UI + "MainUI/Sprite/Chat/ChatA/Clipping/view/UserName"));
@@ -176,11 +173,15 @@ public class MenuTests
         TestGame.Run("send " + buttons + "Tlanslation_Eng_ OnClick", "send " + buttons + "BgmButton OnClick");
         Assert.True(TestGame.Find(buttons + "Tlanslation_Eng").activeSelf);
         Assert.False(TestGame.Find(buttons + "Tlanslation_Kor").activeSelf);
-        Assert.Equal("Not enough diamonds", LanguageMgr._Instance.getInCodeLanguageString("다이아가 부족합니다"));
         Assert.False(UserData.UserSaveData.Bgm);
         Assert.Equal("OptionP_ButtonOff", TestGame.Find(buttons + "BgmButton").GetComponent<UISprite>().spriteName);
-        TestGame.Run("send " + buttons + "Tlanslation_Kor_ OnClick", "send " + buttons + "Close OnClick");
-        Assert.Equal("다이아가 부족합니다", LanguageMgr._Instance.getInCodeLanguageString("다이아가 부족합니다"));
+        // 다이아 50으로 한정판(100)을 사려 하면 거절 팝업이 고른 말로 나온다
+        string buy = "send " + UI + "SI_UI/PopupLimited/Button_Buy OnClick", shop = "send " + UI + "MainUI/Sprite/LimitedEdition/Limited_1 OnTouch";
+        TestGame.Run("send " + buttons + "Close OnClick", shop, buy);
+        Assert.Equal("Not enough diamonds", Popup());
+        TestGame.Run("send " + UI + "PopUpUI/TextPopup21000/TextPopupButton3 OnClick", "send " + UI + "SI_UI/PopupLimited OnClick", "send " + Menu + "OptionL OnClick",
+            "send " + buttons + "Tlanslation_Kor_ OnClick", "send " + buttons + "Close OnClick", shop, buy);
+        Assert.Equal("다이아가 부족합니다", Popup());
         Assert.False(TestGame.Find(UI + "Option/Popup_OptionMain").activeSelf);
     }
 

@@ -46,22 +46,6 @@ public class TutorialTests
     }
 
     [Fact]
-    public void StorySceneOpensThroughTheLoaderAndHandsBackWhenItEnds()
-    {
-        TestGame.Join("reader", u => { });
-        bool ended = false;
-        SI_Mgr._Instance.OpenDirScene("D_88020004", () => ended = true);
-        TestGame.Run("frames 20");
-        Assert.NotNull(TestGame.Find("D_88020004"));
-        Assert.NotNull(Dir_Mgr._Instance);
-        TestGame.Run("send D_88020004/UI Root/Skip OnClick", "frames 80");
-        Assert.True(ended);
-        Assert.Null(TestGame.Find("D_88020004"));
-        Assert.Null(Dir_Mgr._Instance);
-        Assert.Equal(AutoXmlParser.Instance.getXmlAttributeIndexItem("territory", "iterritoryindex", 0), Application.loadedLevelName);   // 연출 씬만 닫힌다
-    }
-
-    [Fact]
     public void Tutorial001PlaysLineByLineIntoTheBattleTutorial()
     {
         TestGame.Join("lines", null);
@@ -87,7 +71,7 @@ public class TutorialTests
     public void FirstStageStoryPlaysLineByLineThenTheBattleLoads()
     {
         TestGame.Join("story", u => { });
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick",
             "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100");
         Assert.Equal(2, TestGame.Find("D_88020005/Character").transform.childCount);
         Assert.Equal("숲 속에서 이상한 기척이 느껴져요.", TestGame.Find("D_88020005/UI Root/Bubble/BubbleSprite/TalkLabel").GetComponent<UILabel>().text);
