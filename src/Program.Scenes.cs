@@ -417,6 +417,12 @@ public static partial class Program
         Node(sprite, "LimitedEdition/Limited_2").AddComponent<LimitedParts>();
         Node(sprite, "LimitedEdition").AddComponent<LimitedEdition>();
         Node(sprite, "User_Info/Anchor_TopLeft/UserInfo_L/LeadHero").AddComponent<MainUserLeadHeroIcon>();
+        ResourceTap(sprite);
+    }
+
+    // 자원 표시 넷(ResLabel): ResLabel.labelUpdate가 고친다
+    static void ResourceTap(Transform sprite)
+    {
         foreach (ResourcesName res in new[] { ResourcesName.gold, ResourcesName.famePoind, ResourcesName.diamond, ResourcesName.plunderTicket })
         {
             Node(sprite, "ResourceTap/" + res).AddComponent<ResLabel>().type = res;
@@ -784,10 +790,7 @@ public static partial class Program
         Button(ui, "TutorialMainUI/Sprite/temp/Tutorial_Button_Defence", root, "TutorialTouch");
         Node(ui, "TutorialMainUI/Sprite/temp/Tutorial_Button_Defence/Lock");
         // 영지 화면처럼 자원 표시(ResLabel): 방어 덱의 UpdateUI가 ResLabel.labelUpdate를 부른다
-        foreach (ResourcesName res in new[] { ResourcesName.gold, ResourcesName.famePoind, ResourcesName.diamond, ResourcesName.plunderTicket })
-        {
-            Node(ui, "TutorialMainUI/Sprite/ResourceTap/" + res).AddComponent<ResLabel>().type = res;
-        }
+        ResourceTap(Node(ui, "TutorialMainUI/Sprite").transform);
         Off(ui, "Lock Effect1");
         Off(ui, "Arrow1");
         Node(ui, "DefenseDeckUI/HeroIcon/Hero1/Icon");
