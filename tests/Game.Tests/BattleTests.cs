@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using REST;
 using UnityEngine;
 using Xunit;
 
@@ -41,7 +40,7 @@ public class BattleTests
         GameServer.User user = TestGame.Join("stage1", u =>
         {
             u.heroes[0].level = 20;
-            CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST, new Dictionary<string, string> { { "s_idx", "111101" } });
+            TestGame.Clear("111101");
         });
         int gold = user.res["gold"];
         string select = "GameScene/UI Root/StageSelectMapUI/StageSelect/", result = "GameScene/UI Root/BattleUI/BattleResult5100/";
@@ -81,8 +80,7 @@ public class BattleTests
     [Fact]
     public void BattleOptionsPauseRestartTheStageAndGoHome()
     {
-        TestGame.Join("stage4", u => CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST,
-            new Dictionary<string, string> { { "s_idx", "111101" } }));
+        TestGame.Join("stage4", u => TestGame.Clear("111101"));
         string options = "GameScene/UI Root/Option/Popup_Option/Button/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
             "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
@@ -193,7 +191,7 @@ public class BattleTests
     [Fact]
     public void RaidRoomInvitesTheOtherHeroIntoThePartyAndCancelsIt()
     {
-        TestGame.Join("raid4", u => CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST, new Dictionary<string, string> { { "s_idx", "111103" } }));
+        TestGame.Join("raid4", u => TestGame.Clear("111103"));
         const string room = "Raid Room/UI Root/RaidRoom_UI/", row = room + "Invite_Popup/Scroll View/Grid/Clan_Person0/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Boss OnClick", "frames 100", "send RaidMap/Collider/1 OnClick", "frames 100",
             "send " + room + "CharInfoIcon1100/CharIcon2/Icon/Raid_Label01 OnClick", "frames 5");

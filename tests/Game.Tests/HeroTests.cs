@@ -9,11 +9,6 @@ public class HeroTests
     const string Altar = "GameScene/UI Root/BrisaDex/AltarUI/";
     const string Popup = "GameScene/UI Root/PopUpUI/";
 
-    static void Clear(string stage)
-    {
-        CLogicClients.Instance.simulate("user/kingdom/stage/clear/", REST.HTTPMethod.POST, new Dictionary<string, string> { { "s_idx", stage } });
-    }
-
     static string Refusal(string text)
     {
         return LanguageMgr._Instance.getInCodeLanguageString(text);
@@ -138,7 +133,7 @@ public class HeroTests
     public void StageClearsLevelTheHeroUpPastItsSheetsTotalExp()
     {
         // 라운드 하나에 100: 111101(1라운드)로 1레벨 itotalexp 100을 넘어 2레벨, 111102(2라운드)로 300 < 2레벨 itotalexp 500
-        TestGame.Join("lodge7", u => { Clear("111101"); Clear("111102"); });
+        TestGame.Join("lodge7", u => { TestGame.Clear("111101"); TestGame.Clear("111102"); });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40", "send " + Lodge + "MenuButton/ON_Button_B OnClick", "frames 10");
         Assert.Equal("LV.2", TestGame.Label(Lodge + "UserInfo/Info/LV"));
         Assert.Equal("200/400", TestGame.Label(Lodge + "UserInfo/Info/ExpBarLabel"));
@@ -241,7 +236,7 @@ public class HeroTests
     [Fact]
     public void AHeroStageGivesASecondHeroThatTheLodgeMakesTheRepresentative()
     {
-        TestGame.Join("lodge6", u => Clear("111103"));
+        TestGame.Join("lodge6", u => TestGame.Clear("111103"));
         string icons = "GameScene/UI Root/CharRoomUI/CharIcon2100/IconParent/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40");
         System.Threading.Thread.Sleep(600);   // RoomCharIcon은 0.5초 안의 두 번째 누름을 무시한다

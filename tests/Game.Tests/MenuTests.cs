@@ -89,7 +89,7 @@ public class MenuTests
     [Fact]
     public void AchievementRewardArrivesInTheMailBox()
     {
-        TestGame.Join("medal1", u => Call("user/kingdom/stage/clear/", "s_idx", "111103"));
+        TestGame.Join("medal1", u => TestGame.Clear("111103"));
         string rows = UI + "SI_UI/Achievement/Scroll View/Grid/";
         TestGame.Run("send " + Menu + "Button_Record OnClick");
         Assert.Equal("Achievement_Reward", TestGame.Find(rows + "0/Reward").GetComponent<UISprite>().spriteName);
@@ -118,7 +118,7 @@ public class MenuTests
     {
         TestGame.Join("shopper", u =>
         {
-            Call("user/kingdom/stage/clear/", "s_idx", "111103");
+            TestGame.Clear("111103");
             Call("user/achievement/reward/", "index", "1");
             Call("user/mail/receive/", "m_key", JsonParser.jsonArrayReader(Call("user/mail/", "", ""))[0]["m_key"].ToString());
         });

@@ -84,6 +84,12 @@ static class TestGame
         Run("send GameScene/UI Root/BattleUI/BattleResult5100/" + path + " OnClick", "frames 60");
     }
 
+    // 로그인 전 준비: 서버에서 그 스테이지를 한 번 깬 것으로 둔다
+    public static void Clear(string stage)
+    {
+        CLogicClients.Instance.simulate("user/kingdom/stage/clear/", HTTPMethod.POST, new Dictionary<string, string> { { "s_idx", stage } });
+    }
+
     // PATH의 라벨 글자; 오브젝트나 라벨이 없으면 null
     public static string Label(string path)
     {
