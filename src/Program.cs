@@ -1,7 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 
 // 게임의 시작: 유니티의 씬 파일과 플레이어가 하던 일을 한다.
@@ -11,7 +13,7 @@ public static partial class Program
     public static void Main(string[] args)
     {
         Start();
-        Console.WriteLine("commands: frames N | send PATH METHOD [ARG] | type PATH TEXT | show [PATH] | prefs | quit");
+        Console.WriteLine("commands: frames N | wait SECONDS | send PATH METHOD [ARG] | type PATH TEXT | show [PATH] | prefs | quit");
         string line;
         while (!Application.isQuitting && (line = Console.ReadLine()) != null)
         {
@@ -53,6 +55,15 @@ public static partial class Program
                 Engine.RunFrames(count);
                 Console.WriteLine("[frames] " + count + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s, scene " + Application.loadedLevelName);
                 break;
+            case "wait":
+                float seconds;
+                if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                {
+                    seconds = 1f;
+                }
+                Wait(seconds);
+                Console.WriteLine("[wait] " + rest + "s, time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s, scene " + Application.loadedLevelName);
+                break;
             case "send":
                 Send(rest);
                 break;
@@ -75,6 +86,22 @@ public static partial class Program
                 break;
         }
         return true;
+    }
+
+    // 기기처럼 시계에 맞춰 프레임을 돌린다: 0.05초마다 한 프레임, SECONDS 동안
+    static void Wait(float seconds)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        int count = (int)Math.Round(seconds / Engine.FrameDelta);
+        for (int i = 1; i <= count; i++)
+        {
+            Engine.Frame();
+            int due = (int)(i * Engine.FrameDelta * 1000) - (int)clock.ElapsedMilliseconds;
+            if (due > 0)
+            {
+                Thread.Sleep(due);
+            }
+        }
     }
 
     // PATH에 공백이 있을 수 있으므로, 있는 오브젝트가 나올 때까지 앞에서부터 단어를 늘려 본다.
@@ -107,6 +134,11 @@ public static partial class Program
         if (args.Length == 0)
         {
             Console.WriteLine("send: no method");
+            return;
+        }
+        if (!go.activeInHierarchy)
+        {
+            Console.WriteLine("[send] " + go.name + " is not shown");
             return;
         }
         Console.WriteLine("[send] " + go.name + "." + args[0] + (args.Length > 1 ? "(" + args[1] + ")" : "()"));

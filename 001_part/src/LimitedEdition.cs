@@ -40,6 +40,7 @@ public class LimitedEdition : MonoBehaviour {
     public void SetInfo() {
         transform.FindChild("Limited_1").gameObject.SetActive(false);
         transform.FindChild("Limited_2").gameObject.SetActive(false);
+        _bFirst = _bSecond = false;
 
         int a = AutoXmlParser.Instance.getSheetAttributeList("limitededition_In_File", "index").Count;
         DateTime _nowdate = DateTime.Now.ToLocalTime();

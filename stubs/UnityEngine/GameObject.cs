@@ -158,8 +158,10 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
+        // 유니티처럼 비활성 오브젝트에는 메시지를 보내지 않는다
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
+            if (!activeInHierarchy) return;
             bool received = false;
             foreach (Component c in components.ToArray())
             {
