@@ -83,7 +83,7 @@ public class BattleTests
         TestGame.Join("stage4", u => TestGame.Clear("111101"));
         string options = "GameScene/UI Root/Option/Popup_Option/Button/";
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
-            "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
+            "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", "frames 20",
             "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 300",
             "send GameScene/UI Root/BattleUI/Option OnClick", "frames 20");
         Assert.True(TestGame.Find("GameScene/UI Root/Option/Popup_Option").activeSelf);
@@ -101,7 +101,7 @@ public class BattleTests
     {
         GameServer.User user = TestGame.Join("stage2", u => u.res["gold"] = 50);
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
-            "send GameScene/UI Root/StageSelectMapUI/StageSelect open 1",
+            "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", "frames 20",
             "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100");
         Assert.Equal("World Map_Re", Application.loadedLevelName);
         Assert.Equal("통신 실패", TestGame.Label(Popup));

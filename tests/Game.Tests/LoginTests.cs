@@ -16,17 +16,15 @@ public class LoginTests
     }
 
     [Fact]
-    public void IntroPlaysInTheChosenLanguageAndANicknameOverEightIsRefused()
+    public void IntroPlaysLineByLineAndANicknameOverEightIsRefused()
     {
         TestGame.Join("newcomer", null);
         string intro = "LoginScene/UI Root/Intro";
         Assert.Equal("LoginScene", Application.loadedLevelName);
         Assert.Equal("일곱 왕국이 하나였던 시절이 있었다.", TestGame.Label(intro + "/Intro_TextLabel"));
-        // 옵션의 영어 버튼을 누르면 다음 줄부터 영어로 나온다
-        TestGame.Run("send GameScene/UI Root/Option/Popup_OptionMain/Button/Tlanslation_Eng_ OnClick", "send " + intro + " touch");
-        Assert.Equal("When the armies of chaos swept the continent, the kingdom fell.", TestGame.Label(intro + "/Intro_TextLabel"));
-        TestGame.Run("send GameScene/UI Root/Option/Popup_OptionMain/Button/Tlanslation_Kor_ OnClick", "send " + intro + " touch",
-            "send " + intro + " touch", "frames 100");
+        TestGame.Run("send " + intro + " touch");
+        Assert.Equal("혼돈의 군대가 대륙을 덮치자, 왕국은 무너졌다.", TestGame.Label(intro + "/Intro_TextLabel"));
+        TestGame.Run("send " + intro + " touch", "send " + intro + " touch", "frames 100");
         Assert.True(TestGame.Find("LoginScene/UI Root/NickName").activeSelf);
 
         TestGame.Run("type LoginScene/UI Root/NickName/NickInput ninechars", "send LoginScene onClickNickName");

@@ -80,8 +80,7 @@ static class TestGame
     // 결과 화면의 터치는 실제 시간 0.45초 안에 다시 오면 버려진다 (BattleResult.isTouchEnable)
     public static void ResultTouch(string path)
     {
-        System.Threading.Thread.Sleep(500);
-        Run("send GameScene/UI Root/BattleUI/BattleResult5100/" + path + " OnClick", "frames 60");
+        Run("wait 0.5", "send GameScene/UI Root/BattleUI/BattleResult5100/" + path + " OnClick", "frames 60");
     }
 
     // 로그인 전 준비: 서버에서 그 스테이지를 한 번 깬 것으로 둔다
