@@ -788,7 +788,6 @@ public static partial class Program
         GameObject root = new GameObject("TutorialDefence");
         Off(ui, "TutorialMainUI");
         Button(ui, "TutorialMainUI/Sprite/temp/Tutorial_Button_Defence", root, "TutorialTouch");
-        Node(ui, "TutorialMainUI/Sprite/temp/Tutorial_Button_Defence/Lock");
         // 영지 화면처럼 자원 표시(ResLabel): 방어 덱의 UpdateUI가 ResLabel.labelUpdate를 부른다
         ResourceTap(Node(ui, "TutorialMainUI/Sprite").transform);
         Off(ui, "Lock Effect1");
@@ -797,15 +796,12 @@ public static partial class Program
         Node(ui, "DefenseDeckUI/HeroIcon/Hero1/Name");
         Button(ui, "DefenseDeckUI/HeroIcon/Hero1", root, "HeroIconTouch");
         Button(ui, "DefenseDeckUI/Back", root, "BackButtonTouch");
-        Node(ui, "DefenseDeckUI/CostFrame/CostText");
-        Node(ui, "DefenseDeckUI/PopupButton");
         // 발판 1..9 (001..009): 안내 화살표(Arrow1)가 놓인 발판만 받는다
         for (int i = 1; i <= 9; i++)
         {
             Button(root.transform, "Arrangement/Arrangement/Pos/My/" + i + "/00" + i, root, "HeroTileTouch");
             Node(root.transform, "Arrangement/Arrangement/Pos/My/" + i + "/00" + i).transform.complete = true;
         }
-        Node(root.transform, "Arrangement/CameraPos");
         for (int i = 1; i <= 5; i++)
         {
             Node(root.transform, "Char Pos/CPos001/" + i);
@@ -813,7 +809,6 @@ public static partial class Program
         // 방어 모드로 들어가는 카메라 이동(DC_001): 영지처럼 이름은 "<영지 씬>_" 뒤에 번호
         Node(root.transform, "Main Camera").GetComponent<Animation>().AddClip(new AnimationClip(),
             AutoXmlParser.Instance.getXmlAttributeIndexItem("territory", "iterritoryindex", 0) + "_DC_001");
-        Node(root.transform, "HeroStatue");
         root.AddComponent<TutorialDefence>();
     }
 

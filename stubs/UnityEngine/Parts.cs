@@ -148,7 +148,6 @@ namespace UnityEngine
         public float speed = 3.5f;
         public float stoppingDistance;
         public float radius = 0.5f;
-        public bool updateRotation = true;
         Vector3 destinationValue;
         bool hasDestination;
         float lastMove;
@@ -181,7 +180,7 @@ namespace UnityEngine
             Vector3 target = destinationValue;
             target.y = transform.position.y;
             transform.position = Vector3.MoveTowards(transform.position, target, Mathf.Min(step, Mathf.Max(0f, Vector3.Distance(transform.position, target) - stoppingDistance)));
-            if (updateRotation && (target - transform.position).sqrMagnitude > 0f) transform.LookAt(target);
+            if ((target - transform.position).sqrMagnitude > 0f) transform.LookAt(target);
         }
 
         public void Stop() { Move(); hasDestination = false; }

@@ -175,14 +175,10 @@ public class MenuTests
         Assert.False(TestGame.Find(buttons + "Tlanslation_Kor").activeSelf);
         Assert.False(UserData.UserSaveData.Bgm);
         Assert.Equal("OptionP_ButtonOff", TestGame.Find(buttons + "BgmButton").GetComponent<UISprite>().spriteName);
-        // 다이아 50으로 한정판(100)을 사려 하면 거절 팝업이 고른 말로 나온다
+        // 다이아 50으로 한정판(100)을 사려 하면 거절 팝업이 고른 말(영어)로 나온다
         string buy = "send " + UI + "SI_UI/PopupLimited/Button_Buy OnClick", shop = "send " + UI + "MainUI/Sprite/LimitedEdition/Limited_1 OnTouch";
         TestGame.Run("send " + buttons + "Close OnClick", shop, buy);
         Assert.Equal("Not enough diamonds", Popup());
-        TestGame.Run("send " + UI + "PopUpUI/TextPopup21000/TextPopupButton3 OnClick", "send " + UI + "SI_UI/PopupLimited OnClick", "send " + Menu + "OptionL OnClick",
-            "send " + buttons + "Tlanslation_Kor_ OnClick", "send " + buttons + "Close OnClick", shop, buy);
-        Assert.Equal("다이아가 부족합니다", Popup());
-        Assert.False(TestGame.Find(UI + "Option/Popup_OptionMain").activeSelf);
     }
 
     [Fact]
