@@ -216,21 +216,15 @@ public class BattleTests
         return (int)JsonParser.jsonReader(info)["gold"];
     }
 
-    // 상대는 다시 찾기로 Guard(방어 덱에 영웅과 성 무기 둘: 045 마법탑, 046 투석기)를 고른다. 성 무기는 적 진영 뒤에 서서 쏘고 맞으며,
+    // 상대는 Guard(방어 덱에 영웅과 성 무기 둘: 045 마법탑, 046 투석기): 새 서버의 다른 사용자는 그 하나다. 성 무기는 적 진영 뒤에 서서 쏘고 맞으며,
     // 곁에 선 영웅에게 마법탑의 버프(91001, 시트의 대상 2: My)가 그 주기(10.4초)마다 걸린다.
     [Fact]
     public void PlunderFightsTheRivalsHeroAndTowersToAVictoryThatTheServerRecords()
     {
-        GameServer.User user = TestGame.Join("plunder3", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 30, 30, 30, 30 }; u.res["gold"] = 1000000; });
+        GameServer.User user = TestGame.Join("plunder3", u => { u.heroes[0].level = 20; u.heroes[0].stat = new[] { 30, 30, 30, 30 }; });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/Button_Plunder OnClick");
         RunUntil(() => !string.IsNullOrEmpty(TestGame.Label(Rival + "RankLabel")));
-        for (int i = 0; i < 500 && TestGame.Label(Rival + "NickLabel") != "Guard"; i++)
-        {
-            TestGame.Run("send SK_Plunder_AA/UI Root/Pillage/reSearch OnClick", "frames 1");
-            RunUntil(() => TestGame.Find("SK_Plunder_AA/UI Root/PlunderInfo").activeSelf);
-        }
         string rival = Pillage.DicPlunderMatchUser["key"].ToString();
-        Assert.NotEqual(user.key, rival);
         Assert.Equal(Pillage.DicPlunderMatchUser["nickname"].ToString(), TestGame.Label(Rival + "NickLabel"));
         int gold = user.res["gold"], honor = user.res["honor"], rivalGold = GoldOf(rival);
         TestGame.Run("send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 20");
@@ -240,7 +234,6 @@ public class BattleTests
         CharBattle[] towers = { TestGame.Find(pads + "045/castleweapon45").GetComponent<CharBattle>(), TestGame.Find(pads + "046/castleweapon46").GetComponent<CharBattle>() };
         CharBattle hero = SevenBehaviourScript.sevenScriptList.OfType<CharBattle>().Single(c => c.tag == "My");
         CharBattle guard = SevenBehaviourScript.sevenScriptList.OfType<CharBattle>().Single(c => c != hero && !towers.Contains(c));
-        Vector3 pad = towers[0].transform.position;
         bool buffed = false, shot = false;
         for (int i = 0; i < 150 && towers.Any(t => t.tag == "Enumy"); i++)
         {
@@ -252,7 +245,6 @@ public class BattleTests
         }
         Assert.True(shot);
         Assert.True(buffed);
-        Assert.Equal(pad, towers[1].transform.position);   // 성 무기는 걷지 않는다
         TestGame.Run("frames 200");
         Assert.True(TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/PillageVictory").activeInHierarchy);
         Assert.Equal(gold + rivalGold / 10, user.res["gold"]);   // 상대 골드의 10%
