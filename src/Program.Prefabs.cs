@@ -2,7 +2,7 @@ using TorroRo;
 using UnityEngine;
 
 // 아트 프리팹 대신: YM/Prefab 아래 유닛, 무기, 애니메이션 묶음을 이름으로 만들고 인스펙터 연결을 채운다.
-// 풀 프리팹 PublicLabel(안내 문구), Coin/Gold(전투 코인). 이름: 13 영웅, 14 무기, 15 몬스터/부하 (1599 레이드 보스), 167 발사체, 169 성 무기; 열 자리는 유닛 이름 + 무기 종류의 애니메이션 묶음.
+// 풀 프리팹 PublicLabel(안내 문구), Coin/Gold(전투 코인), unitHpGage/petHpGage(유닛 체력 게이지), DamageLabel(대미지 숫자). 이름: 13 영웅, 14 무기, 15 몬스터/부하 (1599 레이드 보스), 167 발사체, 169 성 무기; 열 자리는 유닛 이름 + 무기 종류의 애니메이션 묶음.
 public static partial class Program
 {
     static void RegisterPrefabs()
@@ -13,6 +13,11 @@ public static partial class Program
         {
             Resources.RegisterPrefab(coin, go => Shadow(go.transform) && go.AddComponent<BattleCoin>());
         }
+        foreach (string gage in new[] { "unitHpGage", "petHpGage" })
+        {
+            Resources.RegisterPrefab(gage, go => Part(go.transform, "Gage").gameObject.AddComponent<UISprite>() && go.AddComponent<UnitHpGage>());
+        }
+        Resources.RegisterPrefab("DamageLabel", go => Part(go.transform, "Label").gameObject.AddComponent<UILabel>() && go.AddComponent<DamageLabel>());
     }
 
     // 인스펙터에서 연결하던 [SerializeField] 필드

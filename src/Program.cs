@@ -163,7 +163,7 @@ public static partial class Program
         Console.WriteLine("[type] " + path + " = " + input.value);
     }
 
-    // 화면: 활성 오브젝트를 계층으로, 라벨 글자·스프라이트 이름·입력값과 함께 보여 준다.
+    // 화면: 활성 오브젝트를 계층으로, 라벨 글자·스프라이트 이름(덜 찬 채움은 그 비율)·입력값과 함께 보여 준다.
     public static string Show(string path)
     {
         StringBuilder sb = new StringBuilder();
@@ -202,6 +202,10 @@ public static partial class Program
         if (sprite != null)
         {
             sb.Append("  [").Append(sprite.spriteName).Append(']');
+            if (sprite.fillAmount < 1f)
+            {
+                sb.Append(' ').Append(sprite.fillAmount.ToString("0.00", CultureInfo.InvariantCulture));
+            }
         }
         UIInput input = t.gameObject.GetComponents<UIInput>().FirstOrDefault();
         if (input != null)

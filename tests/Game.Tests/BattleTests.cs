@@ -54,6 +54,11 @@ public class BattleTests
         Assert.Equal("11110001", Application.loadedLevelName);
         Assert.True(TestGame.Find("GameScene/UI Root/BattleUI").activeSelf);
         Assert.False(user.stageClears.ContainsKey(111102));
+        // 첫 타격들(CharBattle): 맞은 유닛의 게이지가 내려가 보이고 대미지 숫자가 잠시 뜬다
+        TestGame.Run("frames 40");
+        Transform[] ui = TestGame.Find("GameScene/UI Root/BattleUIParent").transform.Cast<Transform>().ToArray();
+        Assert.Contains(ui, t => t.name.EndsWith("HpGage") && t.FindChild("Gage").gameObject.activeSelf && t.FindChild("Gage").GetComponent<UISprite>().fillAmount < 1f);
+        Assert.Contains(ui, t => t.name == "DamageLabel" && int.TryParse(t.FindChild("Label").GetComponent<UILabel>().text, out int damage) && damage > 0);
         TestGame.Run("frames 7000");
         Assert.Equal("11110002", Application.loadedLevelName);
         Assert.Equal(1, user.stageClears[111102]);
