@@ -9,6 +9,7 @@ namespace GameServer
     {
         static readonly string[] kinds = { "arms", "armor", "accessary", "follower" };   // 9902~9905xxxx
         static readonly string[] rewardRes = { null, null, null, null, "diamond", "gold", "honor", "plunderTicket", "potion" };   // RewardType 순서
+        static readonly int[] presentCount = { 1, 1, 1, 1, 10, 1000, 100, 1, 1 };   // 이벤트 상자가 주는 수 (RewardType 순서)
 
         static readonly List<KeyValuePair<string, Func<Req, object>>> routes = new Dictionary<string, Func<Req, object>>
         {
@@ -745,11 +746,13 @@ namespace GameServer
             return "1";
         }
 
+        // 이벤트 상자: 상자가 보여 주는 아홉 가지(RewardType) 중 하나를 뽑아 우편으로 보낸다 (받을 때 Receive 가 준다)
         static object Present(User u, int index)
         {
+            int type = rnd.Next(presentCount.Length), item = type < 4 ? Any(kinds[type], 1, 2) : 0;
             u.presents.Add(index);
-            Send(u, "이벤트 가챠", 5, 0, 1000);   // 상자를 닫으면 "우편함으로 보상이 지급되었습니다."
-            return new { itemType = 5, itemIndex = 0, itemCount = 1000 };
+            Send(u, "이벤트 가챠", type, item, presentCount[type]);   // 상자를 닫으면 "우편함으로 보상이 지급되었습니다."
+            return new { itemType = type, itemIndex = item, itemCount = presentCount[type] };
         }
 
         // 순위표 (Leaderboard_Mgr 가 WWW 로 읽는다, 토큰 없음; past 는 무시: 시즌이 없다)

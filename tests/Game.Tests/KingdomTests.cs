@@ -43,8 +43,15 @@ public class KingdomTests
         Assert.True(TestGame.Find("GameScene/UI Root/MainUI").activeSelf);
     }
 
+    // 있고 보이는가 (아직 만들어지지 않은 창은 없다)
+    static bool Shown(string path)
+    {
+        GameObject go = TestGame.Find(path);
+        return go != null && go.activeInHierarchy;
+    }
+
     [Fact]
-    public void EventGachaBoxShowsItsRewardSendsItToTheMailAndIsGoneOnceTaken()
+    public void EventGachaBoxShowsWhatTheServerDrewAndItsMailGivesIt()
     {
         TestGame.Join("kingdom7", u => { });
         Assert.True(TestGame.Find(Menu + "Button_EventGacha").activeSelf);
@@ -52,15 +59,42 @@ public class KingdomTests
         string box = "GameScene/UI Root/MainUI/GachaBox/";
         Assert.True(TestGame.Find(box + "Item/1").activeSelf);   // 시트의 상자 종류 1
         TestGame.Run("frames 80");
-        Assert.Equal("골드 x1000", TestGame.Label("GameScene/UI Root/BrisaDex/EventGachaPopup/GoldCard/Charg_1/Title"));
+
+        // 상자가 보여 준 것: 자원(RewardType 4~8)이면 그 카드 "골드 x1000", 아이템·추종자면 그 카드
+        string card = "GameScene/UI Root/BrisaDex/EventGachaPopup/", pop = "GameScene/UI Root/PopUpUI/";
+        string[] cards = { "DiaCard", "GoldCard", "HonorCard", "TicketCard", "PotionCard" };
+        string[] icons = { "Icon_Dia", "Icon_Gold", "Icon_HonorPoint", "Icon_PlunderPoint", "Icon_Stamina" };
+        ResourcesName[] res = { ResourcesName.diamond, ResourcesName.gold, ResourcesName.famePoind, ResourcesName.plunderTicket, ResourcesName.staminaPosition };
+        int k = Array.FindIndex(cards, c => Shown(card + c));
+        string item = Shown(pop + "Item_Popup") ? TestGame.Find(pop + "Item_Popup/Icon/ItemIcon_A").GetComponent<UISprite>().spriteName : null;
+        Assert.True(k >= 0 || item != null || Shown(pop + "Fallower_Popup_Cha"));
         TestGame.Run("send " + box + "Filter2 OnClick");
         Assert.False(TestGame.Find(box).activeSelf);
         Assert.Equal("우편함으로 보상이 지급되었습니다.", TestGame.Label(Popup + "/Label"));
-        Assert.Equal(1000, Assert.Single(CLogicClients.Instance.userinfo.mails).count);
+
+        // 우편함의 줄은 상자가 보여 준 것이고, 받으면 그것을 준다
+        TestGame.Run("send " + Popup + "/TextPopupButton3 OnClick");
+        Press(Menu + "Button_Mail");
+        string row = "GameScene/UI Root/SI_UI/MailBox/Popup/Scroll View/Grid/0";
+        Assert.Equal("이벤트 가챠", TestGame.Label(row + "/TextLabel"));
+        string icon = TestGame.Find(row + "/Icon").GetComponent<UISprite>().spriteName;
+        if (k >= 0)
+        {
+            Assert.Equal(icons[k], icon);
+            Assert.EndsWith(TestGame.Label(row + "/CntLabel"), TestGame.Label(card + cards[k] + "/Charg_1/Title"));
+        }
+        else if (item != null)
+            Assert.Equal(item, icon);
+        int count = k >= 0 ? int.Parse(TestGame.Label(row + "/CntLabel").Substring(1)) : 1;
+        Func<int> has = () => k >= 0 ? UserData.userInfo.resourcesGet(res[k]) : UserData.userInfo.hasItem.Count + UserData.userInfo.hasMonster.Count;
+        int before = has();
+        TestGame.Run("send " + row + " OnTouch", "frames 20");
+        Assert.Equal("아이템을 수령하였습니다.", TestGame.Label(Popup + "/Label"));
+        Assert.Equal(before + count, has());
 
         // 받은 이벤트 상자는 영지에 다시 와도 나오지 않는다
-        TestGame.Run("send " + Popup + "/TextPopupButton3 OnClick", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40",
-            "send " + Castle + "Button_Back OnClick", "frames 100");
+        TestGame.Run("send " + Popup + "/TextPopupButton3 OnClick", "send GameScene/UI Root/SI_UI/MailBox/Close OnClick",
+            "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40", "send " + Castle + "Button_Back OnClick", "frames 100");
         Assert.True(TestGame.Find("GameScene/UI Root/MainUI").activeSelf);
         Assert.False(TestGame.Find(Menu + "Button_EventGacha").activeSelf);
     }
@@ -71,9 +105,9 @@ public class KingdomTests
         TestGame.Join("kingdom4", u => { });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
         Assert.Equal("x4", TestGame.Label(Castle + "BuildPoint/PointLabel"));
-        // 1레벨 영지의 다음 행(99010002): 명성 조건 200, 약탈 2회; 광산 2레벨 건설 포인트 2
-        Assert.Equal("200", TestGame.Label(Castle + "Info/ResourceTab/Honor/Label"));
-        Assert.Equal("2회", TestGame.Label(Castle + "Info/ResourceTab/Plunder/Label"));
+        // 1레벨 영지의 다음 행(99010002): 명성 조건 5, 약탈 0회; 광산 2레벨 건설 포인트 2
+        Assert.Equal("5", TestGame.Label(Castle + "Info/ResourceTab/Honor/Label"));
+        Assert.Equal("0회", TestGame.Label(Castle + "Info/ResourceTab/Plunder/Label"));
         Assert.Equal("2", TestGame.Label(Castle + "Tap_D/CostLabel"));
 
         Press(Castle + "Tap_A/Tap_A_Button_ON");
@@ -96,23 +130,47 @@ public class KingdomTests
     }
 
     [Fact]
-    public void TerritoryLevelUpStartsAndQuickBuildFinishesItForDiamonds()
+    public void TerritoryLevelsUpByQuickBuildThenAfterTheUpgradeTimeByItsFinishAndRefusesWithoutFame()
     {
-        TestGame.Join("kingdom5", u => { u.territoryLevel = 3; u.fameRatings = 5000; u.plunderCount = 10; u.res["gold"] = 20000; });
+        // 이긴 약탈 둘의 명성과 횟수 (약탈 전투는 길다: README 4 Castle); 다이아는 4레벨의 빠른 건축만큼
+        TestGame.Join("kingdom5", u => { u.territoryLevel = 3; u.fameRatings = 40; u.plunderCount = 2; u.res["diamond"] = 20; });
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
         Assert.Equal("LV1 영지", TestGame.Label("Castle UI Root/Title/Label"));
+        Assert.Equal("20", TestGame.Label(Castle + "Info/ResourceTab/Honor/Label"));
+        Assert.Equal("1회", TestGame.Label(Castle + "Info/ResourceTab/Plunder/Label"));
 
         Press(Castle + "Info/Button_Up_ON");
-        Assert.Equal(4000, CLogicClients.Instance.userinfo.res["gold"]);
+        Assert.Equal(3500, CLogicClients.Instance.userinfo.res["gold"]);
+        Assert.False(TestGame.Find(Castle + "Info").activeSelf);
         Assert.True(TestGame.Find(Castle + "Castle_InfoFrame").activeSelf);
+        Assert.False(TestGame.Find(Castle + "Castle_InfoFrame/Button_Complite").activeSelf);
         Assert.Equal("20", TestGame.Label(Castle + "Castle_InfoFrame/QuickBuildDia/DLabel"));
-
         Press(Castle + "Castle_InfoFrame/QuickBuildDia");
         TestGame.Run("frames 60");
         Assert.Equal(4, CLogicClients.Instance.userinfo.territoryLevel);
-        Assert.Equal(30, CLogicClients.Instance.userinfo.res["diamond"]);
+        Assert.Equal(0, CLogicClients.Instance.userinfo.res["diamond"]);
         Assert.Equal("LV2 영지", TestGame.Label("Castle UI Root/Title/Label"));
         Assert.Equal("99010004", UserData.userInfo.myTerritoryIndex);
+
+        // 5레벨: 다이아가 모자라면 빠른 건축은 거절되고(성은 아무것도 띄우지 않는다), 건축 시간이 지나면 완료 버튼
+        Press(Castle + "Info/Button_Up_ON");
+        Press(Castle + "Castle_InfoFrame/QuickBuildDia");
+        Assert.Equal(4, CLogicClients.Instance.userinfo.territoryLevel);
+        Assert.True(TestGame.Find(Castle + "Castle_InfoFrame/QuickBuildDia").activeSelf);
+        // 1분(iupgrademinute)이 지난 것으로: 서버와 게임이 잰 시작 시각을 당기고 성에 다시 온다 (README 블록은 wait 61)
+        CLogicClients.Instance.userinfo.territoryUpgradeTime -= 60000;
+        UserData.userInfo.territoryUpgradeTime -= 60000;
+        TestGame.Run("send " + Castle + "Button_Back OnClick", "frames 100", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
+        Assert.False(TestGame.Find(Castle + "Castle_InfoFrame/QuickBuildDia").activeSelf);
+        Press(Castle + "Castle_InfoFrame/Button_Complite");
+        TestGame.Run("frames 60");
+        Assert.Equal(5, CLogicClients.Instance.userinfo.territoryLevel);
+        Assert.Equal("LV3 영지", TestGame.Label("Castle UI Root/Title/Label"));
+
+        // 6레벨은 명성 60: 성의 팝업
+        Press(Castle + "Info/Button_Up_ON");
+        Assert.Contains("명성도 조건", TestGame.Label(Popup + "/Label"));
+        Assert.Null(CLogicClients.Instance.userinfo.territoryUpgradeTime);
     }
 
     [Fact]
