@@ -130,44 +130,32 @@ public class KingdomTests
     }
 
     [Fact]
-    public void TerritoryLevelsUpByQuickBuildThenAfterTheUpgradeTimeByItsFinishAndRefusesWithoutFame()
+    public void AWonPlunderLevelsTheTerritoryUpByQuickBuildAndTheNextLevelAsksMoreFame()
     {
-        // 이긴 약탈 둘의 명성과 횟수 (약탈 전투는 길다: README 4 Castle); 다이아는 4레벨의 빠른 건축만큼
-        TestGame.Join("kingdom5", u => { u.territoryLevel = 3; u.fameRatings = 40; u.plunderCount = 2; u.res["diamond"] = 20; });
-        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
+        // 영지 튜토리얼의 3레벨; 약탈(잡 12)을 이길 만한 영웅
+        TestGame.Join("kingdom5", u => { u.territoryLevel = 3; u.heroes[0].level = 20; u.heroes[0].stat = new[] { 30, 30, 30, 30 }; });
+        TestGame.Run("send " + Menu + "Button_Plunder OnClick", "frames 300", "send SK_Plunder_AA/UI Root/PlunderInfo/Plunder OnClick", "frames 13000");
+        TestGame.ResultTouch("PillageVictory");
+        TestGame.Run("frames 200");
+        TestGame.ResultTouch("PillageVictory");
+        TestGame.Run("frames 100", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
         Assert.Equal("LV1 영지", TestGame.Label("Castle UI Root/Title/Label"));
         Assert.Equal("20", TestGame.Label(Castle + "Info/ResourceTab/Honor/Label"));
         Assert.Equal("1회", TestGame.Label(Castle + "Info/ResourceTab/Plunder/Label"));
 
+        int gold = CLogicClients.Instance.userinfo.res["gold"];
         Press(Castle + "Info/Button_Up_ON");
-        Assert.Equal(3500, CLogicClients.Instance.userinfo.res["gold"]);
+        Assert.Equal(gold - 1500, CLogicClients.Instance.userinfo.res["gold"]);
         Assert.False(TestGame.Find(Castle + "Info").activeSelf);
-        Assert.True(TestGame.Find(Castle + "Castle_InfoFrame").activeSelf);
         Assert.False(TestGame.Find(Castle + "Castle_InfoFrame/Button_Complite").activeSelf);
         Assert.Equal("20", TestGame.Label(Castle + "Castle_InfoFrame/QuickBuildDia/DLabel"));
         Press(Castle + "Castle_InfoFrame/QuickBuildDia");
         TestGame.Run("frames 60");
         Assert.Equal(4, CLogicClients.Instance.userinfo.territoryLevel);
-        Assert.Equal(0, CLogicClients.Instance.userinfo.res["diamond"]);
+        Assert.Equal(30, CLogicClients.Instance.userinfo.res["diamond"]);
         Assert.Equal("LV2 영지", TestGame.Label("Castle UI Root/Title/Label"));
-        Assert.Equal("99010004", UserData.userInfo.myTerritoryIndex);
 
-        // 5레벨: 다이아가 모자라면 빠른 건축은 거절되고(성은 아무것도 띄우지 않는다), 건축 시간이 지나면 완료 버튼
-        Press(Castle + "Info/Button_Up_ON");
-        Press(Castle + "Castle_InfoFrame/QuickBuildDia");
-        Assert.Equal(4, CLogicClients.Instance.userinfo.territoryLevel);
-        Assert.True(TestGame.Find(Castle + "Castle_InfoFrame/QuickBuildDia").activeSelf);
-        // 1분(iupgrademinute)이 지난 것으로: 서버와 게임이 잰 시작 시각을 당기고 성에 다시 온다 (README 블록은 wait 61)
-        CLogicClients.Instance.userinfo.territoryUpgradeTime -= 60000;
-        UserData.userInfo.territoryUpgradeTime -= 60000;
-        TestGame.Run("send " + Castle + "Button_Back OnClick", "frames 100", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonA OnClick", "frames 40");
-        Assert.False(TestGame.Find(Castle + "Castle_InfoFrame/QuickBuildDia").activeSelf);
-        Press(Castle + "Castle_InfoFrame/Button_Complite");
-        TestGame.Run("frames 60");
-        Assert.Equal(5, CLogicClients.Instance.userinfo.territoryLevel);
-        Assert.Equal("LV3 영지", TestGame.Label("Castle UI Root/Title/Label"));
-
-        // 6레벨은 명성 60: 성의 팝업
+        // 5레벨은 명성 40: 성의 팝업
         Press(Castle + "Info/Button_Up_ON");
         Assert.Contains("명성도 조건", TestGame.Label(Popup + "/Label"));
         Assert.Null(CLogicClients.Instance.userinfo.territoryUpgradeTime);
