@@ -596,6 +596,13 @@ public static partial class Program
         for (int i = 1; i <= 5; i++)
         {
             Button(lodge.transform, "Lodge_Menu/1_Inventory/Serve_Inventory/Scroll View/Scroll ItemParent/itemRow1/None_Fllower" + i, lodge, "inventoryItemTouch");
+            Button(lodge.transform, "Lodge_Menu/4_Follwer/Serve_Fllower/Scroll View/Scroll FllowerParent/FllowerRow1/None_Fllower" + i, lodge, "follwerMonTouch");
+        }
+        // 영웅의 장비 칸 ItemSlot0..4(A 탭: 고른 아이템을 입힌다)와 추종자 칸 Fllower_0..4(D 탭: 고른 추종자를 데려간다)
+        for (int i = 0; i < 5; i++)
+        {
+            Button(lodge.transform, "Lodge_Menu/UserInfo/BottomSlot/Type1/ItemSlot" + i, lodge, "itemEquipIconTouch");
+            Button(lodge.transform, "Lodge_Menu/UserInfo/BottomSlot/Type3/Fllower_" + i, lodge, "follwerIconTouch");
         }
         Transform status = Node(lodge.transform, "Lodge_Menu/2_Status/Serve_Status").transform;
         foreach (string stat in new[] { "STR", "CON", "CHA", "INT" })

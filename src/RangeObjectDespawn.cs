@@ -14,6 +14,12 @@ public class RangeObjectDespawn : MonoBehaviour
         attackObject = rangeAttackObject;
     }
 
+    // 치유 효과로 쓰일 때(치유 추종자가 대상 위에 놓는다): time초 뒤 전투 풀로 돌아간다
+    public void autoDespawn(float time)
+    {
+        Invoke("despawn", time);
+    }
+
     void Update()
     {
         if (attackObject == null)

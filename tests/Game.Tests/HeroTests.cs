@@ -253,4 +253,45 @@ public class HeroTests
         TestGame.Run("send " + Lodge + "BackButton OnClick", "frames 10");
         Assert.Equal("17090201", TestGame.Find("GameScene/UI Root/MainUI/Sprite/User_Info/Anchor_TopLeft/UserInfo_L/LeadHero").GetComponent<UISprite>().spriteName);
     }
+
+    // 마녀(추종자)의 공격만 마법 대미지(getMagicAttDamage)를 보낸다: 영웅의 칼은 getDamage
+    class MagicHits : MonoBehaviour
+    {
+        public static int damage;
+        void getMagicAttDamage(int d) { damage += d; }
+        void getMagicAttDamageCri(int d) { damage += d; }
+    }
+
+    [Fact]
+    public void AFollowerEquippedInTheLodgeFightsBesideItsHeroInAStageBattleUntilTakenOff()
+    {
+        TestGame.Join("lodge8", u => CLogicClients.Instance.simulate("user/follower/", REST.HTTPMethod.POST, new Dictionary<string, string> { { "index", "99050006" } }));
+        string slot = "send " + Lodge + "UserInfo/BottomSlot/Type3/Fllower_";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
+            "send " + Lodge + "4_Follwer/Serve_Fllower/Scroll View/Scroll FllowerParent/FllowerRow1/None_Fllower1 OnClick", slot + "1 OnClick");
+        Assert.Equal(Refusal("현재 사용할 수 없는 슬롯 입니다."), TestGame.Label(Popup + "TextPopup21000/Label"));   // 0번 칸만 열려 있다
+        TestGame.Run("send " + Popup + "TextPopup21000/TextPopupButton3 OnClick", slot + "0 OnClick", "frames 10");
+        Monster witch = UserData.userInfo.hasMonster.Single(m => m != null);
+        Assert.Equal(witch.M_key, CLogicClients.Instance.userinfo.heroes[0].followers[0]);
+        TestGame.Run("send " + Lodge + "BackButton OnClick", "frames 10", "send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
+            "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", "frames 20", "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100",
+            "send D_88020005/UI Root/Skip OnClick", "frames 100");
+        Assert.Equal("15011006", Assert.Single(CharUnit.getCharUnit("U1").PatDic).name);   // 영웅 곁의 마녀
+        foreach (CharUnit enemy in CharUnit.getCharUnitDicKeyList().Where(k => k.StartsWith("E")).Select(CharUnit.getCharUnit))
+        {
+            foreach (CharBattle unit in enemy.PatDic.Append(enemy.Char))
+            {
+                unit.gameObject.AddComponent<MagicHits>();
+            }
+        }
+        MagicHits.damage = 0;
+        TestGame.Run("frames 2000");
+        Assert.True(MagicHits.damage >= 200, "the follower dealt " + MagicHits.damage);
+        Assert.True(TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/Victory").activeInHierarchy);
+
+        TestGame.Run("send GameScene/UI Root/BattleUI/Option OnClick", "frames 20", "send GameScene/UI Root/Option/Popup_Option/Button/Button1 OnClick", "frames 100",
+            "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40", slot + "0 OnClick", "frames 10");   // 찬 칸을 누르면 뗀다
+        Assert.Equal("", CLogicClients.Instance.userinfo.heroes[0].followers[0] ?? "");
+        Assert.Equal("ItemIcon_Fllower", TestGame.Find(Lodge + "UserInfo/BottomSlot/Type3/Fllower_0").GetComponent<UISprite>().spriteName);
+    }
 }
