@@ -93,6 +93,7 @@ public class QuestionScene: MonoBehaviour
                 string      strF_key = dicTemp["f_key"].ToString();
                 UserData.userInfo.hasMonster.Add(new Monster(int.Parse(dicTemp["index"].ToString())
                     , strF_key, 0, 0));
+                UserData.userInfo.hasMonster[UserData.userInfo.hasMonster.Count - 1].MaxEvolutionCount = int.Parse(dicTemp["maxStrengthenCount"].ToString());
             }
             if (dicData["reward2"] != null)
             {
@@ -100,6 +101,7 @@ public class QuestionScene: MonoBehaviour
                 string strI_key = dicTemp["i_key"].ToString();
                 UserData.userInfo.hasItem.Add(new Item(int.Parse(dicTemp["index"].ToString())
                     , strI_key, 0, 0));
+                UserData.userInfo.hasItem[UserData.userInfo.hasItem.Count - 1].MaxEvolutionCount = int.Parse(dicTemp["maxStrengthenCount"].ToString());
             }
 
             EndQuestion();

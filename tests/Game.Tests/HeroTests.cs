@@ -40,9 +40,9 @@ public class HeroTests
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonD OnClick", "frames 120",
             "send HeroAltar/Summoner02 OnClick", "frames 60", "send " + Altar + "Summoner_B/ButtonA/HonorSummonA OnClick", "frames 300",
             "send " + Popup + "Fallower_Popup_Cha/ResultButton/Back OnClick", "frames 60",
-            "send " + Altar + "Button_SummonerC OnClick", "frames 60", "send " + Altar + "Summoner_C/ButtonA/DiaSummonA OnClick", "frames 300",
+            "send HeroAltar/Summoner03 OnClick", "frames 60", "send " + Altar + "Summoner_C/ButtonA/DiaSummonA OnClick", "frames 300",
             "send " + Popup + "Fallower_Popup_Cha/ResultButton/Back OnClick", "frames 60",
-            "send " + Altar + "Button_SummonerA OnClick", "frames 60");
+            "send HeroAltar/Summoner01 OnClick", "frames 60");   // 카드를 닫으면 제단의 소환사들이 다시 터치를 받는다
         Assert.Equal(20, UserData.userInfo.resourcesGet(ResourcesName.diamond));
         Assert.Equal("FButton_A", TestGame.Find(mix + "ButtonMix").GetComponent<UISprite>().spriteName);
         TestGame.Run("send " + mix + "ButtonMix OnClick");
@@ -103,7 +103,8 @@ public class HeroTests
         Assert.DoesNotContain(made, UserData.userInfo.hasItem);
 
         int gold = UserData.userInfo.resourcesGet(ResourcesName.gold);
-        TestGame.Run("send " + armory + "Blacksmith_B/B_Popup/ButtonMix OnClick", "frames 20");   // 고른 것이 없으면 아무 일도 없다
+        TestGame.Run("send " + Popup + "Item_Popup/Sprite OnClick", "frames 20", window, "frames 20",
+            "send " + armory + "Blacksmith_B/B_Popup/ButtonMix OnClick", "frames 20");   // 합성이 창을 닫는다; 다시 연 창에서 고른 것이 없으면 아무 일도 없다
         Assert.Equal(gold, UserData.userInfo.resourcesGet(ResourcesName.gold));
     }
 
@@ -153,7 +154,7 @@ public class HeroTests
         Assert.Equal(4000, UserData.userInfo.resourcesGet(ResourcesName.gold));
         Item made = UserData.userInfo.hasItem.Single(i => i != null && !before.Contains(i));
         Assert.Equal(AutoXmlParser.Instance.getAttributeFind("arms", "iitemdataindex", made.Dataindex.ToString(), LanguageMgr._Instance.getSheetLanguageString("sitemname")), TestGame.Label(Popup + "Item_Popup/LabelSet/name"));
-        TestGame.Run("send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100", "send " + armory + "BackButton OnClick", "frames 120", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
+        TestGame.Run("send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100", "send " + armory + "BackButton OnClick", "frames 120", "send " + armory + "BackButton OnClick", "frames 120", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
             "send GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/MenuButton/ON_Button_A OnClick", "frames 10", "send " + inv + "Info/sell OnClick");
         Assert.Equal("3/50", TestGame.Label(inv + "Label"));
         int equipped = UserData.userInfo.hasItem.FindIndex(i => i != null && i.UseCharIndex > 0), fresh = UserData.userInfo.hasItem.FindIndex(i => i != null && i.UseCharIndex == 0);
