@@ -40,9 +40,9 @@ public class HeroTests
         TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonD OnClick", "frames 120",
             "send HeroAltar/Summoner02 OnClick", "frames 60", "send " + Altar + "Summoner_B/ButtonA/HonorSummonA OnClick", "frames 300",
             "send " + Popup + "Fallower_Popup_Cha/ResultButton/Back OnClick", "frames 60",
-            "send " + Altar + "Button_SummonerC OnClick", "frames 60", "send " + Altar + "Summoner_C/ButtonA/DiaSummonA OnClick", "frames 300",
+            "send HeroAltar/Summoner03 OnClick", "frames 60", "send " + Altar + "Summoner_C/ButtonA/DiaSummonA OnClick", "frames 300",
             "send " + Popup + "Fallower_Popup_Cha/ResultButton/Back OnClick", "frames 60",
-            "send " + Altar + "Button_SummonerA OnClick", "frames 60");
+            "send HeroAltar/Summoner01 OnClick", "frames 60");   // 카드를 닫으면 제단의 소환사들이 다시 터치를 받는다
         Assert.Equal(20, UserData.userInfo.resourcesGet(ResourcesName.diamond));
         Assert.Equal("FButton_A", TestGame.Find(mix + "ButtonMix").GetComponent<UISprite>().spriteName);
         TestGame.Run("send " + mix + "ButtonMix OnClick");
@@ -103,7 +103,8 @@ public class HeroTests
         Assert.DoesNotContain(made, UserData.userInfo.hasItem);
 
         int gold = UserData.userInfo.resourcesGet(ResourcesName.gold);
-        TestGame.Run("send " + armory + "Blacksmith_B/B_Popup/ButtonMix OnClick", "frames 20");   // 고른 것이 없으면 아무 일도 없다
+        TestGame.Run("send " + Popup + "Item_Popup/Sprite OnClick", "frames 20", window, "frames 20",
+            "send " + armory + "Blacksmith_B/B_Popup/ButtonMix OnClick", "frames 20");   // 합성이 창을 닫는다; 다시 연 창에서 고른 것이 없으면 아무 일도 없다
         Assert.Equal(gold, UserData.userInfo.resourcesGet(ResourcesName.gold));
     }
 
@@ -153,7 +154,7 @@ public class HeroTests
         Assert.Equal(4000, UserData.userInfo.resourcesGet(ResourcesName.gold));
         Item made = UserData.userInfo.hasItem.Single(i => i != null && !before.Contains(i));
         Assert.Equal(AutoXmlParser.Instance.getAttributeFind("arms", "iitemdataindex", made.Dataindex.ToString(), LanguageMgr._Instance.getSheetLanguageString("sitemname")), TestGame.Label(Popup + "Item_Popup/LabelSet/name"));
-        TestGame.Run("send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100", "send " + armory + "BackButton OnClick", "frames 120", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
+        TestGame.Run("send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 100", "send " + armory + "BackButton OnClick", "frames 120", "send " + armory + "BackButton OnClick", "frames 120", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
             "send GameScene/UI Root/CharRoomUI/Lodge/Lodge_Menu/MenuButton/ON_Button_A OnClick", "frames 10", "send " + inv + "Info/sell OnClick");
         Assert.Equal("3/50", TestGame.Label(inv + "Label"));
         int equipped = UserData.userInfo.hasItem.FindIndex(i => i != null && i.UseCharIndex > 0), fresh = UserData.userInfo.hasItem.FindIndex(i => i != null && i.UseCharIndex == 0);
@@ -252,5 +253,46 @@ public class HeroTests
         Assert.Equal(new[] { 0, 1 }, CLogicClients.Instance.userinfo.battlePosition.Take(2));
         TestGame.Run("send " + Lodge + "BackButton OnClick", "frames 10");
         Assert.Equal("17090201", TestGame.Find("GameScene/UI Root/MainUI/Sprite/User_Info/Anchor_TopLeft/UserInfo_L/LeadHero").GetComponent<UISprite>().spriteName);
+    }
+
+    // 마녀(추종자)의 공격만 마법 대미지(getMagicAttDamage)를 보낸다: 영웅의 칼은 getDamage
+    class MagicHits : MonoBehaviour
+    {
+        public static int damage;
+        void getMagicAttDamage(int d) { damage += d; }
+        void getMagicAttDamageCri(int d) { damage += d; }
+    }
+
+    [Fact]
+    public void AFollowerEquippedInTheLodgeFightsBesideItsHeroInAStageBattleUntilTakenOff()
+    {
+        TestGame.Join("lodge8", u => CLogicClients.Instance.simulate("user/follower/", REST.HTTPMethod.POST, new Dictionary<string, string> { { "index", "99050006" } }));
+        string slot = "send " + Lodge + "UserInfo/BottomSlot/Type3/Fllower_";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40",
+            "send " + Lodge + "4_Follwer/Serve_Fllower/Scroll View/Scroll FllowerParent/FllowerRow1/None_Fllower1 OnClick", slot + "1 OnClick");
+        Assert.Equal(Refusal("현재 사용할 수 없는 슬롯 입니다."), TestGame.Label(Popup + "TextPopup21000/Label"));   // 0번 칸만 열려 있다
+        TestGame.Run("send " + Popup + "TextPopup21000/TextPopupButton3 OnClick", slot + "0 OnClick", "frames 10");
+        Monster witch = UserData.userInfo.hasMonster.Single(m => m != null);
+        Assert.Equal(witch.M_key, CLogicClients.Instance.userinfo.heroes[0].followers[0]);
+        TestGame.Run("send " + Lodge + "BackButton OnClick", "frames 10", "send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100",
+            "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick", "frames 20", "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 100",
+            "send D_88020005/UI Root/Skip OnClick", "frames 100");
+        Assert.Equal("15011006", Assert.Single(CharUnit.getCharUnit("U1").PatDic).name);   // 영웅 곁의 마녀
+        foreach (CharUnit enemy in CharUnit.getCharUnitDicKeyList().Where(k => k.StartsWith("E")).Select(CharUnit.getCharUnit))
+        {
+            foreach (CharBattle unit in enemy.PatDic.Append(enemy.Char))
+            {
+                unit.gameObject.AddComponent<MagicHits>();
+            }
+        }
+        MagicHits.damage = 0;
+        TestGame.Run("frames 2000");
+        Assert.True(MagicHits.damage >= 200, "the follower dealt " + MagicHits.damage);
+        Assert.True(TestGame.Find("GameScene/UI Root/BattleUI/BattleResult5100/Victory").activeInHierarchy);
+
+        TestGame.Run("send GameScene/UI Root/BattleUI/Option OnClick", "frames 20", "send GameScene/UI Root/Option/Popup_Option/Button/Button1 OnClick", "frames 100",
+            "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonE OnClick", "frames 40", slot + "0 OnClick", "frames 10");   // 찬 칸을 누르면 뗀다
+        Assert.Equal("", CLogicClients.Instance.userinfo.heroes[0].followers[0] ?? "");
+        Assert.Equal("ItemIcon_Fllower", TestGame.Find(Lodge + "UserInfo/BottomSlot/Type3/Fllower_0").GetComponent<UISprite>().spriteName);
     }
 }
