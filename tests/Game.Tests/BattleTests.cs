@@ -131,8 +131,7 @@ public class BattleTests
         TestGame.Run("send " + log + "0/Reward OnClick", "frames 20");
         Assert.Equal(gold + 300, user.res["gold"]);
         Assert.Equal("+300", TestGame.Label(log + "0/Coin/Label"));
-        TestGame.Run("send " + log + "0/Reward OnClick", "frames 20");   // 두 번째 보상은 서버가 거절한다
-        Assert.Equal(gold + 300, user.res["gold"]);
+        Assert.False(TestGame.Find(log + "0/Reward").activeSelf);   // 보상은 한 번
     }
 
     [Fact]
