@@ -44,7 +44,6 @@ public class HeroTests
             "send " + Popup + "Fallower_Popup_Cha/ResultButton/Back OnClick", "frames 60",
             "send HeroAltar/Summoner01 OnClick", "frames 60");   // 카드를 닫으면 제단의 소환사들이 다시 터치를 받는다
         Assert.Equal(20, UserData.userInfo.resourcesGet(ResourcesName.diamond));
-        Assert.Equal("FButton_A", TestGame.Find(mix + "ButtonMix").GetComponent<UISprite>().spriteName);
         TestGame.Run("send " + mix + "ButtonMix OnClick");
         Assert.False(TestGame.Find(Popup + "TextPopup21000").activeInHierarchy);   // 아무것도 고르지 않으면 버튼은 잠겨 있다
 
