@@ -53,7 +53,7 @@ public static partial class Program
                     count = 1;
                 }
                 Engine.RunFrames(count);
-                Console.WriteLine("[frames] " + count + ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s, scene " + Application.loadedLevelName);
+                Console.WriteLine("[frames] " + count + Clock());
                 break;
             case "wait":
                 float seconds;
@@ -62,7 +62,7 @@ public static partial class Program
                     seconds = 1f;
                 }
                 Wait(seconds);
-                Console.WriteLine("[wait] " + rest + "s, time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s, scene " + Application.loadedLevelName);
+                Console.WriteLine("[wait] " + rest + "s" + Clock());
                 break;
             case "send":
                 Send(rest);
@@ -86,6 +86,11 @@ public static partial class Program
                 break;
         }
         return true;
+    }
+
+    static string Clock()
+    {
+        return ", time " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + "s, scene " + Application.loadedLevelName;
     }
 
     // 기기처럼 시계에 맞춰 프레임을 돌린다: 0.05초마다 한 프레임, SECONDS 동안
