@@ -150,7 +150,7 @@ public static partial class Program
         go.SendMessage(args[0], args.Length > 1 ? args[1] : null, SendMessageOptions.RequireReceiver);
     }
 
-    // TEXT는 마지막 단어; 입력칸이 아직 없으면 씬 내용 자리로 만든다(Find와 같은 규칙).
+    // TEXT는 마지막 단어; 입력칸이 아직 없으면 씬 내용 자리로 만든다(Find와 같은 규칙). 보이지 않는 칸에는 쓰지 못한다.
     static void TypeText(string text)
     {
         int space = text.LastIndexOf(' ');
@@ -163,6 +163,11 @@ public static partial class Program
             return;
         }
         GameObject go = parts.Length > 1 ? root.transform.Find(parts[1]).gameObject : root;
+        if (!go.activeInHierarchy)
+        {
+            Console.WriteLine("[type] " + go.name + " is not shown");
+            return;
+        }
         UIInput input = go.GetComponent<UIInput>() ?? go.AddComponent<UIInput>();
         input.value = text.Substring(space + 1);
         Console.WriteLine("[type] " + path + " = " + input.value);

@@ -49,7 +49,8 @@ public class TutorialTests
     public void Tutorial001PlaysLineByLineIntoTheBattleTutorial()
     {
         TestGame.Join("lines", null);
-        TestGame.Run("send LoginScene/UI Root/Intro touch", "frames 100", "type LoginScene/UI Root/NickName/NickInput lines", "send LoginScene onClickNickName",
+        TestGame.Run("send LoginScene/UI Root/Intro touch", "send LoginScene/UI Root/Intro touch", "send LoginScene/UI Root/Intro touch", "frames 100",
+            "type LoginScene/UI Root/NickName/NickInput lines", "send LoginScene onClickNickName",
             "frames 40", "send Question Scene/UI Root/Question onClickQuestion", "send Question Scene/UI Root/Question/questionB OnClick", "frames 60");
         List<string> speakers = new List<string>();
         for (int i = 0; i < 12 && TestGame.Find("Tutorial_001/UI Root/Skip").activeSelf; i++)
@@ -88,7 +89,8 @@ public class TutorialTests
         TestGame.Join("keeper", u => u.tutorials.Remove(210000));
         Assert.Contains(210001, CLogicClients.Instance.userinfo.tutorials);
         TestGame.Boot(true);
-        TestGame.Run("type LoginScene/UI Root/Login/A_Login/LoginLabel/IDInput keeper", "type LoginScene/UI Root/Login/A_Login/LoginLabel/PWInput pass1234",
+        TestGame.Run("send LoginScene/UI Root/Login CheckJoin", "send LoginScene/UI Root/Login onClickCancle",   // 가입 창의 취소: 로그인 창
+            "type LoginScene/UI Root/Login/A_Login/LoginLabel/IDInput keeper", "type LoginScene/UI Root/Login/A_Login/LoginLabel/PWInput pass1234",
             "send LoginScene Login", "frames 160");
         Assert.Equal("TutorialDefence", Application.loadedLevelName);
         const string Filter = "send TutorialUIRoot/TutorialLabel(Clone)/TutorialFilter OnClick", Deck = "TutorialUIRoot/DefenseDeckUI/",
