@@ -109,6 +109,16 @@ public static partial class Program
         }
     }
 
+    // 플레이어는 보이는 것만 누르고 쓴다 (유니티처럼 비활성 오브젝트는 메시지를 받지 않는다)
+    static bool Shown(GameObject go, string command)
+    {
+        if (!go.activeInHierarchy)
+        {
+            Console.WriteLine("[" + command + "] " + go.name + " is not shown");
+        }
+        return go.activeInHierarchy;
+    }
+
     // PATH에 공백이 있을 수 있으므로, 있는 오브젝트가 나올 때까지 앞에서부터 단어를 늘려 본다.
     static GameObject Target(string text, out string rest)
     {
@@ -141,9 +151,8 @@ public static partial class Program
             Console.WriteLine("send: no method");
             return;
         }
-        if (!go.activeInHierarchy)
+        if (!Shown(go, "send"))
         {
-            Console.WriteLine("[send] " + go.name + " is not shown");
             return;
         }
         Console.WriteLine("[send] " + go.name + "." + args[0] + (args.Length > 1 ? "(" + args[1] + ")" : "()"));
@@ -163,9 +172,8 @@ public static partial class Program
             return;
         }
         GameObject go = parts.Length > 1 ? root.transform.Find(parts[1]).gameObject : root;
-        if (!go.activeInHierarchy)
+        if (!Shown(go, "type"))
         {
-            Console.WriteLine("[type] " + go.name + " is not shown");
             return;
         }
         UIInput input = go.GetComponent<UIInput>() ?? go.AddComponent<UIInput>();
