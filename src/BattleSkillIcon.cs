@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// 전투 화면의 스킬 아이콘: 영웅의 장착 스킬 칸(1, 2; 음수는 빈 칸)을 들고, 누르면 살아 있는 첫 적에게 그 스킬을 쓴다.
+// 전투 화면의 스킬 아이콘: 영웅의 장착 스킬 칸(1, 2; 음수는 빈 칸)을 들고, 그 Skill 버튼이 눌리면 살아 있는 첫 적에게 그 스킬을 쓴다.
 // curSkillRangeTargetName은 지금 쓰는 스킬의 발사체(activeskill iimageindex) 이름.
 public class BattleSkillIcon : MonoBehaviour
 {
@@ -20,7 +20,7 @@ public class BattleSkillIcon : MonoBehaviour
         BattleCharIcon.hideAfter(transform.parent, "SkillIcon", nCharCnt * 2);
     }
 
-    void OnClick()
+    void skillTouch()
     {
         if (nSkillSlot <= 0 || charBattle == null || !charBattle.gameObject.activeSelf)
             return;

@@ -1,3 +1,4 @@
+using System.Linq;
 using TorroRo;
 using UnityEngine;
 
@@ -24,6 +25,14 @@ public static partial class Program
     static void Inspect(Component c, string field, object value)
     {
         c.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(c, value);
+    }
+
+    // 코드가 클립의 이벤트로만 닿는 메서드: 아트의 클립(1초) 대신 그 이벤트를 time초에 보내는 클립
+    static void Clip(GameObject go, string name, string function, float time, float parameter = 0f)
+    {
+        AnimationClip clip = go.animation.GetClip(name);
+        clip.AddEvent(new AnimationEvent { functionName = function, time = time, floatParameter = parameter });
+        go.animation.AddClip(clip, name);
     }
 
     static Transform Part(Transform parent, string name)
@@ -81,6 +90,13 @@ public static partial class Program
                 GameObject body = Part(pc.animationgroup, "Body").gameObject;
                 body.AddComponent<Animation>();
                 body.AddComponent<CAnimationCallBack>().root = pc;
+                // 스킬 동작(activeskill iactionindex, iactionindex1)의 이벤트: 발사체(iimageindex)를 새로 쏘고, 그것이 닿을 때 스킬의 효과
+                foreach (string skill in AutoXmlParser.Instance.getSheetAttributeList("activeskill", "iactionindex1").Union(
+                    AutoXmlParser.Instance.getSheetAttributeList("activeskill", "iactionindex")).Where(a => a != "-1"))
+                {
+                    Clip(body, skill, "rangeSkillObjectFireAdd", 0.2f);
+                    Clip(body, skill, "skillEffect", 0.5f);
+                }
                 pc.weaponParent = new[] { Part(t, "Weapon R"), Part(t, "Weapon L") };
                 pc.shadow = Shadow(t);
                 pc.barGageTra = pc.damageFontPos = pc.rangeObjectStartTra = Part(t, "Bar");
@@ -96,6 +112,13 @@ public static partial class Program
                 break;
             case "16" when go.name[2] == '7':
                 go.AddComponent<RangeObjectDespawn>();
+                break;
+            case "16" when go.name[2] == '6':
+                // 스킬 발사체: time초에 목표에 닿아(스킬 동작의 skillEffect와 같은 때) 제 동작을 한다
+                go.AddComponent<Animation>();
+                SkillObjectSupport skillObject = go.AddComponent<SkillObjectSupport>();
+                skillObject.Time = 0.3f;
+                skillObject.AniName = go.name;
                 break;
             default:
                 SevenChar mob = go.AddComponent<SevenChar>();
@@ -123,9 +146,12 @@ public static partial class Program
                     go.AddComponent<StateMachine.StateMachineBehaviour>();
                     go.AddComponent<BossChar>();
                     // 쓰러지는 동작(Dead01)이 끝나면 그 이벤트가 bossDieMessage로 보스를 치우고 라운드를 끝낸다
-                    AnimationClip dead = new AnimationClip { name = "Dead01" };
-                    dead.AddEvent(new AnimationEvent { functionName = "bossDieMessage", time = dead.length, floatParameter = 1f });
-                    go.animation.AddClip(dead, dead.name);
+                    Clip(go, "Dead01", "bossDieMessage", 1f, 1f);
+                    // 공격 동작이 끝나면 대기 동작과 스킬 확인(aniPlayIdel); 스킬 동작(15 시간, 16 체력)의 타격은 sendDamage
+                    Clip(go, "Attack01", "aniPlayIdel", 1f);
+                    Clip(go, "Attack02", "aniPlayIdel", 1f);
+                    Clip(go, "15", "sendDamage", 0.5f);
+                    Clip(go, "16", "sendDamage", 0.5f);
                     break;
                 }
                 go.AddComponent<CharBattle>();

@@ -281,6 +281,10 @@ public static partial class Program
         GameObject battleUI = Off(ui, "BattleUI");
         battleUI.AddComponent<BattleUI>();
         Button(ui, "BattleUI/Option", battleUI, "optionTouch");
+        for (int i = 1; i <= 6; i++)   // 전투 위치의 영웅 셋, 하나에 스킬 칸 둘: 칸의 Skill 버튼
+        {
+            Button(ui, "BattleUI/SkillInfoIcon1300/SkillIcon" + i + "/Skill", Node(ui, "BattleUI/SkillInfoIcon1300/SkillIcon" + i), "skillTouch");
+        }
         Node(ui, "BattleUI/X_Label/GoldPointLabel").AddComponent<UILabel>().text = "0";
         // 결과 화면: 승리 화면 터치, 보상 상자 셋, 약탈 승리 화면 터치, 보상 뒤의 버튼(홈, 다시 하기, 다음 스테이지)
         GameObject result = Off(ui, "BattleUI/BattleResult5100");

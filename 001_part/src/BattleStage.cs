@@ -365,6 +365,12 @@ public class BattleStage : MonoBehaviour
 						bossChar.SevenChar.isEnumy = true;
 						bossChar.SendMessage ("setTargetTag", "My");
 						bossChar.bossPosMove (1);
+
+						Transform bossGageBAR = GameObject.Find ("GameScene").transform.FindChild ("UI Root/BattleUI/bossGageBar");
+						bossGageBAR.gameObject.SetActive (isBossMap);
+						bossGageBAR.FindChild ("BossGageBarFrame/name").gameObject.GetComponent<UILabel> ().text = AutoXmlParser.Instance.getAttributeFind (monSheetName, "idataindex", getEnumDataList [0], "smobname");
+						bossChar.HpBar = bossGageBAR.gameObject.GetComponent<BossGageBar> ();
+						bossChar.barSet ();
 					}
 				} else {
 					unit2.position = StagePosDic ["StartPosEnumy" + (i % maxEnumyPos + i / maxEnumyPos).ToString ()].position;

@@ -374,6 +374,7 @@ public class BossChar : SevenBehaviourScript {
                 listskillCoolTime = long.Parse(AutoXmlParser.Instance.getAttributeFind(welcommer, "idataindex", monName, "idelaytime"))*10000000;
                 moveSkillType =(AutoXmlParser.Instance.getAttributeFind(welcommer, "idataindex", monName, "imovement"));
                 
+                StartCoroutine("skillChack");
                 break;
             case '7':
        
@@ -590,6 +591,8 @@ public class BossChar : SevenBehaviourScript {
     }
     public void barSet()
     {
+        init();
+        hpBar.init(hp);
     }
     void barSpriteSet(bool isEnumy)
     {
@@ -751,6 +754,7 @@ public class BossChar : SevenBehaviourScript {
         {
             curHp = hp;
         }
+        hpBar.curHpSet(curHp);
     }
     public void sendDamage()
     {
@@ -890,6 +894,8 @@ public class BossChar : SevenBehaviourScript {
         }
         damage -= (int)(Random.value * 1000000) % 5 - 2;
         curHp -= damage;
+        damageLabelView(damage);
+        hpBar.curHpSet(curHp);
         if (curHp <= 0 && !tag.Equals("Untagged"))
         {
             bossPosMove(0);

@@ -1681,6 +1681,8 @@ public class CharBattle : SevenBehaviourScript
         skillTargetPos = vv;
         
         this.skillIndex = skillIndex;
+
+        curUseSkillIndex = charInfo.SkillSet[skillIndex].ToString("00000000");
         
         int skillSheetIndex = AutoXmlParser.Instance.sheetAttributeFind("activeskill", "idataindex", charInfo.SkillSet[skillIndex].ToString("00000000"));
         

@@ -18,6 +18,13 @@ public class BattleTests
         }
     }
 
+    // UI Root 바로 아래(안내 문구 PublicLabel) 또는 BattleUIParent 아래(대미지 숫자 DamageLabel)에 보이는 그 이름의 라벨
+    static bool Shown(string name, Func<UILabel, bool> label)
+    {
+        return TestGame.Find(name == "PublicLabel" ? "GameScene/UI Root" : "GameScene/UI Root/BattleUIParent").transform.Cast<Transform>()
+            .Any(t => t.name == name && t.gameObject.activeSelf && label(t.FindChild("Label").GetComponent<UILabel>()));
+    }
+
     const string Popup = "GameScene/UI Root/PopUpUI/TextPopup21000/Label";
     const string Defence = "GameScene/UI Root/BrisaDex/DefenseDeckUI";
 
@@ -80,6 +87,24 @@ public class BattleTests
         TestGame.Run("frames 3000");
         Assert.Equal(2, user.stageClears[111101]);
         Assert.True(TestGame.Find(result + "Victory").activeInHierarchy);
+    }
+
+    // 장착한 스킬(99060101, 범위 5)의 Skill 버튼: 영웅이 스킬 동작을 하고, 그 이벤트(skillEffect)가 첫 적의 둘레 5 안의 적에게만
+    // 시트의 대미지(idamage 55 + 공격력 x 1.2 - 마법 방어, 0.9~1.1배)를 준다; 스킬 중에는 영웅의 보통 공격이 멈춘다
+    [Fact]
+    public void ASkillPressedInBattleHarmsTheEnemiesInItsRangeByTheSheet()
+    {
+        TestGame.Join("skill1", u => { u.heroes[0].learned.Add(99060101); u.heroes[0].skills[0] = 99060101; TestGame.Clear("111101"); });
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/temp/ConQuest OnClick", "frames 100", "send WorldMap Root/SK_WM_ALL/WM_001/Collider/1 OnClick",
+            "frames 20", "send GameScene/UI Root/StageSelectMapUI/StageSelect/ButtonStart OnClick", "frames 160");
+        CharBattle[] enemies = SevenBehaviourScript.sevenScriptList.OfType<CharBattle>().Where(c => c.tag == "Enumy" && c.gameObject.activeSelf).ToArray();
+        Vector3 target = enemies[0].transform.position;
+        int[] before = enemies.Select(e => e.getCurHp()).ToArray();
+        TestGame.Run("send GameScene/UI Root/BattleUI/SkillInfoIcon1300/SkillIcon1/Skill OnClick", "frames 12");
+        Assert.True(Shown("PublicLabel", l => l.text == "마이어스의 강타: 적에게 큰 피해를 준다."));
+        ILookup<bool, int> near = Enumerable.Range(0, enemies.Length).ToLookup(i => Vector3.Distance(target, enemies[i].transform.position) < 5);
+        Assert.Contains(near[true], i => before[i] - enemies[i].getCurHp() >= 49);
+        Assert.All(near[false], i => Assert.Equal(before[i], enemies[i].getCurHp()));
     }
 
     [Fact]
@@ -169,6 +194,14 @@ public class BattleTests
             BossChar bossChar = TestGame.Find(boss).GetComponent<BossChar>();
             Assert.Equal("Boss", bossChar.tag);
             Assert.False(user.stageClears.ContainsKey(111100));
+            // 보스의 막대와 대미지 숫자(적의 것은 흰색)가 그 체력을 따르고, 깎인 체력(iskillhpuse 50)이 스킬을 부른다
+            string bar = "GameScene/UI Root/BattleUI/bossGageBar/BossGageBarFrame/";
+            Assert.Equal("20000", TestGame.Label(bar + "maxHp"));
+            RunUntil(() => Shown("DamageLabel", l => l.color == Color.white && int.TryParse(l.text, out int damage) && damage > 0));
+            Assert.Equal(bossChar.getCurHp().ToString(), TestGame.Label(bar + "curHp"));
+            TestGame.Run("wait 4");   // 스킬 사이의 대기(idelaytime 3초)는 실제 시간이다
+            RunUntil(() => Shown("PublicLabel", l => l.text == "용의 숨결: 넓은 범위를 불태운다."));
+            Assert.True(Shown("PublicLabel", l => l.text == "용의 숨결: 넓은 범위를 불태운다."));
             TestGame.Run("frames 2000");   // 보스 라운드의 100초 남짓: 타이머보다 한참 앞
             Assert.True(bossChar.getCurHp() <= 0);
             Assert.False(bossChar.gameObject.activeSelf);
