@@ -603,6 +603,10 @@ public class Gold : MonoBehaviour
 		yield return new WaitForSeconds(2.2f);
 		
 		STMineLine mineLine = new STMineLine(LanguageMgr._Instance.getInCodeLanguageString("생산 ") + (listMineLines.Count+1) + LanguageMgr._Instance.getInCodeLanguageString("라인"));
+		mineLine.mine = new Mine();
+		mineLine.mine.EquipFollowerList = new string[5];
+		mineLine.mine.EquipFollowerIndexs = new int[5];
+		UserData.userInfo.mineList.Add(mineLine.mine);
 		string[] equipfollowerList = { string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
 		int[] equipfollowerIndexs = { -1, -1, -1, -1, -1 };
 		

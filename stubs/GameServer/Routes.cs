@@ -72,7 +72,7 @@ namespace GameServer
             { "user/mine/follower/default/", r => Done(() => { if (r.u.mines.Count == 0) r.u.mines.Add(new Mine { gatherTime = Now(), followers = new[] { Give(r.u, Num(Cell("follower", "itype", 4, "idataindex"), 99050004)).key, "", "", "", "" } }); }) },
             { "user/mine/follower/equip/", r => MineWear(r, r.arg) },
             { "user/mine/follower/equipOff/", r => MineWear(r, string.Empty) },
-            { "user/mine/addLine/", r => r.u.mines.Count >= Num(Cell("minebuild", "idataindex", 99012000 + r.u.lv["mineLevel"], "imineex"), r.u.lv["mineLevel"]) ? No(1061, "광산 레벨이 부족합니다.") : Done(() => r.u.mines.Add(new Mine { gatherTime = Now() })) },
+            { "user/mine/addLine/", r => r.u.mines.Count >= Num(Cell("minebuild", "idataindex", 99012000 + r.u.lv["mineLevel"], "imineex"), r.u.lv["mineLevel"]) ? No(1061, "광산 레벨이 부족합니다.") : !Pay(r.u, "gold", Num(Cell("minebuild", "ilevel", r.u.mines.Count + 1, "ilinegolduse"), 1000 * (r.u.mines.Count + 1))) ? No(1063, "광산 라인 확장에 필요한 골드가 부족합니다.") : Done(() => r.u.mines.Add(new Mine { gatherTime = Now() })) },
             { "user/mine/storage/gather/", r => Gather(r) },
             { "user/mine/storage/levelup/", r => Line(r) != null && Pay(r.u, "gold", Num(Cell("minebuild", "ilevel", Line(r).storageLevel + 1, "isgolduseup"), 500 * Line(r).storageLevel)) ? Done(() => Line(r).storageLevel++) : No(1062, "저장고 확장에 필요한 골드가 부족합니다.") },
             // 방어와 약탈

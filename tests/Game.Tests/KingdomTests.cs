@@ -206,4 +206,34 @@ public class KingdomTests
         Assert.Equal("저장고 확장에 필요한 골드가 부족합니다.", TestGame.Label(Popup + "/Label"));
         Assert.Equal(2, CLogicClients.Instance.userinfo.mines[0].storageLevel);
     }
+
+    [Fact]
+    public void GoldMineAddsALineForItsGoldWhereTheMinerGathers()
+    {
+        TestGame.Join("kingdom8", u => { u.res["gold"] = 4000; CLogicClients.Instance.simulate("user/mine/follower/default/", HTTPMethod.POST, null); });
+        string popup = "GameScene/UI Root/BrisaDex/GoldMineUI/GoldMinePopup/", line2 = "GoldMine/Production Mine_AA_2/";
+        TestGame.Run("send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonB OnClick", "frames 40", "send GoldMine/Addition OnClick");
+        Assert.Equal("2000에 확장하시겠습니까?", TestGame.Label(Popup + "/Label"));
+        Press(Popup + "/TextPopupButton1");
+        TestGame.Run("frames 100");
+        Assert.Equal(2000, CLogicClients.Instance.userinfo.res["gold"]);
+        Assert.Equal("0/2000", TestGame.Label(line2 + "GoldGuage/Label"));
+
+        // 두더지를 1라인에서 빼서 새 라인의 첫 자리에 둔다
+        TestGame.Run("send " + Line + "House OnClick");
+        Press(popup + "PopupBottom/BottomItemSlot1");
+        TestGame.Run("send " + popup + "BackButton OnClick", "send " + line2 + "House OnClick", "send " + popup + "Scroll View/Scroll ItemParent/itemRow1/itemSlot1 OnClick");
+        Press(popup + "PopupBottom/BottomItemSlot1");
+        TestGame.Run("send " + popup + "BackButton OnClick", "frames 20");
+        Assert.Equal("1/5", TestGame.Label(line2 + "MinerGuage/Label"));
+        CLogicClients.Instance.userinfo.mines[1].gatherTime -= 10 * 60000;
+        Press(line2 + "Cart");
+        Assert.Equal("+50", TestGame.Label(line2 + "GoldGuage/GoldFontEffect"));
+
+        // 세 번째 라인은 3000: 골드가 모자라다
+        TestGame.Run("send GameScene/UI Root/BrisaDex/GoldMineUI/BackButton OnClick", "frames 100", "send GameScene/UI Root/MainUI/Sprite/Bottom_Ui/Bottom/ButtonB OnClick", "frames 40",
+            "send GoldMine/Addition OnClick", "send " + Popup + "/TextPopupButton1 OnClick");
+        Assert.Equal("금액이 부족합니다.", TestGame.Label(Popup + "/Label"));
+        Assert.Equal(2, CLogicClients.Instance.userinfo.mines.Count);
+    }
 }
