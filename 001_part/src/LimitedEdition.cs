@@ -114,7 +114,7 @@ public class LimitedEdition : MonoBehaviour {
         string iconindex = string.Empty;
         switch(a) {
             case 0:
-                iconindex = AutoXmlParser.Instance.getAttributeFind("arms", "limitededition_In_File", itemindex.ToString(), "iiconindex");
+                iconindex = AutoXmlParser.Instance.getAttributeFind("arms", "iitemdataindex", itemindex.ToString(), "iiconindex");
                 spr.atlas = UIAtlasManager.my.getAtlas("Item_Weapon");
                 spr.spriteName = iconindex;
                 spr.MakePixelPerfect();
@@ -122,7 +122,7 @@ public class LimitedEdition : MonoBehaviour {
                 spr.transform.localScale = vecScale;
                 break;
             case 1:
-                iconindex = AutoXmlParser.Instance.getAttributeFind("armor", "limitededition_In_File", itemindex.ToString(), "iiconindex");
+                iconindex = AutoXmlParser.Instance.getAttributeFind("armor", "iitemdataindex", itemindex.ToString(), "iiconindex");
                 spr.atlas = UIAtlasManager.my.getAtlas("Item_Armor");
                 spr.spriteName = iconindex;
                 spr.MakePixelPerfect();
@@ -130,7 +130,7 @@ public class LimitedEdition : MonoBehaviour {
                 spr.transform.localScale = vecScale;
                 break;
             case 2:
-                iconindex = AutoXmlParser.Instance.getAttributeFind("accessary", "limitededition_In_File", itemindex.ToString(), "iiconindex");
+                iconindex = AutoXmlParser.Instance.getAttributeFind("accessary", "iitemdataindex", itemindex.ToString(), "iiconindex");
                 spr.atlas = UIAtlasManager.my.getAtlas("Icon_Accessory");
                 spr.spriteName = iconindex;
                 spr.MakePixelPerfect();

@@ -124,6 +124,7 @@ public class MenuTests
         });
         string popup = UI + "SI_UI/PopupLimited/";
         Assert.Equal(100, UserData.userInfo.resourcesGet(ResourcesName.diamond));
+        Assert.Equal("Weapon_05", TestGame.Find(UI + "MainUI/Sprite/LimitedEdition/Limited_1/ItemSprite").GetComponent<UISprite>().spriteName);   // 첫 판매품 99020005 쌍단검
         TestGame.Run("send " + UI + "MainUI/Sprite/LimitedEdition/Limited_1 OnTouch", "send " + popup + "Button_Buy OnClick");
         Assert.Equal("아이템을 구매하시겠습니까?", Popup());
         TestGame.Run("send " + UI + "PopUpUI/TextPopup21000/TextPopupButton1 OnClick");
