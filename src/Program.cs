@@ -166,12 +166,13 @@ public static partial class Program
         string path = space < 0 ? text : text.Substring(0, space);
         string[] parts = path.Split(new[] { '/' }, 2);
         GameObject root = Engine.Lookup(parts[0]);
-        if (space < 0 || root == null)
+        Transform t = space < 0 || root == null ? null : parts.Length > 1 ? root.transform.Find(parts[1]) : root.transform;
+        if (t == null)
         {
             Console.WriteLine("no object at " + path);
             return;
         }
-        GameObject go = parts.Length > 1 ? root.transform.Find(parts[1]).gameObject : root;
+        GameObject go = t.gameObject;
         if (!Shown(go, "type"))
         {
             return;
