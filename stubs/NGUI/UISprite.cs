@@ -10,7 +10,8 @@ public class UISprite : UIWidget
 
     public string spriteName;
     public UIAtlas atlas;
-    public float fillAmount = 1f;
+    float mFillAmount = 1f;
+    public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }   // NGUI처럼 0..1
     public Type type;
     public FillDirection fillDirection;
     public bool isDisable;
