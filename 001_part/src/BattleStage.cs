@@ -365,12 +365,7 @@ public class BattleStage : MonoBehaviour
 						bossChar.SevenChar.isEnumy = true;
 						bossChar.SendMessage ("setTargetTag", "My");
 						bossChar.bossPosMove (1);
-
-						Transform bossGageBAR = GameObject.Find ("GameScene").transform.FindChild ("UI Root/BattleUI/bossGageBar");
-						bossGageBAR.gameObject.SetActive (isBossMap);
-						bossGageBAR.FindChild ("BossGageBarFrame/name").gameObject.GetComponent<UILabel> ().text = AutoXmlParser.Instance.getAttributeFind (monSheetName, "idataindex", getEnumDataList [0], "smobname");
-						bossChar.HpBar = bossGageBAR.gameObject.GetComponent<BossGageBar> ();
-						bossChar.barSet ();
+						bossGageBarSet (bossChar, monSheetName, getEnumDataList [0], "smobname");
 					}
 				} else {
 					unit2.position = StagePosDic ["StartPosEnumy" + (i % maxEnumyPos + i / maxEnumyPos).ToString ()].position;
@@ -486,6 +481,16 @@ public class BattleStage : MonoBehaviour
 		}
 	}
 
+	// 보스 체력바: 보이고, 보스 이름을 달고, 보스에게 넘긴다 (라운드 시작의 보스와 시간 생성 보스)
+	void bossGageBarSet (BossChar bossChar, string monSheetName, string monIndex, string strRow)
+	{
+		Transform bossGageBAR = GameObject.Find ("GameScene").transform.FindChild ("UI Root/BattleUI/bossGageBar");
+		bossGageBAR.gameObject.SetActive (isBossMap);
+		bossGageBAR.FindChild ("BossGageBarFrame/name").gameObject.GetComponent<UILabel> ().text = AutoXmlParser.Instance.getAttributeFind (monSheetName, "idataindex", monIndex, strRow);
+		bossChar.HpBar = bossGageBAR.gameObject.GetComponent<BossGageBar> ();
+		bossChar.barSet ();
+	}
+
 	IEnumerator StageTimeGen ()
 	{
 		yield return new WaitForSeconds (.1f);
@@ -561,11 +566,7 @@ public class BattleStage : MonoBehaviour
 							bossChar.SendMessage ("setTargetTag", "My");
 							bossChar.bossPosMove (1);
 
-							Transform bossGageBAR = GameObject.Find ("GameScene").transform.FindChild ("UI Root/BattleUI/bossGageBar");
-							bossGageBAR.gameObject.SetActive (isBossMap);
-							bossGageBAR.FindChild ("BossGageBarFrame/name").gameObject.GetComponent<UILabel> ().text = AutoXmlParser.Instance.getAttributeFind (monSheetName, "idataindex", monIndex, strRow);
-							bossChar.HpBar = bossGageBAR.gameObject.GetComponent<BossGageBar> ();
-							bossChar.barSet ();
+							bossGageBarSet (bossChar, monSheetName, monIndex, strRow);
 						}
 					} else {
 						unit2.position = StagePosDic ["MovePosEnumy" + (tempIntPos % maxEnumyPos + tempIntPos / maxEnumyPos).ToString ()].position;
