@@ -16,6 +16,7 @@ public class GoldMinePopup : MonoBehaviour {
 				UISprite icon = bottoms.GetChild(i).FindChild("None_FllowerA").GetComponent<UISprite>();
 				icon.atlas = UIAtlasManager.my.getAtlas("Public");	
 				icon.spriteName = "ItemIcon_None";
+				bottoms.GetChild(i).GetComponent<GoldMinePopupItemSlot>().MonsterInfo = null;
 			}
 		
 			Transform itemParent = transform.FindChild("Scroll View/Scroll ItemParent");

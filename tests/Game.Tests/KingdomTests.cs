@@ -226,6 +226,11 @@ public class KingdomTests
         Press(popup + "PopupBottom/BottomItemSlot1");
         TestGame.Run("send " + popup + "BackButton OnClick", "frames 20");
         Assert.Equal("1/5", TestGame.Label(line2 + "MinerGuage/Label"));
+        // 1라인의 빈 자리를 눌러도 2라인의 광부는 그대로
+        TestGame.Run("send " + Line + "House OnClick");
+        Press(popup + "PopupBottom/BottomItemSlot1");
+        TestGame.Run("send " + popup + "BackButton OnClick", "frames 20");
+        Assert.Equal("1/5", TestGame.Label(line2 + "MinerGuage/Label"));
         CLogicClients.Instance.userinfo.mines[1].gatherTime -= 10 * 60000;
         Press(line2 + "Cart");
         Assert.Equal("+50", TestGame.Label(line2 + "GoldGuage/GoldFontEffect"));
