@@ -234,7 +234,7 @@ public class BattleStage : MonoBehaviour
 			if (HeroHpSet [int.Parse ("" + unit1.name [3])] > 0) {
 				for (int patIndex = 0; patIndex < 5; patIndex++) {				
 					int monIndex = UserData.userInfo.getCharFollowerDataIndex (selectIndex, patIndex);
-					if (monIndex == -1) {
+					if (monIndex == -1 || monIndex == 0) {
 						continue;
 					}
 					string monName = monIndex.ToString ("00000000");
@@ -702,7 +702,7 @@ public class BattleStage : MonoBehaviour
 			tempPatCount = 0;
 			for (int patIndex = 0; patIndex < 5; patIndex++) {				
 				int monIndex = UserData.userInfo.getCharFollowerDataIndex (selectIndex, patIndex);
-				if (monIndex == -1) {
+				if (monIndex == -1 || monIndex == 0) {
 					continue;
 				}
 				string monName = monIndex.ToString ("00000000");
