@@ -21,8 +21,12 @@ public class Buff {
 	
 	public void buffAdd(SevenBehaviourScript target){
 		try {
-			target.buffEffectDic.Add (buffInfo.EffectID, buffInfo.Effect);
-			target.buffKeyList.Add(buffInfo.EffectID);
+			if(target.buffEffectDic.ContainsKey(buffInfo.EffectID)){
+				target.buffEffectDic[buffInfo.EffectID] = buffInfo.Effect;
+			} else {
+				target.buffEffectDic.Add (buffInfo.EffectID, buffInfo.Effect);
+				target.buffKeyList.Add(buffInfo.EffectID);
+			}
 			target.buffEffectUpdate (null);
 		} catch (Exception) {
 			if(target.buffEffectDic == null){
