@@ -23,6 +23,7 @@ public class LoginScene : MonoBehaviour
         {
             Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
         }
+        System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 
         try
         {
