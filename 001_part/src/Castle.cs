@@ -661,6 +661,7 @@ public class Castle : MonoBehaviour
 		UpdateCastle();
 		
 		UserData.userInfo.territoryUpgradeTime = 0;
+		InvokeRepeating("UpdateUpgradeGuage", 0, 1f);
 		
 		string strBuildPointAdd = AutoXmlParser.Instance.getAttributeFind("territory", 
 				"idataindex", UserData.userInfo.myTerritoryIndex, "ibuildpoint");
