@@ -327,7 +327,7 @@ public partial class Char {
 
 		stat_hp = (int)(float.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("abilitybasestate", "phpadd", charIndex - 1)) * addStat[1]);
 		stat_spirit = (int)Mathf.Round(float.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("abilitybasestate", "pspiritadd", charIndex - 1).Replace("%", string.Empty)) * addStat[2]);
-		physical_att = (int)(float.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("abilitybasestate", "pattadd", charIndex - 1).Replace("%", string.Empty)) * addStat[0]);
+		physical_att += (int)(float.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("abilitybasestate", "pattadd", charIndex - 1).Replace("%", string.Empty)) * addStat[0]);
 
 
 		enumyCharStatDic.Add("stat_hp", stat_hp.ToString());
