@@ -1099,6 +1099,7 @@ public class CharBattle : SevenBehaviourScript
                 case "HP" :
                 hp = int.Parse(args[i + 1]);
                 curHp = hp;       
+                lastSkillUseHp = hp;
                 break;
 				
                 case "mag" :
@@ -1787,7 +1788,7 @@ public class CharBattle : SevenBehaviourScript
     
     public void skillEffect()
     {
-        if (SevenChar_pc == null)
+        if (SevenChar_pc == null && SevenChar == null)
         {
             return;    
         }
@@ -2088,7 +2089,7 @@ public class CharBattle : SevenBehaviourScript
         {
             if (SevenChar != null)
             {
-                if (actionType == CharActionType.heal && WSupport.ObjectName != string.Empty && SevenChar.charType != SevenChar.Type.NomalMob)
+                if (actionType == CharActionType.heal && WSupport.ObjectName != string.Empty && SevenChar.charType != SevenChar.Type.NormalMob)
                 {
                     GameObject targetGo = ((aiState.GetPrameter("Target") as ObjectParameter).Value as GameObject);
 
@@ -2393,7 +2394,7 @@ public class CharBattle : SevenBehaviourScript
                     }
                 }
             }
-            else if (pdieAtt > Random.value)
+            if (pdieAtt > Random.value)
             {
                 if (Random.value < endCri)
                 {
@@ -2403,6 +2404,8 @@ public class CharBattle : SevenBehaviourScript
                 {
                     endTarget.SendMessage("getDiaDamage", damage, SendMessageOptions.DontRequireReceiver);
                 }
+
+                return;
             }
             
             if (isDefAttState || mStun)
@@ -2578,7 +2581,7 @@ public class CharBattle : SevenBehaviourScript
                         break;
                     
                         case "3" :
-                        if ((SevenBehaviourScript.sevenScriptList[i] as CharBattle).charUnitKey == charUnitKey && 
+                        if (SevenBehaviourScript.sevenScriptList[i] is CharBattle && (SevenBehaviourScript.sevenScriptList[i] as CharBattle).charUnitKey == charUnitKey && 
                                 SevenBehaviourScript.sevenScriptList[i].gameObject != gameObject &&
                                 SevenBehaviourScript.sevenScriptList[i].tag.Equals(tag) && !isCharHero)
                         {

@@ -23,7 +23,7 @@ namespace TorroRo
 			/// The boss.
 			/// </summary>
 			Boss,
-			NormalMob = Monster, NomalMob = Monster, BossMob = Boss, weapon
+			NormalMob = Monster, BossMob = Boss, weapon
 		}
 
 		/// <summary>
