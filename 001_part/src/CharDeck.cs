@@ -77,6 +77,8 @@ public class CharDeck : MonoBehaviour {
 			GetComponent<TutorialDefenceNavMove>().key = target.parent.name;
 			GetComponent<TutorialDefenceNavMove>().Start();
 		}
+		if(nma==null)
+			nma = GetComponent<NavMeshAgent>();
 		nma.speed = 0.35f;
 		gameObject.animation.Play(YMManager.my.aniDic["Walk01"]);
 
