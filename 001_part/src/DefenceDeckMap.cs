@@ -560,11 +560,6 @@ public class DefenceDeckMap : MonoBehaviour {
 			for(int j=0;j<nowTile.childCount;j++){
 				Transform child = nowTile.GetChild(j);
 				if(child.name=="DeleteHeroIcon(Clone)"||child.name=="MoveHeroIcon(Clone)"){
-					int nHeroIndex = int.Parse(nowTile.name)-1;
-					for(int k=0;k<4;k++){
-						listTileState[nHeroIndex*4+k] = TileState.None;
-						UserData.userInfo.defensePosition[nHeroIndex*4+k] = "-1";
-					}
 					Destroy(child.gameObject);
 				}
 			}
@@ -577,8 +572,6 @@ public class DefenceDeckMap : MonoBehaviour {
 			for(int j=0;j<nowTile.childCount;j++){
 				Transform child = nowTile.GetChild(j);
 				if(child.name=="DeleteIcon(Clone)"||child.name=="MoveIcon(Clone)"){
-				int nTileIndex = int.Parse(nowTile.name)-1;
-				listTileState[nTileIndex] = TileState.None;
 				Destroy(child.gameObject);
 				}
 			}
@@ -588,8 +581,6 @@ public class DefenceDeckMap : MonoBehaviour {
 		for(int i=0;i<tile.childCount;i++){
 			Transform child = tile.GetChild(i);
 			if(child.name=="DeleteIcon(Clone)"||child.name=="MoveIcon(Clone)"){
-				int nTileIndex = int.Parse(tile.name);
-				listTileState[nTileIndex-1] = TileState.None;
 				Destroy(child.gameObject);
 			}
 		}

@@ -756,11 +756,6 @@ public enum _SceneMode
 				Transform preObj = matchTile.GetChild(i2);
 				if(preObj.name == "DeleteHeroIcon(Clone)" || preObj.name == "MoveHeroIcon(Clone)")
 				{					
-					int nCharPos = int.Parse(matchTile.name) - 1;
-					for (int i3 = 0; i3 < 4; i3++) 
-					{
-						UserData.userInfo.defensePosition[(4 * nCharPos) + i3] = "-1";
-					}
 					Destroy(preObj.gameObject);
 				}
 			}

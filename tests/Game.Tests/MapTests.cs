@@ -30,7 +30,10 @@ public class MapTests
         GameServer.User user = TestGame.Join("deck1", u => { u.territoryLevel = 2; u.deck[40] = 99090001; });
         string open = "send GameScene/UI Root/MainUI/Sprite/temp/Button_Defence OnClick", back = "send " + Deck + "/BackButton OnClick";
         TestGame.Run(open, "frames 100", "send " + Deck + "/HeroIcon/Hero1 OnClick", "send Territory/Arrangement/Arrangement/Pos/My/3/003 OnClick",
-            back, "frames 100", open, "frames 100", back, "frames 100");
+            back, "frames 100", open, "frames 100");
+        // 놓인 영웅을 다시 골라도 (앞의 이동, 삭제 아이콘이 지워져도) 그 자리는 남는다
+        string pad = "Territory/Arrangement/Arrangement/Pos/My/3", touch = "send " + pad + "/" + TestGame.Find(pad).GetComponentInChildren<CharDeck>().name + " OnClick";
+        TestGame.Run(touch, touch, back, "frames 100");
         int hero = UserData.userInfo.charList[0].CharIndex;
         Assert.Equal(new[] { hero, hero, hero, hero }, user.deck.Skip(8).Take(4));
         Assert.NotNull(TestGame.Find("Territory/Arrangement/SelectBox/Weapon/041/Tower_Obj"));
