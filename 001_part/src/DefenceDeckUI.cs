@@ -163,7 +163,7 @@ public class DefenceDeckUI : UIBase {
             Char chData = (Char)UserData.userInfo.charList[i];
             if (i > 0)
             {
-                GameObject.Destroy(transform.FindChild("Hero" + (chData.CharIndex + 1)).gameObject);
+                GameObject.Destroy(transform.FindChild("HeroIcon/Hero" + (i + 1)).gameObject);
             }
         }
     }
