@@ -92,7 +92,7 @@ public class Forge : MonoBehaviour {
 			
 			newItem2 = this.AddItemToEmptySlot(index, h_index, r_cnt, i_key);
 		}
-		else if(UserData.UserSaveData.invenItemIndexDic[i_key] > 0)
+		else if(UserData.UserSaveData.invenItemIndexDic[i_key] >= 0)
 		{
 			
 				int nIndex = UserData.UserSaveData.invenItemIndexDic[i_key];
@@ -256,7 +256,7 @@ public class Forge : MonoBehaviour {
 		}
 		
 		UserData.userInfo.hasItem[ii] = new Item(nIndex, getDic["i_key"].ToString(), 0, 0);
-		UserData.UserSaveData.invenMonIndexDic.Add(getDic["i_key"].ToString(), ii);
+		UserData.UserSaveData.invenItemIndexDic[getDic["i_key"].ToString()] = ii;
 		
 		UserData.LoginDataSave();
 		
