@@ -299,7 +299,11 @@ public class Gold : MonoBehaviour
 				Transform lineT = mineSample;
 						
 				//----[ 그려진 광산 수 만큼 자동 생성하도록 하자. ]---------
-				if( i >= 1 )
+				if( i >= 1 && goldMine.transform.FindChild("Production Mine_AA_" + (i+1)) != null )
+				{
+					lineT = goldMine.transform.FindChild("Production Mine_AA_" + (i+1));
+				}
+				else if( i >= 1 )
 				{
 					lineT = ((GameObject)Instantiate(mineSample.gameObject)).transform;
 					lineT.parent					= goldMine.transform;
@@ -348,6 +352,7 @@ public class Gold : MonoBehaviour
 			//--------------------------------------------------
 			UpdateLineData();
 			
+			CancelInvoke("UpdateLineData");
 			InvokeRepeating("UpdateLineData", 0.0f, 1);
 			StartCoroutine("CreateMiners");
 		}), new CustomDelegate(delegate() {}));
@@ -1018,7 +1023,8 @@ public class Gold : MonoBehaviour
 			}
 		}
 		
-		addIcons.SetActive(false);
+		if( addIcons != null )
+			addIcons.SetActive(false);
 		addIcons = null;
 	}
 	//-----------------------------------------------------------------
