@@ -34,8 +34,7 @@ public class GoldMineCameraControl : MonoBehaviour {
 				movePos = (Vector3)(prePos - nowPos) * 0.006f; //방향을 구한다
 				Transform transform = GetComponent<Transform>();
 				Vector3 trans = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
-				trans.x += movePos.x; //현재 메트릭스좌표에 더해준다
-				trans.y += movePos.y;
+				trans.z += movePos.x; //현재 메트릭스좌표에 더해준다
 				this.transform.localPosition = new Vector3(trans.x, trans.y, trans.z);
 				LimitPos();
 				prePos = touch.position - touch.deltaPosition;
