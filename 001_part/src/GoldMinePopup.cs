@@ -225,7 +225,7 @@ public class GoldMinePopup : MonoBehaviour {
 				childItem.localPosition = rootItem.localPosition + i * Vector3.down * 80;
 				childItem.name = "itemRow" + (i+1);
 			} 
-			if ( i == (UserData.userInfo.hasMonster.Count / 5) - 1 ) {
+			if ( i > 0 && i * 5 >= UserData.userInfo.hasMonster.Count ) {
 				for (int j = 0; j < childItem.childCount; j ++ ) {
 					Transform itemSlot = childItem.GetChild(j);
 					for (int x = 0; x < itemSlot.childCount; x++ ) {
@@ -270,6 +270,7 @@ public class GoldMinePopup : MonoBehaviour {
 						
 						int cost = 0;
 						cost = GetItemCost(target);
+						target.FindChild("CostFilter").gameObject.SetActive(true);
 						if (cost > -1) {
 							target.FindChild("CostFilter/Label").GetComponent<UILabel>().text = cost.ToString();
 						}else{

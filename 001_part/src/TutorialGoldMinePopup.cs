@@ -327,6 +327,7 @@ public class TutorialGoldMinePopup : MonoBehaviour
 							transform4.FindChild("Mining").gameObject.SetActive(false);
 						}
 						int itemCost = this.GetItemCost(transform4);
+						transform4.FindChild("CostFilter").gameObject.SetActive(true);
 						if (itemCost > -1)
 						{
 							transform4.FindChild("CostFilter/Label").GetComponent<UILabel>().text = itemCost.ToString();
