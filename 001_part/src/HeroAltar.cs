@@ -915,7 +915,7 @@ public class HeroAltar : MonoBehaviour {
 						break;
 				}
 				if (nEmpty >= UserData.userInfo.hasMonster.Count)
-					return;
+					break;
 
 				UserData.userInfo.hasMonster[nEmpty] = new Monster(int.Parse(recvedArr[i]["index"].ToString()), recvedArr[i]["f_key"].ToString(), 0, 0);
 				UserData.userInfo.hasMonster[nEmpty].EvolutionCount = int.Parse(recvedArr[i]["strengthenCount"].ToString());
@@ -1023,7 +1023,7 @@ public class HeroAltar : MonoBehaviour {
 			for( ;nResult < UserData.userInfo.hasMonster.Count; ++nResult)
 			{
 			    empty = UserData.userInfo.hasMonster[nResult] as Monster;
-			    if (empty != null && empty.Dataindex == nIndex)
+			    if (empty != null && empty.Dataindex == nIndex && IsSelectedSlot(nResult, fKeyA, fKeyB))
 			        break;
 			}
 
@@ -1077,6 +1077,12 @@ public class HeroAltar : MonoBehaviour {
     }
 
 
+    private bool IsSelectedSlot(int nSlot, string fKeyA, string fKeyB)
+    {
+        return (UserData.UserSaveData.invenMonIndexDic.ContainsKey(fKeyA) && UserData.UserSaveData.invenMonIndexDic[fKeyA] == nSlot)
+            || (UserData.UserSaveData.invenMonIndexDic.ContainsKey(fKeyB) && UserData.UserSaveData.invenMonIndexDic[fKeyB] == nSlot);
+    }
+
     public void RequestCombine(int nResultIndex, int nOrgGrade, string strKeyA, string strKeyB,tempMonGenDelegate del = null)
     {
 		string strRes = CyvotorRequests.RequestFollowerCombine(-1,strKeyA, strKeyB,null,null);
@@ -1094,15 +1100,6 @@ public class HeroAltar : MonoBehaviour {
 			}
 			altarMixPopup.transform.parent.parent.gameObject.SetActive(false);
 
-			int nEmpty = 0;
-			for (; nEmpty < UserData.userInfo.hasMonster.Count; ++nEmpty)
-			{
-				if (UserData.userInfo.hasMonster[nEmpty] == null)
-					break;
-			}
-			if (nEmpty >= UserData.userInfo.hasMonster.Count)
-				return;
-
 
 
 			if(altarMixPopup == null)
@@ -1119,6 +1116,15 @@ public class HeroAltar : MonoBehaviour {
             
             altarUI.SetAllSummonerUI(false, false, false);
 
+
+			int nEmpty = 0;
+			for (; nEmpty < UserData.userInfo.hasMonster.Count; ++nEmpty)
+			{
+				if (UserData.userInfo.hasMonster[nEmpty] == null)
+					break;
+			}
+			if (nEmpty >= UserData.userInfo.hasMonster.Count)
+				return;
 
 			string strIndex = recv["index"].ToString();
 			int nIndex = int.Parse(strIndex);
