@@ -58,10 +58,10 @@ public class LimitedEdition : MonoBehaviour {
             int _closeyear = int.Parse((strclose[0] + "" + strclose[1]).ToString()) + 2000;
             int _closemonth = int.Parse((strclose[2] + "" + strclose[3]).ToString());
             int _closeday = int.Parse((strclose[4] + "" + strclose[5]).ToString());
-            int _closehour = int.Parse((strclose[6] + "" + strclose[7]).ToString()) % 24;
+            int _closehour = int.Parse((strclose[6] + "" + strclose[7]).ToString());
 
             DateTime _todayopen = new DateTime(_openyear, _openmonth, _openday, _openhour, 0, 0);
-            DateTime _todayclose = new DateTime(_closeyear, _closemonth, _closeday, _closehour, 0, 0);
+            DateTime _todayclose = new DateTime(_closeyear, _closemonth, _closeday, 0, 0, 0).AddHours(_closehour);
             
 
             int nLimitedIndex = int.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("limitededition_In_File", "index", i));
