@@ -34,7 +34,7 @@ public class LimitedParts : MonoBehaviour {
         _lbTime.text = sb.ToString();
 
 
-        DateTime _todayclose = new DateTime(_closeyear, _closemonth, _closeday, _closehour, 0, 0);
+        DateTime _todayclose = new DateTime(_closeyear, _closemonth, _closeday, 0, 0, 0).AddHours(int.Parse((strclose[6] + "" + strclose[7]).ToString()));
         if((DateTime.Now.ToLocalTime().Ticks - _todayclose.Ticks) / TimeSpan.TicksPerMillisecond > 0) {
             gameObject.SetActive(false);
         }
