@@ -207,8 +207,6 @@ public class LoadingTip : MonoBehaviour {
 		int nIdxListCnt	= _lstIdx[ (int)_eLTState ].Count;
 		if( 0 == nIdxListCnt )
 		{
-			BlackScreenLoad.levelLoad( _strSceneName );
-
 			return false;
 		}
 
