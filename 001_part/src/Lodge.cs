@@ -305,7 +305,7 @@ public class Lodge : MonoBehaviour {
 		
 		bool isSetEquip = false;
 		
-		if(AutoXmlParser.Instance.xmlAttributeItemContain ("setitem","iarmdataindex",UserData.userInfo.hasItem[UserData.userInfo.charList[charIndex].ItemEquip[0]].Dataindex.ToString()))
+		if(UserData.userInfo.charList[charIndex].ItemEquip[0]>=0 && UserData.userInfo.charList[charIndex].ItemEquip[1]>=0 && AutoXmlParser.Instance.xmlAttributeItemContain ("setitem","iarmdataindex",UserData.userInfo.hasItem[UserData.userInfo.charList[charIndex].ItemEquip[0]].Dataindex.ToString()))
 		{
 			if(AutoXmlParser.Instance.getAttributeFind ("setitem","iarmdataindex",UserData.userInfo.hasItem[UserData.userInfo.charList[charIndex].ItemEquip[0]].Dataindex.ToString(),"iarmordataindex") == UserData.userInfo.hasItem[UserData.userInfo.charList[charIndex].ItemEquip[1]].Dataindex.ToString())
 			{
