@@ -193,6 +193,12 @@ public class LoginScene : MonoBehaviour
             SoundManager.my.bgmSoundStop();
             TutorialManager.My.endTutorial(null);
         }
+        else
+        {
+            StopIndicator();
+            _bNickIng = false;
+            Error_Msg("Error_NickFail");
+        }
     }
 
     private bool Chk_Id()
@@ -218,7 +224,7 @@ public class LoginScene : MonoBehaviour
         {
             for (int i = 0; i < _strId.Length; ++i)
             {
-                int iAscii = Convert.ToInt16(_strId[i]);
+                int iAscii = Convert.ToInt32(_strId[i]);
 
                 if (i == 0)
                 {
@@ -269,7 +275,7 @@ public class LoginScene : MonoBehaviour
         bool bAlphaChk = true;
         for (int i = 0; i < _strPw.Length; ++i)
         {
-            int iAscii = Convert.ToInt16(_strPw[i]);
+            int iAscii = Convert.ToInt32(_strPw[i]);
 
             // 영문 숫자 -1 _ : 45 48~57 64~90 95 97~122
             if (!((47 < iAscii && iAscii < 58)

@@ -16,7 +16,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void IntroPlaysLineByLineAndANicknameOverEightIsRefused()
+    public void IntroPlaysLineByLineAndANicknameOverEightOrTakenIsRefused()
     {
         TestGame.Join("newcomer", null);
         string intro = "LoginScene/UI Root/Intro";
@@ -30,6 +30,11 @@ public class LoginTests
         TestGame.Run("type LoginScene/UI Root/NickName/NickInput ninechars", "send LoginScene onClickNickName");
         Assert.StartsWith("닉네임은 최대 8자까지", Popup());
         Assert.Equal("LoginScene", Application.loadedLevelName);
+        // 약탈 상대(Guard)가 쓰는 이름은 서버가 거절하고, 다른 이름으로 다시 할 수 있다
+        TestGame.Run("type LoginScene/UI Root/NickName/NickInput Guard", "send LoginScene onClickNickName");
+        Assert.StartsWith("닉네임 등록에 실패", Popup());
+        TestGame.Run("type LoginScene/UI Root/NickName/NickInput hero", "send LoginScene onClickNickName");
+        Assert.False(TestGame.Find("LoginScene/UI Root/NickName").activeSelf);
     }
 
     [Fact]
@@ -40,6 +45,8 @@ public class LoginTests
         Assert.StartsWith("아이디와 패스워드 확인후", Popup());
         Join("bad!id#1", "pass1234", "pass1234");
         Assert.Equal("아이디는 영문과 숫자만 가능합니다.", Popup());
+        Join("player2", "비밀번호12", "비밀번호12");
+        Assert.StartsWith("아이디와 패스워드 확인후", Popup());
         Join("player2", "pass1234", "pass9999");
         Assert.StartsWith("입력된 패스워드가 다릅니다", Popup());
         Join("player2", "pass1234", "pass1234");
