@@ -13,6 +13,7 @@ public class MainSceneCameraControl : MonoBehaviour {
 	private	Vector2 nowPos;  //현재위치
 	private	Vector2 prePos;  //터치 선행위치
 	private	Vector3 movePos; // 움직일 포지션값
+	private	bool	isPinching; // 두 손가락 줌 진행 여부
 	
 	/// <summary>
 	/// popupui
@@ -56,6 +57,7 @@ public class MainSceneCameraControl : MonoBehaviour {
 			var prevDist	= (preTouchAPos - preTouchBPos).magnitude;
 			var curDist		= (touches_a.position - touches_b.position).magnitude;
 			var distDelta	= prevDist - curDist;
+			isPinching = true;
 
 			// Zoom Camera State
 			if(camera.isOrthoGraphic)
@@ -85,9 +87,10 @@ public class MainSceneCameraControl : MonoBehaviour {
 		else if( Input.touchCount == 1 )
 		{
 			Touch firstTouch = Input.GetTouch(0);
-			if(firstTouch.phase== TouchPhase.Began)
+			if(firstTouch.phase== TouchPhase.Began || isPinching)
 			{
 				prePos =firstTouch.position - firstTouch.deltaPosition;
+				isPinching = false;
 			}
 			else if(firstTouch.phase==TouchPhase.Moved)
 			{
