@@ -26,6 +26,7 @@ public class MainUI : UIBase
 
 	private long pauseTime = 0;
 	private bool isReviewUrlPageView = false;
+	private bool isReviewUrlOpened = false;
 
 
 	public static MainUI My{
@@ -455,7 +456,8 @@ public class MainUI : UIBase
 		if(!UserData.userInfo.isReview && UserData.userInfo.tutorialListInfo.Contains("36000") && !UserData.userInfo.tutorialListInfo.Contains("159999")){
 			if(isPause){
 				pauseTime = System.DateTime.Now.Ticks;
-			}else{
+			}else if(isReviewUrlOpened){
+				isReviewUrlOpened = false;
 				if((System.DateTime.Now.Ticks - pauseTime)/10000000 < 5 && !isReviewUrlPageView){
 					isReviewUrlPageView = true;
 					review();
@@ -476,6 +478,7 @@ public class MainUI : UIBase
 			                            LanguageMgr._Instance.getInCodeLanguageString("리뷰를 작성해주시면 다이아 x 5개를 드립니다.\\n리뷰를 작성하시겠습니까?"), 
 			                                    delegate(){
 				Application.runInBackground = false;
+				isReviewUrlOpened = true;
 				string package = Android_Native_Mgr.Instance.Package;
 				if(Application.platform == RuntimePlatform.IPhonePlayer){
 					Application.OpenURL("itms-apps://itunes.apple.com/WebObjects/MZStore.woa/wa/viewContentsUserReviews?type=Purple+Software&onlyLatestVersion=true&pageNumber=0&sortOrdering=1&id=APP_STORE_ID");
