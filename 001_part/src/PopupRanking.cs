@@ -84,6 +84,7 @@ public class PopupRanking : MonoBehaviour
 	void OnEnable()
 	{
 		_eState = E_RANKING_STATE.RS_PROFILE;
+		Array.Clear( _barrinit, 0, _barrinit.Length );
 		StartCoroutine( "Network_UserRanking" );
 
 		if( Screen.width / 3 * 2 == Screen.height )
@@ -305,9 +306,9 @@ public class PopupRanking : MonoBehaviour
 
 		StringBuilder sbPS = new StringBuilder();
 		sbPS.Append( "Skill" ); sbPS.Append( (nIndex + 1).ToString() );
-		GameObject objPS = _traChar.FindChild( sbPS.ToString() ).gameObject;
+		Transform objPS = _traChar.FindChild( sbPS.ToString() );
 		if( null != objPS )
-			Destroy( objPS );
+			Destroy( objPS.gameObject );
 
 		_traChar.parent = _objLeader.transform;
 		_traChar.localPosition = _traChar.gameObject.GetComponent<SevenChar>().PopupLocalPos;
