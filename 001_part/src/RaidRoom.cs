@@ -140,7 +140,7 @@ public class RaidRoomScene : MonoBehaviour
 			_raidInfo[nJ] = new RaidInfo();
 			
 			_raidInfo[nJ].Idx = nJ;
-			_raidInfo[nJ].Name = _strTmpName[nJ];
+			_raidInfo[nJ].Name = _strTmpName[nJ % _strTmpName.Length];
 			_raidInfo[nJ].CharListIdx = i;
 			
 			nJ++;
