@@ -6,7 +6,6 @@ public class SK_Bar : MonoBehaviour
 
     void Start()
     {
-        DelegateWizard.uiAllWindowClose();
         try
         {
             DelegateWizard.uiAllWindowClose();
