@@ -156,7 +156,9 @@ public class StageMap : MonoBehaviour
 					currentKingdom.FindChild("ButtonParent").FindChild((p+1).ToString()).FindChild("Mark/Button/Name").gameObject.GetComponent<UILabel>().text = AutoXmlParser.Instance.getAttributeFind("territoryinfo","iterritoryindex",sb.ToString(),LanguageMgr._Instance.getSheetLanguageString("sterritoryname"));
 					ButtonFilterSet(currentKingdom.FindChild("ButtonParent").FindChild((p+1).ToString()));
 					if(AutoXmlParser.Instance.getAttributeFind("territoryinfo","iterritoryindex",sb.ToString(),"iopenstage").Equals("-1")){
-						currentKingdom.FindChild("ButtonParent").FindChild((p+1).ToString()).FindChild("Mark/Fiter/Lock").name = "Lock_";
+						Transform lockTra = currentKingdom.FindChild("ButtonParent").FindChild((p+1).ToString()).FindChild("Mark/Fiter/Lock");
+						if(lockTra != null)
+							lockTra.name = "Lock_";
 					}
 				}
 				WorldOnOffSet(currentKingdom,false);
@@ -171,7 +173,9 @@ public class StageMap : MonoBehaviour
 						
 					if(AutoXmlParser.Instance.getAttributeFind("territoryinfo","iterritoryindex",sb.ToString(),"iopenstage").Equals("-1")){
 						ButtonFilterSet(currentKingdom.FindChild("ButtonParent").FindChild((o+1).ToString()));
-						currentKingdom.FindChild("ButtonParent").FindChild((o+1).ToString()).FindChild("Mark/Fiter/Lock").name = "Lock_";
+						Transform lockTra = currentKingdom.FindChild("ButtonParent").FindChild((o+1).ToString()).FindChild("Mark/Fiter/Lock");
+						if(lockTra != null)
+							lockTra.name = "Lock_";
 						currentKingdom.FindChild("ButtonParent").FindChild((o+1).ToString()).FindChild("Mark/Button/Name").gameObject.GetComponent<UILabel>().text = AutoXmlParser.Instance.getAttributeFind("territoryinfo","iterritoryindex",sb.ToString(),LanguageMgr._Instance.getSheetLanguageString("sterritoryname"));
 					}
 					if(o > dominionCnt ){
