@@ -206,34 +206,40 @@ public class StageSelect : MonoBehaviour
 		missionLabel.multiLine = true;
 
 		int idx = 0;
+		for(int i = 0; i < 3; i++)
+		{
+			UISprite emptySprite = transform.Find("Mission/Item_icon/Item_"+((char)('A'+i)).ToString()).gameObject.GetComponent<UISprite>();
+			emptySprite.spriteName = "IconEl_1";
+			emptySprite.atlas = UIAtlasManager.my.getAtlas(UIAtlasManager.my.getSpriteAtlasName(emptySprite.spriteName));
+		}
 		UISprite itemSprite = transform.Find("Mission/Item_icon/Item_"+((char)('A'+idx)).ToString()).gameObject.GetComponent<UISprite>();
 		if(AutoXmlParser.Instance.getAttributeFind("missionstagesetup","imissionindex",missionIndex,"ifollower2")!="-1")
 		{
 			rewordIndex[idx] = AutoXmlParser.Instance.getAttributeFind("missionstagesetup","imissionindex",missionIndex,"ifollower2");
 			itemSprite.spriteName = AutoXmlParser.Instance.getAttributeFind("follower","idataindex",rewordIndex[idx],"iiconindex");
 			itemSprite.atlas = UIAtlasManager.my.getAtlas(UIAtlasManager.my.getSpriteAtlasName(itemSprite.spriteName));
-			itemSprite = transform.Find("Mission/Item_icon/Item_"+((char)('A'+idx++)).ToString()).gameObject.GetComponent<UISprite>();
+			if(++idx < 3) itemSprite = transform.Find("Mission/Item_icon/Item_"+((char)('A'+idx)).ToString()).gameObject.GetComponent<UISprite>();
 		}
 		if(AutoXmlParser.Instance.getAttributeFind("missionstagesetup","imissionindex",missionIndex,"iweapon2")!="-1")
 		{
 			rewordIndex[idx] = AutoXmlParser.Instance.getAttributeFind("missionstagesetup","imissionindex",missionIndex,"iweapon2");
 			itemSprite.spriteName = AutoXmlParser.Instance.getAttributeFind("arms","iitemdataindex",rewordIndex[idx],"iiconindex");
 			itemSprite.atlas = UIAtlasManager.my.getAtlas(UIAtlasManager.my.getSpriteAtlasName(itemSprite.spriteName));
-			itemSprite = transform.Find("Mission/Item_icon/Item_"+((char)('A'+idx++)).ToString()).gameObject.GetComponent<UISprite>();
+			if(++idx < 3) itemSprite = transform.Find("Mission/Item_icon/Item_"+((char)('A'+idx)).ToString()).gameObject.GetComponent<UISprite>();
 		}		
 		if(AutoXmlParser.Instance.getAttributeFind("missionstagesetup","imissionindex",missionIndex,"parmor2")!="-1")
 		{
 			rewordIndex[idx] = AutoXmlParser.Instance.getAttributeFind("missionstagesetup","imissionindex",missionIndex,"parmor2");
 			itemSprite.spriteName = AutoXmlParser.Instance.getAttributeFind("armor","iitemdataindex",rewordIndex[idx],"iiconindex");
 			itemSprite.atlas = UIAtlasManager.my.getAtlas(UIAtlasManager.my.getSpriteAtlasName(itemSprite.spriteName));
-			itemSprite = transform.Find("Mission/Item_icon/Item_"+((char)('A'+idx++)).ToString()).gameObject.GetComponent<UISprite>();
+			if(++idx < 3) itemSprite = transform.Find("Mission/Item_icon/Item_"+((char)('A'+idx)).ToString()).gameObject.GetComponent<UISprite>();
 		}	
-		if(AutoXmlParser.Instance.getAttributeFind("missionstagesetup","imissionindex",missionIndex,"passistequip2")!="-1")
+		if(idx < 3 && AutoXmlParser.Instance.getAttributeFind("missionstagesetup","imissionindex",missionIndex,"passistequip2")!="-1")
 		{
 			rewordIndex[idx] = AutoXmlParser.Instance.getAttributeFind("missionstagesetup","imissionindex",missionIndex,"passistequip2");
 			itemSprite.spriteName = AutoXmlParser.Instance.getAttributeFind("accessary","iitemdataindex",rewordIndex[idx],"iiconindex");
 			itemSprite.atlas = UIAtlasManager.my.getAtlas(UIAtlasManager.my.getSpriteAtlasName(itemSprite.spriteName));
-			itemSprite = transform.Find("Mission/Item_icon/Item_"+((char)('A'+idx++)).ToString()).gameObject.GetComponent<UISprite>();
+			if(++idx < 3) itemSprite = transform.Find("Mission/Item_icon/Item_"+((char)('A'+idx)).ToString()).gameObject.GetComponent<UISprite>();
 		}
 	}
 
@@ -606,7 +612,7 @@ public class StageSelect : MonoBehaviour
 					curSelectStageSprite.spriteName = "World_StageSelect";
 					curSelectStageSprite.MakePixelPerfect();
 					curSelectStageName = selecetBtn.name;
-					missionSideInfo(minmax[0]);
+					missionSideInfo(index_);
 					string[] temp = newChild.gameObject.transform.FindChild("ClearCountLabel").gameObject.GetComponent<UILabel>().text.Replace(LanguageMgr._Instance.getInCodeLanguageString(" 클리어"),string.Empty).Split('/');
 					transform.Find("ButtonStart").GetComponent<UISprite>().spriteName = temp[0]==temp[1]?"World_Reword":"World_StartBattle"; 
 				}else{
