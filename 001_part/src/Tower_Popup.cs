@@ -13,7 +13,7 @@ public class Tower_Popup : MonoBehaviour {
         deck = GameObject.FindWithTag("Territory").GetComponent<DefenceDeckMap>();
         deckUI = GameObject.Find("GameScene").transform.FindChild("UI Root/BrisaDex/DefenseDeckUI").GetComponent<DefenceDeckUI>();
 
-        CreateTower(transform, 0);
+        CreateTower(transform, nSelectedTower);
         
         string strTowerName = AutoXmlParser.Instance.getAttributeFind( "ecastleweapon", "idataindex", (99090001 + nSelectedTower).ToString(), LanguageMgr._Instance.getSheetLanguageString( "sstatusname" ) );
         transform.FindChild("TowerName").GetComponent<UILabel>().text = strTowerName;
