@@ -945,7 +945,8 @@ public class TutorialGoldMine2 : MonoBehaviour
 
 			}
 		}
-		addIcons.SetActive(false);
+		if (addIcons != null)
+			addIcons.SetActive(false);
 		addIcons = null;
 	}
 
