@@ -273,7 +273,7 @@ public class TutorialGoldMinePopup : MonoBehaviour
 				transform3.localPosition = transform2.localPosition + (float)l * (Vector3.down * 80f);
 				transform3.name = "itemRow" + (l + 1);
 			}
-			if (l == UserData.userInfo.hasMonster.Count / 5 - 1)
+			if (l == (UserData.userInfo.hasMonster.Count + 4) / 5)
 			{
 				for (int m = 0; m < transform3.childCount; m++)
 				{
