@@ -160,12 +160,13 @@ public class TutorialManager : MonoBehaviour {
             return;
 		if(isEnable)
 		{
-			if(targetTra.parent.FindChild("TutorialGuide") != null)
+			Transform guideTra = targetTra.parent.FindChild("TutorialGuide");
+			if(guideTra != null)
 			{
-				targetTra.parent.FindChild("TutorialGuide").gameObject.SetActive(isEnable);
+				guideTra.gameObject.SetActive(isEnable);
+			} else {
+				guideTra = PoolManager.Pools["PoolManager"].Spawn("TutorialGuide");
 			}
-			
-			Transform guideTra = PoolManager.Pools["PoolManager"].Spawn("TutorialGuide");
 			guideTra.parent = targetTra.parent;
 			guideTra.localPosition = localPosition;
 			guideTra.localEulerAngles = localEulerAngles;
