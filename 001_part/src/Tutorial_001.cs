@@ -122,6 +122,9 @@ public class Tutorial_001 : MonoBehaviour {
 		if(strProcessed.Length < strTotalText.Length -1) {
 			char chTmp = System.Convert.ToChar ("\n");
 			int nIdx = strProcessed.IndexOf (chTmp) +1;
+			if(nIdx == 0) {
+				return;
+			}
 			strTotalText = strTotalText.Substring(nIdx);
 			if(strTotalText[0] == 'n') {
 				strTotalText = strTotalText.Substring(1);
@@ -133,6 +136,7 @@ public class Tutorial_001 : MonoBehaviour {
 
 	protected void OnSkip() {
 		_bSkip = true;
+		_eState = E_STORY_STATE.QS_EFFECT;
 		StopAllCoroutines();
 		StartCoroutine("EndAni");
 	}
@@ -237,7 +241,7 @@ public class Tutorial_001 : MonoBehaviour {
 				stbTmp.Append(i + 1);
 				stbTmp.Append("0001");
 				Dir_Mgr._Instance.ReplaceCharDic(stbTmp.ToString(), true);
-				_lstCharTra[3].GetComponent<KingdomCharacters>().animationPlay(Dir_Mgr._Instance.GetCharDicIdleState(stbTmp.ToString()));
+				_lstCharTra[i].GetComponent<KingdomCharacters>().animationPlay(Dir_Mgr._Instance.GetCharDicIdleState(stbTmp.ToString()));
 			}
 			break;
 		}
