@@ -459,8 +459,6 @@ public class UserInfo
 				{
 					if (UserData.userInfo.hasItem[itemPos] == null)
 					{
-						if (del != null)
-							del (-1);
 						break;
 					}
 				}
@@ -508,13 +506,13 @@ public class UserInfo
 			Dictionary<string, System.Object> dic = JsonParser.jsonReader (jsonString);
 			for (monPos = 0; monPos < hasMonster.Count; monPos++) {
 				if (hasMonster [monPos] == null) { 
-					if (del != null)
-						del (-1);
 					break;
 				}
 			}
 			if (monPos == hasMonster.Count) {
 				Debug.Log ("inventory Max");   
+				if (del != null)
+					del (-1);
 				return;   
 			}
 			hasMonster [monPos] = new Monster (monIndex, dic ["f_key"].ToString(), 0, equipCharIndex);
