@@ -705,7 +705,7 @@ public class BattleResult : MonoBehaviour {
                 BattleUI.My.roundCoin = (int[])restMap["stageRoundRate"];
 				
 				
-				long nextAPTime = (System.DateTime.Now.Ticks - new System.DateTime(1970, 1, 1, 9, 0 ,0).Ticks) / 10000L;
+				long nextAPTime = (System.DateTime.UtcNow.Ticks - new System.DateTime(1970, 1, 1, 0, 0 ,0).Ticks) / 10000L;
 				for(int i = 0; i < UserData.userInfo.battlePosition.Length; i++)
 				{
 					if(UserData.userInfo.battlePosition[i] > 0 )
@@ -734,7 +734,7 @@ public class BattleResult : MonoBehaviour {
             
             
 
-				long nextAPTime = (System.DateTime.Now.Ticks - new System.DateTime(1970, 1, 1, 9, 0 ,0).Ticks) / 10000L;
+				long nextAPTime = (System.DateTime.UtcNow.Ticks - new System.DateTime(1970, 1, 1, 0, 0 ,0).Ticks) / 10000L;
 				for(int i = 0; i < UserData.userInfo.battlePosition.Length; i++)
 				{
 					if(UserData.userInfo.battlePosition[i] > 0 )

@@ -76,7 +76,7 @@ public class RaidRoomScene : MonoBehaviour
 				BattleUI.My.roundCoin = (int[])ssr["stageRoundRate"];	
 				
 				// 행동력 계산 login액션에서 timeOverCheck();
-				long nowTime = (System.DateTime.Now.Ticks - new System.DateTime(1970, 1, 1, 9, 0, 0).Ticks) / System.TimeSpan.TicksPerMillisecond;
+				long nowTime = (System.DateTime.UtcNow.Ticks - new System.DateTime(1970, 1, 1, 0, 0, 0).Ticks) / System.TimeSpan.TicksPerMillisecond;
 				for (int i = 0; i < UserData.userInfo.battlePosition.Length; i++)
 				{
 					if (UserData.userInfo.battlePosition[i] > 0)

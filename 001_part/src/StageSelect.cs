@@ -394,7 +394,7 @@ public class StageSelect : MonoBehaviour
 				if(serverCheck.Length > 1){
 					Dictionary<string, object> dic = JsonParser.jsonReader(serverCheck);
 					BattleUI.My.roundCoin = (int[])dic["stageRoundRate"];
-					long serverTime = (System.DateTime.Now.Ticks - new System.DateTime(1970,1,1,9,0,0).Ticks)/10000;
+					long serverTime = (System.DateTime.UtcNow.Ticks - new System.DateTime(1970,1,1,0,0,0).Ticks)/10000;
 					for(int i = 0; i<  UserData.userInfo.battlePosition.Length; i++)
 					{
 						if(UserData.userInfo.battlePosition[i]>0)
@@ -423,7 +423,7 @@ public class StageSelect : MonoBehaviour
 				if(serverCheck.Length > 1){
 					Dictionary<string, object> dic = JsonParser.jsonReader(serverCheck);
 					BattleUI.My.roundCoin = (int[])dic["missionRoundRate"];
-					long serverTime = (System.DateTime.Now.Ticks - new System.DateTime(1970,1,1,9,0,0).Ticks)/10000;
+					long serverTime = (System.DateTime.UtcNow.Ticks - new System.DateTime(1970,1,1,0,0,0).Ticks)/10000;
 					for(int i = 0; i<  UserData.userInfo.battlePosition.Length; i++)
 					{
 						if(UserData.userInfo.battlePosition[i]>0)

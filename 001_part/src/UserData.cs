@@ -15,7 +15,7 @@ public class UserData : MonoBehaviour {
 
     public const int MAX_F_INVENNUM = 180;    
 
-    private DateTime centuryBegin = new DateTime(1970, 1, 1, 9, 0, 0);
+    private DateTime centuryBegin = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
     public static UserData my;
     public static UserInfo userInfo;
@@ -709,7 +709,7 @@ public class UserData : MonoBehaviour {
     {
         yield return new WaitForSeconds(0.1f);
 
-        long nowTime = (DateTime.Now.Ticks - centuryBegin.Ticks) / System.TimeSpan.TicksPerMillisecond;
+        long nowTime = (DateTime.UtcNow.Ticks - centuryBegin.Ticks) / System.TimeSpan.TicksPerMillisecond;
         for (int i = 0; i < userInfo.charList.Count; i++)
         {
             if (userInfo.charList[i].NextAPTime == 0)
@@ -756,6 +756,12 @@ public class UserData : MonoBehaviour {
             {"pos8",(userInfo.battlePosition[7]-1).ToString() },
             {"pos9",(userInfo.battlePosition[8]-1).ToString() }
         });
+
+        if (_result.Length > 0)
+        {
+            if (del != null)
+                del();
+        }
     }
     
     public void save_BattleUpgrade(string upgradePos, CustomDelegate del = null)
