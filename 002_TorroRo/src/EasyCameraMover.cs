@@ -34,7 +34,7 @@ namespace TorroRo
                 if (touch2 != Vector2.zero)
                 {
                     touch2 = Vector2.zero;
-                    touch1 = Vector2.zero;
+                    setTouch(1);
                 }
                 else if (touch1 == Vector2.zero)
                 {
