@@ -10,6 +10,7 @@ namespace TorroRo
 		public int superSize  = 1;
 		
 		private int i;
+		private float nextTime;
 		public float ftime;
 		
 		private enum capturemode{
@@ -35,6 +36,7 @@ namespace TorroRo
 				mode = capturemode.frame;
 			}else if(Input.GetKeyDown("b")){
 				mode = capturemode.n;
+				nextTime = Time.time + ftime;
 			}else if(Input.GetKeyDown("c")){
 				mode = capturemode.no;
 			}
@@ -43,8 +45,8 @@ namespace TorroRo
 			{
 				Application.CaptureScreenshot(fileName+i.ToString()+fileName2,superSize);
 				i++;
-			}else if( mode == capturemode.n ){
-				yield return new WaitForSeconds(ftime);
+			}else if( mode == capturemode.n && Time.time >= nextTime ){
+				nextTime = Time.time + ftime;
 				Application.CaptureScreenshot(fileName+i.ToString()+fileName2,superSize);
 				i++;
 			}
