@@ -441,6 +441,7 @@ public class LW_CameraZoomMover : MonoBehaviour {
 		yield return new WaitForSeconds(0.1f);
 		targetV3.x = localV3.x - myTra.localPosition.x ;
 		targetV3.y = localV3.y - myTra.localPosition.y ;
+		targetV3 /= 10;
 		
 		
 		// 복귀용
