@@ -41,7 +41,7 @@ public class LW_itemSelectData : MonoBehaviour {
 			int divLimit = mLimitItem.LimitLevel - 1;
 			if(divLimit < 1)divLimit = 1;
 			
-			return item[divLimit];
+			return limitDivList[divLimit].Name;
 		}
 	}
 	
