@@ -31,8 +31,6 @@ namespace TorroRo
         {
             _my = this;
             prefabDic = new PrefabDic();
-            // Movie 번들 목록을 연다 (이름 없는 항목은 찾지 않는다)
-            prefabDic.addAssetBundleItem("Movie", string.Empty);
             aniDic = new AniNameDic();
             materialsDic = new MaterialDic();
         }

@@ -20,7 +20,7 @@ namespace TorroRo
 
                 if (prefabCache == null)
                     prefabCache = new List<GameObject>();
-                if (!(assetBundleAssetDic.ContainsKey(name)))
+                if (assetBundleAssetDic == null || !(assetBundleAssetDic.ContainsKey(name)))
                 {
                     newPrefab = prefabCache.Find(x => x.name == name);
 
@@ -180,7 +180,7 @@ namespace TorroRo
         /// </param>
         public bool ContainsKey(string name)
         {
-            return assetBundleAssetDic.ContainsKey(name);
+            return assetBundleAssetDic != null && assetBundleAssetDic.ContainsKey(name);
         }
     }
 }
