@@ -14,31 +14,31 @@ public class TutorialGoldMinePopup : MonoBehaviour
 	{
 		if (this.popupHasMonster.Count > 0)
 		{
-			Transform transform = base.transform.FindChild("PopupBottom");
-			for (int i = 0; i < transform.childCount; i++)
+			Transform bottoms = base.transform.FindChild("PopupBottom");
+			for (int i = 0; i < bottoms.childCount; i++)
 			{
-				UISprite component = transform.GetChild(i).FindChild("None_FllowerA").GetComponent<UISprite>();
-				component.atlas = UIAtlasManager.my.getAtlas("Public");
-				component.spriteName = "ItemIcon_None";
+				UISprite icon = bottoms.GetChild(i).FindChild("None_FllowerA").GetComponent<UISprite>();
+				icon.atlas = UIAtlasManager.my.getAtlas("Public");
+				icon.spriteName = "ItemIcon_None";
 			}
-			Transform transform2 = base.transform.FindChild("Scroll View/Scroll ItemParent");
-			Transform transform3 = transform2.GetChild(0);
-			for (int j = 0; j < transform3.childCount; j++)
+			Transform itemParent = base.transform.FindChild("Scroll View/Scroll ItemParent");
+			Transform rootItem = itemParent.GetChild(0);
+			for (int j = 0; j < rootItem.childCount; j++)
 			{
-				Transform child = transform3.GetChild(j);
-				UISprite component2 = child.FindChild("None_FllowerA").GetComponent<UISprite>();
-				component2.atlas = UIAtlasManager.my.getAtlas("Public");
-				component2.spriteName = "ItemIcon_None";
-				child.FindChild("Mining").gameObject.SetActive(false);
-				child.FindChild("Select").gameObject.SetActive(false);
-				child.FindChild("CostFilter").gameObject.SetActive(false);
-				child.gameObject.GetComponent<UISprite>();
+				Transform rootSlot = rootItem.GetChild(j);
+				UISprite icon = rootSlot.FindChild("None_FllowerA").GetComponent<UISprite>();
+				icon.atlas = UIAtlasManager.my.getAtlas("Public");
+				icon.spriteName = "ItemIcon_None";
+				rootSlot.FindChild("Mining").gameObject.SetActive(false);
+				rootSlot.FindChild("Select").gameObject.SetActive(false);
+				rootSlot.FindChild("CostFilter").gameObject.SetActive(false);
+				rootSlot.gameObject.GetComponent<UISprite>();
 			}
-			if (transform2.childCount > 1)
+			if (itemParent.childCount > 1)
 			{
-				for (int k = 1; k < transform2.childCount; k++)
+				for (int k = 1; k < itemParent.childCount; k++)
 				{
-					UnityEngine.Object.Destroy(transform2.GetChild(k).gameObject);
+					UnityEngine.Object.Destroy(itemParent.GetChild(k).gameObject);
 				}
 			}
 			this.popupHasMonster.Clear();
@@ -93,36 +93,36 @@ public class TutorialGoldMinePopup : MonoBehaviour
 
 	public void ResetTapMark(bool isActive)
 	{
-		Transform transform = base.transform.FindChild("PopupBottom");
-		for (int i = 0; i < transform.childCount; i++)
+		Transform bottomParent = base.transform.FindChild("PopupBottom");
+		for (int i = 0; i < bottomParent.childCount; i++)
 		{
 			Monster monster = null;
-			Transform transform2 = transform.GetChild(i);
-			monster = transform2.GetComponent<GoldMinePopupItemSlot>().MonsterInfo;
+			Transform item = bottomParent.GetChild(i);
+			monster = item.GetComponent<GoldMinePopupItemSlot>().MonsterInfo;
 			if (monster == null)
 			{
-				transform2.FindChild("Tap").gameObject.SetActive(isActive);
+				item.FindChild("Tap").gameObject.SetActive(isActive);
 			}
 			else
 			{
-				transform2.FindChild("Tap").gameObject.SetActive(false);
+				item.FindChild("Tap").gameObject.SetActive(false);
 			}
 		}
 	}
 
 	public Transform getBottomItemSlot(string strM_key)
 	{
-		Transform transform = base.transform.FindChild("PopupBottom");
-		for (int i = 0; i < transform.childCount; i++)
+		Transform bottomParent = base.transform.FindChild("PopupBottom");
+		for (int i = 0; i < bottomParent.childCount; i++)
 		{
 			Monster monster = null;
-			Transform transform2 = transform.GetChild(i);
-			monster = transform2.GetComponent<GoldMinePopupItemSlot>().MonsterInfo;
+			Transform item = bottomParent.GetChild(i);
+			monster = item.GetComponent<GoldMinePopupItemSlot>().MonsterInfo;
 			if (monster != null)
 			{
 				if (monster.M_key == strM_key)
 				{
-					return transform2;
+					return item;
 				}
 			}
 		}
@@ -131,20 +131,20 @@ public class TutorialGoldMinePopup : MonoBehaviour
 
 	public Transform getItemSlot(string strM_key)
 	{
-		Transform transform = base.transform.FindChild("Scroll View/Scroll ItemParent");
-		for (int i = 0; i < transform.childCount; i++)
+		Transform itemParent = base.transform.FindChild("Scroll View/Scroll ItemParent");
+		for (int i = 0; i < itemParent.childCount; i++)
 		{
-			Transform child = transform.GetChild(i);
-			for (int j = 0; j < child.childCount; j++)
+			Transform itemRow = itemParent.GetChild(i);
+			for (int j = 0; j < itemRow.childCount; j++)
 			{
 				Monster monster = null;
-				Transform child2 = child.GetChild(j);
-				monster = child2.GetComponent<GoldMinePopupItemSlot>().MonsterInfo;
+				Transform itemSlot = itemRow.GetChild(j);
+				monster = itemSlot.GetComponent<GoldMinePopupItemSlot>().MonsterInfo;
 				if (monster != null)
 				{
 					if (monster.M_key == strM_key)
 					{
-						return child2;
+						return itemSlot;
 					}
 				}
 			}
@@ -156,49 +156,49 @@ public class TutorialGoldMinePopup : MonoBehaviour
 	{
 		if (this.curSelectedTarget == null)
 		{
-			Monster monsterInfo = obj.GetComponent<GoldMinePopupItemSlot>().MonsterInfo;
-			if (monsterInfo != null)
+			Monster releaseMonster = obj.GetComponent<GoldMinePopupItemSlot>().MonsterInfo;
+			if (releaseMonster != null)
 			{
-				string m_key = monsterInfo.M_key;
-				this.goldMine.ReleaseEquipedMiner(monsterInfo);
-				Transform transform = base.transform.FindChild("Scroll View/Scroll ItemParent");
-				Transform itemSlot = this.getItemSlot(m_key);
-				itemSlot.FindChild("Mining").gameObject.SetActive(false);
+				string releaseM_key = releaseMonster.M_key;
+				this.goldMine.ReleaseEquipedMiner(releaseMonster);
+				Transform itemParent = base.transform.FindChild("Scroll View/Scroll ItemParent");
+				Transform releaseTarget = this.getItemSlot(releaseM_key);
+				releaseTarget.FindChild("Mining").gameObject.SetActive(false);
 				obj.GetComponent<GoldMinePopupItemSlot>().MonsterInfo = null;
-				UISprite component = obj.transform.FindChild("None_FllowerA").GetComponent<UISprite>();
-				component.atlas = UIAtlasManager.my.getAtlas("Public");
-				component.spriteName = "ItemIcon_None";
-				string str = "BottomItemSlot";
-				int num = int.Parse(obj.name.Remove(0, str.Length)) - 1;
-				string attributeFind = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", monsterInfo.Dataindex.ToString(), "iimageindex");
-				Transform transform2 = this.goldMine.transform.FindChild("Production Mine_AA_" + (this.mineLine.nLine + 1));
-				this.goldMine.DeleteMiner(transform2, num + 1);
-				transform2.FindChild("Character/" + (num + 1)).gameObject.SetActive(false);
+				UISprite sprite = obj.transform.FindChild("None_FllowerA").GetComponent<UISprite>();
+				sprite.atlas = UIAtlasManager.my.getAtlas("Public");
+				sprite.spriteName = "ItemIcon_None";
+				string strslotName = "BottomItemSlot";
+				int index = int.Parse(obj.name.Remove(0, strslotName.Length)) - 1;
+				string imageIdx = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", releaseMonster.Dataindex.ToString(), "iimageindex");
+				Transform targetParent = this.goldMine.transform.FindChild("Production Mine_AA_" + (this.mineLine.nLine + 1));
+				this.goldMine.DeleteMiner(targetParent, index + 1);
+				targetParent.FindChild("Character/" + (index + 1)).gameObject.SetActive(false);
 			}
 		}
 		else
 		{
-			Monster monsterInfo2 = this.curSelectedTarget.GetComponent<GoldMinePopupItemSlot>().MonsterInfo;
-			GoldMinePopupItemSlot component2 = obj.GetComponent<GoldMinePopupItemSlot>();
-			Monster monsterInfo3 = component2.MonsterInfo;
-			string str2 = "BottomItemSlot";
-			int num2 = int.Parse(obj.name.Remove(0, str2.Length)) - 1;
-			if (this.goldMine.EquipMiner(this.mineLine.nLine, num2, monsterInfo2))
+			Monster equipMonster = this.curSelectedTarget.GetComponent<GoldMinePopupItemSlot>().MonsterInfo;
+			GoldMinePopupItemSlot slot = obj.GetComponent<GoldMinePopupItemSlot>();
+			Monster existMonster = slot.MonsterInfo;
+			string strslotName = "BottomItemSlot";
+			int index = int.Parse(obj.name.Remove(0, strslotName.Length)) - 1;
+			if (this.goldMine.EquipMiner(this.mineLine.nLine, index, equipMonster))
 			{
-				if (monsterInfo3 != null)
+				if (existMonster != null)
 				{
-					Transform itemSlot2 = this.getItemSlot(monsterInfo3.M_key);
-					itemSlot2.FindChild("Mining").gameObject.SetActive(false);
+					Transform releaseTarget = this.getItemSlot(existMonster.M_key);
+					releaseTarget.FindChild("Mining").gameObject.SetActive(false);
 				}
-				component2.MonsterInfo = monsterInfo2;
-				UISprite component3 = this.curSelectedTarget.transform.FindChild("None_FllowerA").GetComponent<UISprite>();
-				UISprite component4 = obj.transform.FindChild("None_FllowerA").GetComponent<UISprite>();
-				component4.atlas = component3.atlas;
-				component4.spriteName = component3.spriteName;
-				Transform transform3 = this.goldMine.transform.FindChild("Production Mine_AA_" + (this.mineLine.nLine + 1));
-				string attributeFind2 = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", monsterInfo2.Dataindex.ToString(), "iimageindex");
-				transform3.FindChild("Character/" + (num2 + 1)).gameObject.SetActive(true);
-				this.goldMine.CreateMiner(transform3, num2 + 1, attributeFind2);
+				slot.MonsterInfo = equipMonster;
+				UISprite uiSprOld = this.curSelectedTarget.transform.FindChild("None_FllowerA").GetComponent<UISprite>();
+				UISprite uiSprNew = obj.transform.FindChild("None_FllowerA").GetComponent<UISprite>();
+				uiSprNew.atlas = uiSprOld.atlas;
+				uiSprNew.spriteName = uiSprOld.spriteName;
+				Transform targetParent = this.goldMine.transform.FindChild("Production Mine_AA_" + (this.mineLine.nLine + 1));
+				string imageIdx = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", equipMonster.Dataindex.ToString(), "iimageindex");
+				targetParent.FindChild("Character/" + (index + 1)).gameObject.SetActive(true);
+				this.goldMine.CreateMiner(targetParent, index + 1, imageIdx);
 				this.curSelectedTarget.transform.FindChild("Mining").gameObject.SetActive(true);
 				this.curSelectedTarget.transform.FindChild("Select").gameObject.SetActive(false);
 				this.curSelectedTarget = null;
@@ -240,110 +240,110 @@ public class TutorialGoldMinePopup : MonoBehaviour
 		}
 		if (this.popupHasMonster.Count % 5 != 0)
 		{
-			int num = 5 - this.popupHasMonster.Count % 5;
-			for (int j = 0; j < num; j++)
+			int gap = 5 - this.popupHasMonster.Count % 5;
+			for (int j = 0; j < gap; j++)
 			{
 				this.popupHasMonster.Add(-1);
 			}
 		}
 		if (this.popupHasMonster.Count < 20)
 		{
-			int num2 = 20 - this.popupHasMonster.Count;
-			for (int k = 0; k < num2; k++)
+			int gap = 20 - this.popupHasMonster.Count;
+			for (int k = 0; k < gap; k++)
 			{
 				this.popupHasMonster.Add(-1);
 			}
 		}
-		Transform transform = base.transform.FindChild("Scroll View/Scroll ItemParent");
-		if (transform.childCount != 1)
+		Transform itemParent = base.transform.FindChild("Scroll View/Scroll ItemParent");
+		if (itemParent.childCount != 1)
 		{
 			return;
 		}
-		Transform transform2 = transform.GetChild(0);
-		int num3 = this.popupHasMonster.Count / 5;
-		for (int l = 0; l < num3; l++)
+		Transform rootItem = itemParent.GetChild(0);
+		int rowCount = this.popupHasMonster.Count / 5;
+		for (int i = 0; i < rowCount; i++)
 		{
-			Transform transform3 = transform2;
-			if (l > 0)
+			Transform childItem = rootItem;
+			if (i > 0)
 			{
-				transform3 = ((GameObject)UnityEngine.Object.Instantiate(transform2.gameObject)).transform;
-				transform3.parent = transform;
-				transform3.localScale = transform2.localScale;
-				transform3.localEulerAngles = transform2.localEulerAngles;
-				transform3.localPosition = transform2.localPosition + (float)l * (Vector3.down * 80f);
-				transform3.name = "itemRow" + (l + 1);
+				childItem = ((GameObject)UnityEngine.Object.Instantiate(rootItem.gameObject)).transform;
+				childItem.parent = itemParent;
+				childItem.localScale = rootItem.localScale;
+				childItem.localEulerAngles = rootItem.localEulerAngles;
+				childItem.localPosition = rootItem.localPosition + (float)i * (Vector3.down * 80f);
+				childItem.name = "itemRow" + (i + 1);
 			}
-			if (l == (UserData.userInfo.hasMonster.Count + 4) / 5)
+			if (i == (UserData.userInfo.hasMonster.Count + 4) / 5)
 			{
-				for (int m = 0; m < transform3.childCount; m++)
+				for (int j = 0; j < childItem.childCount; j++)
 				{
-					Transform child = transform3.GetChild(m);
-					for (int n = 0; n < child.childCount; n++)
+					Transform itemSlot = childItem.GetChild(j);
+					for (int x = 0; x < itemSlot.childCount; x++)
 					{
-						child.GetChild(n).gameObject.SetActive(false);
+						itemSlot.GetChild(x).gameObject.SetActive(false);
 					}
-					child.FindChild("Lock_FllowerA").gameObject.SetActive(true);
+					itemSlot.FindChild("Lock_FllowerA").gameObject.SetActive(true);
 				}
 				return;
 			}
 			else
 			{
-				for (int num4 = 0; num4 < transform3.childCount; num4++)
+				for (int j = 0; j < childItem.childCount; j++)
 				{
-					Monster monster2 = null;
-					int index = this.popupHasMonster[l * 5 + num4];
-					UISprite component = transform3.GetChild(num4).FindChild("None_FllowerA").gameObject.GetComponent<UISprite>();
-					if (index != -1)
+					Monster monsterOne = null;
+					int idx = this.popupHasMonster[i * 5 + j];
+					UISprite itemSprite = childItem.GetChild(j).FindChild("None_FllowerA").gameObject.GetComponent<UISprite>();
+					if (idx != -1)
 					{
-						monster2 = UserData.userInfo.hasMonster[index];
+						monsterOne = UserData.userInfo.hasMonster[idx];
 					}
-					if (monster2 != null)
+					if (monsterOne != null)
 					{
-						string str = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", monster2.Dataindex.ToString(), "iiconindex");
-						string spriteAtlasName = UIAtlasManager.my.getSpriteAtlasName(str);
-						component.atlas = UIAtlasManager.my.getAtlas(spriteAtlasName);
-						component.spriteName = str;
-						Transform transform4 = transform3.GetChild(num4).transform;
-						Transform transform5 = transform4.FindChild("Mining");
-						GameObject gameObject = transform5.gameObject;
-						transform4.GetComponent<GoldMinePopupItemSlot>().MonsterInfo = monster2;
-						if (this.IsMiner(monster2))
+						string strCondition = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", monsterOne.Dataindex.ToString(), "iiconindex");
+						string strAtlasName = UIAtlasManager.my.getSpriteAtlasName(strCondition);
+						itemSprite.atlas = UIAtlasManager.my.getAtlas(strAtlasName);
+						itemSprite.spriteName = strCondition;
+						Transform target = childItem.GetChild(j).transform;
+						Transform targetChild = target.FindChild("Mining");
+						GameObject tapMark = targetChild.gameObject;
+						target.GetComponent<GoldMinePopupItemSlot>().MonsterInfo = monsterOne;
+						if (this.IsMiner(monsterOne))
 						{
-							UISprite component2 = transform4.FindChild("None_FllowerA").GetComponent<UISprite>();
-							component2.color = Color.white;
-							if (this.goldMine.IsEquipedFollower(monster2))
+							UISprite spr = target.FindChild("None_FllowerA").GetComponent<UISprite>();
+							spr.color = Color.white;
+							if (this.goldMine.IsEquipedFollower(monsterOne))
 							{
-								transform4.FindChild("Mining").gameObject.SetActive(true);
+								target.FindChild("Mining").gameObject.SetActive(true);
 							}
 							else
 							{
-								transform4.FindChild("Mining").gameObject.SetActive(false);
+								target.FindChild("Mining").gameObject.SetActive(false);
 							}
 						}
 						else
 						{
-							UISprite component3 = transform4.FindChild("None_FllowerA").GetComponent<UISprite>();
-							component3.color = Color.gray;
-							transform4.FindChild("Mining").gameObject.SetActive(false);
+							UISprite spr = target.FindChild("None_FllowerA").GetComponent<UISprite>();
+							spr.color = Color.gray;
+							target.FindChild("Mining").gameObject.SetActive(false);
 						}
-						int itemCost = this.GetItemCost(transform4);
-						transform4.FindChild("CostFilter").gameObject.SetActive(true);
+						int itemCost = this.GetItemCost(target);
+						target.FindChild("CostFilter").gameObject.SetActive(true);
 						if (itemCost > -1)
 						{
-							transform4.FindChild("CostFilter/Label").GetComponent<UILabel>().text = itemCost.ToString();
+							target.FindChild("CostFilter/Label").GetComponent<UILabel>().text = itemCost.ToString();
 						}
 						else
 						{
-							transform4.FindChild("CostFilter/Label").GetComponent<UILabel>().text = "0";
+							target.FindChild("CostFilter/Label").GetComponent<UILabel>().text = "0";
 						}
 					}
 					else
 					{
-						component.atlas = UIAtlasManager.my.getAtlas("Public");
-						component.spriteName = "ItemIcon_None";
-						transform3.GetChild(num4).transform.FindChild("Mining").gameObject.SetActive(false);
-						transform3.GetChild(num4).transform.FindChild("CostFilter").gameObject.SetActive(false);
-						transform3.GetChild(num4).transform.FindChild("None_FllowerA").GetComponent<UISprite>().color = Color.white;
+						itemSprite.atlas = UIAtlasManager.my.getAtlas("Public");
+						itemSprite.spriteName = "ItemIcon_None";
+						childItem.GetChild(j).transform.FindChild("Mining").gameObject.SetActive(false);
+						childItem.GetChild(j).transform.FindChild("CostFilter").gameObject.SetActive(false);
+						childItem.GetChild(j).transform.FindChild("None_FllowerA").GetComponent<UISprite>().color = Color.white;
 					}
 				}
 			}
@@ -352,27 +352,27 @@ public class TutorialGoldMinePopup : MonoBehaviour
 
 	private int GetItemCost(Transform slot)
 	{
-		string text = slot.parent.name.Replace("itemRow", string.Empty);
-		string text2 = slot.name.Replace("itemSlot", string.Empty);
-		int index = (int.Parse(text) - 1) * 5 + int.Parse(text2) - 1;
-		int index2 = this.popupHasMonster[index];
-		if (index2 == -1)
+		string strRow = slot.parent.name.Replace("itemRow", string.Empty);
+		string strIdx = slot.name.Replace("itemSlot", string.Empty);
+		int idx = (int.Parse(strRow) - 1) * 5 + int.Parse(strIdx) - 1;
+		int monsterIdx = this.popupHasMonster[idx];
+		if (monsterIdx == -1)
 		{
 			return -1;
 		}
-		Monster monster = UserData.userInfo.hasMonster[index2];
-		string attributeFind = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", monster.Dataindex.ToString(), "icommandcost");
-		if (attributeFind != null)
+		Monster monsterOne = UserData.userInfo.hasMonster[monsterIdx];
+		string newCost = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", monsterOne.Dataindex.ToString(), "icommandcost");
+		if (newCost != null)
 		{
-			return Convert.ToInt32(attributeFind);
+			return Convert.ToInt32(newCost);
 		}
 		return 1;
 	}
 
 	private bool IsMiner(Monster item)
 	{
-		string attributeFind = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", item.Dataindex.ToString(), "itype");
-		if (attributeFind == "4")
+		string strV = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", item.Dataindex.ToString(), "itype");
+		if (strV == "4")
 		{
 			return true;
 		}
@@ -381,47 +381,47 @@ public class TutorialGoldMinePopup : MonoBehaviour
 
 	private void setLineGuage(Gold.STMineLine line)
 	{
-		int num = 0;
+		int mineCount = 0;
 		for (int i = 0; i < line.mine.EquipFollowerIndexs.Length; i++)
 		{
 			if (line.mine.EquipFollowerIndexs[i] != -1)
 			{
-				num++;
+				mineCount++;
 			}
 		}
-		if (num <= 0)
+		if (mineCount <= 0)
 		{
-			Transform transform = base.transform.FindChild("Gold_Bar_Frame/Label");
-			if (transform.gameObject.activeInHierarchy)
+			Transform trNum = base.transform.FindChild("Gold_Bar_Frame/Label");
+			if (trNum.gameObject.activeInHierarchy)
 			{
-				transform.GetComponent<UILabel>().text = "0/5";
+				trNum.GetComponent<UILabel>().text = "0/5";
 			}
-			Transform transform2 = base.transform.FindChild("Gold_Bar_Frame/Gold_Bar");
-			if (transform2.gameObject.activeInHierarchy)
+			Transform trGauge = base.transform.FindChild("Gold_Bar_Frame/Gold_Bar");
+			if (trGauge.gameObject.activeInHierarchy)
 			{
-				transform2.GetComponent<UISprite>().fillAmount = 0f;
+				trGauge.GetComponent<UISprite>().fillAmount = 0f;
 			}
-			long num2 = long.Parse(AutoXmlParser.Instance.getAttributeFind("minebuild", "ilevel", string.Empty + line.mine.StorageLevel, "ivisiblesupply"));
-			base.transform.FindChild("Gold_Bar_Frame/Label").GetComponent<UILabel>().text = "0/" + num2;
+			long gold_MaxStorage = long.Parse(AutoXmlParser.Instance.getAttributeFind("minebuild", "ilevel", string.Empty + line.mine.StorageLevel, "ivisiblesupply"));
+			base.transform.FindChild("Gold_Bar_Frame/Label").GetComponent<UILabel>().text = "0/" + gold_MaxStorage;
 			base.transform.FindChild("Gold_Bar_Frame/Gold_Bar").GetComponent<UISprite>().fillAmount = 0f;
 			return;
 		}
-		base.transform.FindChild("Gold_Bar_Frame/Label").GetComponent<UILabel>().text = string.Empty + num + "/5";
-		base.transform.FindChild("Gold_Bar_Frame/Gold_Bar").GetComponent<UISprite>().fillAmount = float.Parse(num.ToString()) * 0.2f;
+		base.transform.FindChild("Gold_Bar_Frame/Label").GetComponent<UILabel>().text = string.Empty + mineCount + "/5";
+		base.transform.FindChild("Gold_Bar_Frame/Gold_Bar").GetComponent<UISprite>().fillAmount = float.Parse(mineCount.ToString()) * 0.2f;
 		long nowSupplyLimit = long.Parse(AutoXmlParser.Instance.getAttributeFind("minebuild", "ilevel", string.Empty + line.mine.StorageLevel, "ivisiblesupply"));
-		long num3 = long.Parse(this.goldMine.getNowGold(line));
-		if (num3 > nowSupplyLimit)
+		long nowGold = long.Parse(this.goldMine.getNowGold(line));
+		if (nowGold > nowSupplyLimit)
 		{
-			num3 = nowSupplyLimit;
+			nowGold = nowSupplyLimit;
 		}
-		if (num3 < 0L)
+		if (nowGold < 0L)
 		{
-			num3 = 0L;
+			nowGold = 0L;
 		}
-		base.transform.FindChild("Gold_Bar_Frame/Label").GetComponent<UILabel>().text = string.Empty + num3 + "/" + nowSupplyLimit;
-		float num4 = (float)num3;
-		float num5 = nowSupplyLimit;
-		base.transform.FindChild("Gold_Bar_Frame/Gold_Bar").GetComponent<UISprite>().fillAmount = num4 / num5;
+		base.transform.FindChild("Gold_Bar_Frame/Label").GetComponent<UILabel>().text = string.Empty + nowGold + "/" + nowSupplyLimit;
+		float f_nowGold = (float)nowGold;
+		float f_gold_MaxStorage = nowSupplyLimit;
+		base.transform.FindChild("Gold_Bar_Frame/Gold_Bar").GetComponent<UISprite>().fillAmount = f_nowGold / f_gold_MaxStorage;
 	}
 
 	public void setMineInfo(Gold.STMineLine _mineLine)
@@ -430,22 +430,22 @@ public class TutorialGoldMinePopup : MonoBehaviour
 		base.transform.FindChild("MineLineName/Label").GetComponent<UILabel>().text = _mineLine.strLineName;
 		base.transform.FindChild("StorageLV").GetComponent<UILabel>().text = LanguageMgr._Instance.getInCodeLanguageString("저장고 (LV") + _mineLine.mine.StorageLevel + ")";
 		this.setLineGuage(this.mineLine);
-		int num = _mineLine.mine.EquipFollowerIndexs.Length;
-		for (int i = 0; i < num; i++)
+		int cnt = _mineLine.mine.EquipFollowerIndexs.Length;
+		for (int i = 0; i < cnt; i++)
 		{
 			if (_mineLine.mine.EquipFollowerIndexs[i] != -1)
 			{
-				UISprite component = base.transform.FindChild("PopupBottom/BottomItemSlot" + (i + 1) + "/None_FllowerA").GetComponent<UISprite>();
-				component.atlas = UIAtlasManager.my.getAtlas("IconFllower");
-				component.spriteName = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", string.Empty + _mineLine.mine.EquipFollowerIndexs[i], "iiconindex");
-				int count = UserData.userInfo.hasMonster.Count;
-				for (int j = 0; j < count; j++)
+				UISprite icon = base.transform.FindChild("PopupBottom/BottomItemSlot" + (i + 1) + "/None_FllowerA").GetComponent<UISprite>();
+				icon.atlas = UIAtlasManager.my.getAtlas("IconFllower");
+				icon.spriteName = AutoXmlParser.Instance.getAttributeFind("follower", "idataindex", string.Empty + _mineLine.mine.EquipFollowerIndexs[i], "iiconindex");
+				int hasMonsterCnt = UserData.userInfo.hasMonster.Count;
+				for (int j = 0; j < hasMonsterCnt; j++)
 				{
 					Monster monster = UserData.userInfo.hasMonster[j];
 					if (monster != null && _mineLine.mine.EquipFollowerList[i] == monster.M_key)
 					{
-						Transform transform = base.transform.FindChild("PopupBottom/BottomItemSlot" + (i + 1));
-						transform.GetComponent<GoldMinePopupItemSlot>().MonsterInfo = monster;
+						Transform target = base.transform.FindChild("PopupBottom/BottomItemSlot" + (i + 1));
+						target.GetComponent<GoldMinePopupItemSlot>().MonsterInfo = monster;
 					}
 				}
 			}
