@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
-using System.Globalization;
 
 public class BuffEffect {
 	
@@ -54,8 +53,8 @@ public class BuffEffect {
 	public BuffEffect(string buffindex){
 		int sheetAttIndex = AutoXmlParser.Instance.sheetAttributeFind("buffextrardinary","iindex",buffindex);
 		effectStateIndex = AutoXmlParser.Instance.getXmlAttributeIndexItem("buffextrardinary","iextrardinary",sheetAttIndex);
-		effectIncreaseRate = float.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("buffextrardinary","prateincrease",sheetAttIndex), CultureInfo.InvariantCulture);
-		effectIncrease = float.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("buffextrardinary","pincrease",sheetAttIndex), CultureInfo.InvariantCulture);
+		effectIncreaseRate = float.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("buffextrardinary","prateincrease",sheetAttIndex));
+		effectIncrease = float.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("buffextrardinary","pincrease",sheetAttIndex));
 		isBuff = AutoXmlParser.Instance.getXmlAttributeIndexItem("buffextrardinary","ibeneficial",sheetAttIndex).Equals("1");
 		StringBuilder sb = new StringBuilder ();
 		StringBuilder sbObjName = new StringBuilder ();

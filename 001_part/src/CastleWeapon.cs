@@ -65,7 +65,7 @@ public class CastleWeapon : MonoBehaviour {
 		}
 		BuffManager.My.newBuffAdd(new Buff(buffindex, sevenCharList));
 		}
-		yield return new WaitForSeconds (float.Parse (AutoXmlParser.Instance.getAttributeFind ("buffextrardinary", "iindex", buffindex, "itime"), System.Globalization.CultureInfo.InvariantCulture));
+		yield return new WaitForSeconds (float.Parse (AutoXmlParser.Instance.getAttributeFind ("buffextrardinary", "iindex", buffindex, "itime")));
 		StartCoroutine ("buffEffect", 0.4f);
 	}
 	
@@ -90,7 +90,7 @@ public class CastleWeapon : MonoBehaviour {
 		}
 		BuffManager.My.newBuffAdd(new Buff(nerfindex, sevenCharList));
 		}
-		yield return new WaitForSeconds (float.Parse (AutoXmlParser.Instance.getAttributeFind ("buffextrardinary", "iindex", nerfindex, "itime"), System.Globalization.CultureInfo.InvariantCulture));
+		yield return new WaitForSeconds (float.Parse (AutoXmlParser.Instance.getAttributeFind ("buffextrardinary", "iindex", nerfindex, "itime")));
 		StartCoroutine ("nerfEffect", 0.4f);
 	}
 
@@ -99,10 +99,10 @@ public class CastleWeapon : MonoBehaviour {
 		for (int i=0; i<param.Length; i+=2) {
 			switch (param [i]) {
 				case "angle":
-					rotAngle = float.Parse(param [i + 1], System.Globalization.CultureInfo.InvariantCulture);
+					rotAngle = float.Parse(param [i + 1]);
 					break;
 				case "range":
-					range = float.Parse(param [i + 1], System.Globalization.CultureInfo.InvariantCulture);
+					range = float.Parse(param [i + 1]);
 					break;
 				case "buffindex":
 					buffindex = param[i+1];
