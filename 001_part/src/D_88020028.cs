@@ -61,8 +61,8 @@ public class D_88020028 : MonoBehaviour
 			if(null != _TextLabel.gameObject.GetComponent<TweenAlpha>())
 			{
 				Destroy(_TextLabel.gameObject.GetComponent<TweenAlpha>());
-				StopAllCoroutines();
 			}
+			StopAllCoroutines();
 			
 			CheckText();
 		}

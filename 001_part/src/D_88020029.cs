@@ -67,9 +67,8 @@ public class D_88020029 : MonoBehaviour
 			{
 				Destroy(_TextLabel.gameObject.GetComponent<TweenAlpha>());
 				_TextLabel.alpha = 0f;
-
-				StopAllCoroutines();
 			}
+			StopAllCoroutines();
 			CheckText();
 		}
 	}

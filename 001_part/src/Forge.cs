@@ -280,7 +280,7 @@ public class Forge : MonoBehaviour {
 		for(; nHeroIndex<UserData.userInfo.hasItem.Count; ++nHeroIndex)
 		{
 			item = UserData.userInfo.hasItem[nHeroIndex];
-			if(item != null && item.Dataindex == nIndex)
+			if(item != null && item.I_key == getDic["i_key"].ToString())
 			{
 				break;
 			}

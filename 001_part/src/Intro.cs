@@ -40,8 +40,8 @@ public class Intro : MonoBehaviour
 			if ( null != _TextLabel.gameObject.GetComponent<TweenAlpha>() )
 			{
 				Destroy( _TextLabel.gameObject.GetComponent<TweenAlpha>() );
-				StopAllCoroutines();
 			}
+			StopAllCoroutines();
 			CheckText();
 		}
 	}

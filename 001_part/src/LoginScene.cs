@@ -332,7 +332,7 @@ public class LoginScene : MonoBehaviour
         strToken = strTemp;
         strID = "dummy";
         strPW = "dummy";
-        UserData.LoginDateInit(strToken, _strId, _strPw, strID);
+        UserData.LoginDateInit(strToken, _strId, strPW, strToken);
 
         UserData.userInfo.expires_inTime = DateTime.Now.Ticks;
         UserData.LoginDataSave();

@@ -105,7 +105,7 @@ public class Nonmember : MonoBehaviour
         strToken = strTemp;
         strID = "dummy";
         strPW = "dummy";
-        UserData.LoginDateInit(strToken, _strId, _strPw, strID);
+        UserData.LoginDateInit(strToken, _strId, strPW, strToken);
         UserData.userInfo.expires_inTime = DateTime.Now.AddSeconds(int.Parse(dicData["expires_in"].ToString()))
             .Ticks;
         UserData.LoginDataSave();

@@ -82,7 +82,7 @@ public class PlunderLogParts : MonoBehaviour
 		/// </summary>
 		SI_Mgr.SystemLog("=== Touch Btn ===");
 		
-		LWClientApi.api("user/plunder/defence/reward/" + this._strP_Key,
+		LWClientApi.api("user/plunder/defence/reward/" + this._nIdx,
 		                REST.HTTPMethod.PUT, 
 		                new Dictionary<string, string>(), 
 		                responseAPI_PlunderReward,
@@ -101,6 +101,7 @@ public class PlunderLogParts : MonoBehaviour
 	/// <param name="dicInfo">Dic info.</param>
 	public void SetPlunderLogInfo(Dictionary<string, object> dicInfo)
 	{
+		this._nIdx					= int.Parse(dicInfo["idx"].ToString());
 		this._strP_Key				= dicInfo["p_key"].ToString();
 		this._strNickname			= dicInfo["nickname"].ToString();
 		this._nGold					= int.Parse(dicInfo["gold"].ToString());

@@ -85,7 +85,7 @@ namespace GameServer
             { "user/plunder/start/", r => PlunderStart(r) },
             { "user/plunder/result/", r => PlunderResult(r) },
             { "user/plunder/defence/reward/", r => DefenceReward(r) },
-            { "user/plunder/log/", r => r.u.logs.Select(l => new { p_key = l.key, nickname = l.nickname, gold = l.gold, deposit = l.deposit, representHero = l.representHero,
+            { "user/plunder/log/", r => r.u.logs.Select(l => new { idx = l.idx, p_key = l.key, nickname = l.nickname, gold = l.gold, deposit = l.deposit, representHero = l.representHero,
                 plundererHeros = l.heroes, receiveReward = l.success && !l.rewarded ? 1 : 0, isSuccess = l.success, regDate = l.regDate }).ToList() },
             // 우편, 업적, 상점
             { "user/mail/", r => r.u.mails.Select(m => new { m_key = m.key, subject = m.subject, receiveType = m.type, receiveIndex = m.index, receiveCount = m.count, regDate = m.regDate }).ToList() },
@@ -672,7 +672,7 @@ namespace GameServer
                 t.sufferUntil = 0;
                 t.res["gold"] -= win ? gold : 0;
                 t.castleGateHp = Math.Min(t.castleGateHp, r.I("cGateHp", t.castleGateHp));
-                t.logs.Add(new PlunderLog { key = "plunder:" + ++serial, success = !win, deposit = win ? 0 : gold, gold = win ? gold : 0, nickname = u.nickname,
+                t.logs.Add(new PlunderLog { idx = ++serial, key = u.key, success = !win, deposit = win ? 0 : gold, gold = win ? gold : 0, nickname = u.nickname,
                     representHero = u.heroes[u.selectedHero].index, heroes = Team(u).Select(h => h.index).ToArray(), regDate = Now() });
             }
             if (!win)
@@ -687,7 +687,7 @@ namespace GameServer
 
         static object DefenceReward(Req r)
         {
-            PlunderLog log = r.u.logs.Find(x => x.key == r.arg);
+            PlunderLog log = r.u.logs.Find(x => x.idx.ToString() == r.arg);
             if (log == null || !log.success || log.rewarded)
                 return No(1092, "받을 수 있는 방어 보상이 없습니다.");
             log.rewarded = true;

@@ -44,10 +44,11 @@ namespace GameServer
         public long regDate;
     }
 
+    // 방어 기록 한 건: idx 는 기록의 번호, key 는 약탈한 사용자의 p_key
     public class PlunderLog
     {
         public string key, nickname;
-        public int deposit, gold, representHero;
+        public int idx, deposit, gold, representHero;
         public int[] heroes;
         public bool success, rewarded;
         public long regDate;

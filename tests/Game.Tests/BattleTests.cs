@@ -143,8 +143,8 @@ public class BattleTests
     {
         GameServer.User user = TestGame.Join("guard1", u =>
         {
-            u.logs.Add(new GameServer.PlunderLog { key = "plunder:w", nickname = "thief", deposit = 300, success = true, heroes = new[] { 0 }, regDate = 1000 });
-            u.logs.Add(new GameServer.PlunderLog { key = "plunder:l", nickname = "robber", gold = 500, heroes = new[] { 0, 1 }, regDate = 1000 });
+            u.logs.Add(new GameServer.PlunderLog { idx = 1, key = "thief", nickname = "thief", deposit = 300, success = true, heroes = new[] { 0 }, regDate = 1000 });
+            u.logs.Add(new GameServer.PlunderLog { idx = 2, key = "robber", nickname = "robber", gold = 500, heroes = new[] { 0, 1 }, regDate = 1000 });
         });
         int gold = user.res["gold"];
         string log = "GameScene/UI Root/SI_UI/PlunderLog/Scroll View/Grid/";

@@ -79,7 +79,7 @@ public class HeroTests
     {
         TestGame.Join("forge2", u =>
         {
-            foreach (string index in new[] { "99020001", "99020001", "99020003" })   // 무기 시트의 1, 1, 3등급
+            foreach (string index in new[] { "99020001", "99020001", "99020003", "99020003" })   // 무기 시트의 1, 1, 3, 3등급
             {
                 CLogicClients.Instance.simulate("user/item/", REST.HTTPMethod.POST, new Dictionary<string, string> { { "index", index } });
             }
@@ -95,10 +95,11 @@ public class HeroTests
 
         TestGame.Run("send " + Popup + "Item_Popup/ResultButton/Back OnClick", "frames 20", window, "frames 20");
         Item made = Weapon(99020002);
-        c = Weapon(99020003);
-        Mix(made, c, cost5, "BSButton_C");   // 다른 등급: 높은 쪽이 강화되고 낮은 쪽은 재료로 사라진다
+        c = Weapon(99020003, true);
+        Mix(made, c, cost5, "BSButton_C");   // 다른 등급: 높은 쪽이 강화되고 낮은 쪽은 재료로 사라진다 (같은 무기의 앞 것은 그대로)
         Assert.Equal(5000 - int.Parse(cost2) - int.Parse(cost5), UserData.userInfo.resourcesGet(ResourcesName.gold));
         Assert.Equal(1, c.EvolutionCount);
+        Assert.Equal(0, Weapon(99020003).EvolutionCount);
         Assert.DoesNotContain(made, UserData.userInfo.hasItem);
 
         int gold = UserData.userInfo.resourcesGet(ResourcesName.gold);

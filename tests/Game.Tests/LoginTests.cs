@@ -21,6 +21,7 @@ public class LoginTests
         TestGame.Join("newcomer", null);
         string intro = "LoginScene/UI Root/Intro";
         Assert.Equal("LoginScene", Application.loadedLevelName);
+        Assert.NotEqual("pass1234", UserData.UserSaveData.Pw);   // 저장된 로그인에는 로그인 종류가 들고 비밀번호는 들지 않는다
         Assert.Equal("일곱 왕국이 하나였던 시절이 있었다.", TestGame.Label(intro + "/Intro_TextLabel"));
         TestGame.Run("send " + intro + " touch");
         Assert.Equal("혼돈의 군대가 대륙을 덮치자, 왕국은 무너졌다.", TestGame.Label(intro + "/Intro_TextLabel"));
