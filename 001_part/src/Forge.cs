@@ -272,9 +272,6 @@ public class Forge : MonoBehaviour {
 	{
 		lastRecvedPacket = getDic;
 		
-		string strIndex = getDic["index"].ToString();
-		int nIndex = int.Parse(strIndex);
-		
 		int nHeroIndex = 0;
 		Item item = null;
 		for(; nHeroIndex<UserData.userInfo.hasItem.Count; ++nHeroIndex)
